@@ -1,0 +1,16 @@
+using System.Diagnostics;
+
+namespace Library.Infrastructure.OperationSystem
+{
+    /// <inheritdoc />
+    public class ProcessRunner : IProcessRunner
+    {
+        /// <inheritdoc />
+        public void Start(ProcessStartInfo startInfo)
+        {
+            // The returned Process is not kept, so the caller cannot wait on it or read its exit
+            // code.
+            Process.Start(startInfo);
+        }
+    }
+}

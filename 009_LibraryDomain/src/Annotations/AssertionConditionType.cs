@@ -1,0 +1,13 @@
+namespace Library.Domain.Annotations
+{
+    /// <summary>
+    /// Numeric values are fixed from 0 to 3.
+    /// </summary>
+    public enum AssertionConditionType
+    {
+        IS_TRUE = 0,
+        IS_FALSE = 1,
+        IS_NULL = 2,
+        IS_NOT_NULL = 3
+    }
+}

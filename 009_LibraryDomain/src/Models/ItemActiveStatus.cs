@@ -1,0 +1,29 @@
+namespace Library.Domain.Models
+{
+    /// <summary>
+    /// Активности объекта.
+    /// </summary>
+    public enum ItemActiveStatus
+    {
+        /// <summary>
+        /// Активен объект.
+        /// </summary>
+        Active = 0,
+        /// <summary>
+        /// Объект заблокирован.
+        /// </summary>
+        Disable = 1,
+        /// <summary>
+        /// Объект на модерации.
+        /// </summary>
+        OnModeration = 2,
+        /// <summary>
+        /// Объект отклонен.
+        /// </summary>
+        Rejected = 3,
+        /// <summary>
+        /// Черновик.
+        /// </summary>
+        Draft = 4,
+    }
+}

@@ -1,0 +1,13 @@
+using Library.Domain.Enums;
+using System.Collections.ObjectModel;
+
+namespace Library.Domain.Models
+{
+    /// <summary>
+    /// Named type for a list of ItemState values. It adds no behaviour.
+    /// </summary>
+    public class ItemStateList : Collection<ItemState>
+    {
+
+    }
+}

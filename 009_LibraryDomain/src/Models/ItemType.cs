@@ -1,0 +1,29 @@
+namespace Library.Domain.Models
+{
+	/// <summary>
+	/// Тип объекта.
+	/// </summary>
+	public enum ItemType
+	{
+		/// <summary>
+		/// Не указан.
+		/// </summary>
+		Unknown = 0,
+		/// <summary>
+		/// Модель.
+		/// </summary>
+		Model = 1,
+		/// <summary>
+		/// Актив.
+		/// </summary>
+        Asset = 2,
+		/// <summary>
+		/// Материал.
+		/// </summary>
+		Material = 3,
+		/// <summary>
+		/// Многотекстурка (мультитекстура).
+		/// </summary>
+		Multitexture = 4
+	}
+}

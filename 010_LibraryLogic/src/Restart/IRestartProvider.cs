@@ -1,0 +1,10 @@
+namespace Library.Logic.Restart
+{
+    /// <summary>
+    /// Restarts the running application.
+    /// </summary>
+    public interface IRestartProvider
+    {
+        void RestartApp();
+    }
+}
