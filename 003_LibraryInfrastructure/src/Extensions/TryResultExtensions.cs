@@ -42,7 +42,7 @@ namespace Library.Infrastructure.Extensions
         public static TryResult GetFirstFailedOrSuccess(this IEnumerable<TryResult> results) =>
             results
                 .Where(checkResult => checkResult.IsFaulted)
-                .FirstOrDefault() ?? TryResult.Success;
+                .DefaultIfEmpty(TryResult.Success).First();
 
         /// <summary>
         /// The first fault is converted to an untyped result, so both overloads return the same
@@ -52,6 +52,6 @@ namespace Library.Infrastructure.Extensions
             results
                 .Where(checkResult => checkResult.IsFaulted)
                 .Select(ChangePayload)
-                .FirstOrDefault() ?? TryResult.Success;
+                .DefaultIfEmpty(TryResult.Success).First();
     }
 }

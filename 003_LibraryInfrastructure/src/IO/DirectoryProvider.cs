@@ -36,9 +36,9 @@ namespace Library.Infrastructure.IO
                 if (!Exists(sourcePath))
                     return new DirectoryNotFoundException("Not found directory by path " + sourcePath).ToFailedTryResult();
 
-                // Creates the destination itself before the move; Directory.Move fails if the
-                // destination already exists.
-                CreateDirectoryIfMissing(destinationPath);
+                // Creates the destination's parent before the move; Directory.Move fails if the
+                // destination itself already exists.
+                CreateDirectoryIfMissing(Path.GetDirectoryName(destinationPath));
                 Directory.Move(sourcePath, destinationPath);
 
                 return TryResult.Success;
@@ -126,6 +126,15 @@ namespace Library.Infrastructure.IO
         /// </summary>
         public DirectoryInfo GetDirectoryInfo(string path) {
             return new DirectoryInfo(path);
+        }
+
+        public bool TryFindFolder(string path, out string folder) {
+            folder = Exists(path) ? path : null;
+            return folder != null;
+        }
+
+        public IEnumerable<string> FindFiles(string folder, bool recursive) {
+            return GetFiles(folder, "*", recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
         }
 
         /// <summary> Получить все файлы в папке </summary>

@@ -33,6 +33,13 @@ namespace Library.Infrastructure.IO
         DirectoryInfo GetDirectoryInfo(string path);
 
         /// <summary>
+        /// Gives the folder back when it exists; a blank or missing path gives false.
+        /// </summary>
+        bool TryFindFolder(string path, out string folder);
+
+        IEnumerable<string> FindFiles(string folder, bool recursive);
+
+        /// <summary>
         /// By default, only the top directory is searched, with every entry matched.
         /// </summary>
         string[] GetFiles(string path, string searchPattern = "*", SearchOption searchOption = SearchOption.TopDirectoryOnly);

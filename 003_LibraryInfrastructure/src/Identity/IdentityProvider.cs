@@ -59,7 +59,7 @@ namespace Library.Infrastructure.Identity {
                     var guid = GetGuidInternal();
                     // Each computed ID is written to the registry, and a failed write fails the
                     // whole request.
-                    var trySetResult = TrySetValue(RegistryTokens.RegistrySettingsKey, "HardwareId", guid, RegistryValueKind.String);
+                    var trySetResult = TrySetValue(RegistryTokens.RegistrySettingsKey, "HardwareId", guid.ToString(), RegistryValueKind.String);
                     if (trySetResult.IsFaulted)
                         throw trySetResult.Exception;
 

@@ -96,5 +96,6 @@ namespace Library.Analytics.Amplitude
         UserRegistered,
         UserSessionStarted,
         VendorUrlClick,
+        DownloadUpdate,
     }
 }

@@ -22,7 +22,8 @@ namespace Library.Analytics.Google
             Elasticsearch,
             InstallUpdate,
             ShowNewsDialog,
-            ShowUpdateDialog
+            ShowUpdateDialog,
+            DownloadUpdate
         }
 
         public enum Collections

@@ -14,6 +14,9 @@ namespace Library.Analytics.Logger
         Handled,
 
         [Description("user")]
-        User
+        User,
+
+        [Description("unexpected")]
+        Unexpected
     }
 }

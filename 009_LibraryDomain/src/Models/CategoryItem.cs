@@ -46,8 +46,8 @@ namespace Library.Domain.Models
 			set => Set(ref _userIndex, value);
 		}
 
-		private CategoryImage _mainImage;		
-		public CategoryImage MainImage
+		private ItemImage _mainImage;		
+		public ItemImage MainImage
 		{
 			get => _mainImage;
 			set => Set(ref _mainImage, value);

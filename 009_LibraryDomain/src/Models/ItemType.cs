@@ -24,6 +24,14 @@ namespace Library.Domain.Models
 		/// <summary>
 		/// Многотекстурка (мультитекстура).
 		/// </summary>
-		Multitexture = 4
+		Multitexture = 4,
+		/// <summary>
+		/// Сцена.
+		/// </summary>
+		Scene = 5,
+		/// <summary>
+		/// Прочее.
+		/// </summary>
+		Other = 6
 	}
 }

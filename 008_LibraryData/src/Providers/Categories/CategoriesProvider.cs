@@ -277,7 +277,7 @@ namespace Library.Data.Providers.Categories
         {
             if (category.MainImage == null)
             {
-                category.MainImage = new CategoryImage();
+                category.MainImage = new ItemImage();
             }
 
             category.MainImage.SmallImage = imagePath;
