@@ -20,6 +20,14 @@ namespace Library.Domain.Models
         /// <summary>
         /// Продаваемый объект.
         /// </summary>
-        Paid = 3
+        Paid = 3,
+        /// <summary>
+        /// Одобренный объект.
+        /// </summary>
+        Approved = 4,
+        /// <summary>
+        /// Объект частично только для чтения.
+        /// </summary>
+        PartialReadOnly = 5
     }
 }

@@ -25,5 +25,17 @@ namespace Library.Domain.Models
         /// Черновик.
         /// </summary>
         Draft = 4,
+        /// <summary>
+        /// Предложен новый персональный объект.
+        /// </summary>
+        PersonalSuggestedNew = 5,
+        /// <summary>
+        /// Предложено изменение объекта.
+        /// </summary>
+        SuggestedChanging = 6,
+        /// <summary>
+        /// Предложено удаление объекта.
+        /// </summary>
+        SuggestedRemove = 7,
     }
 }

@@ -45,7 +45,7 @@ public static class ItemButtonsHelper
         // is not ignored, or PartialReadOnly without edit-any rights, unless a fix or read-auth
         // flag is set.
         return (needsAuthorizationEditItem
-                    ? fixReadOwnedItem || activeStatus != ItemActiveStatus.PersonalDisabled
+                    ? fixReadOwnedItem || activeStatus != ItemActiveStatus.Disable
                     : fixReadOwnedItem || needsAuthorizationReadPublicItem ||
                       !((accessStatus == ItemAccessStatus.Approved && !ignoredHashes.Contains(hash)) ||
                         (accessStatus == ItemAccessStatus.PartialReadOnly && !editAnyItem))) ^ inverseMainValue
@@ -87,7 +87,7 @@ public static class ItemButtonsHelper
                                                      ? boolValue
                                                      : throw new InvalidOperationException($"For {nameof(ItemButtonsHelper)}.{nameof(CalculateButtonWithModeVisibility)} last parameters is invalid"));
         return (needsAuthorizationEditItem
-                    ? fixReadOwnedItem || activeStatus != ItemActiveStatus.PersonalDisabled
+                    ? fixReadOwnedItem || activeStatus != ItemActiveStatus.Disable
                     : fixReadOwnedItem || needsAuthorizationReadPublicItem ||
                       !((accessStatus == ItemAccessStatus.Approved && !ignoredHashes.Contains(hash)) ||
                         (accessStatus == ItemAccessStatus.PartialReadOnly && !editAnyItem)) ||
@@ -122,7 +122,7 @@ public static class ItemButtonsHelper
                                                      : throw new InvalidOperationException($"For {nameof(ItemButtonsHelper)}.{nameof(CalculateButtonOwnerVisibility)} last parameters is invalid"));
         // Owners see the button unless the item is PersonalDisabled and ignorePersonalDisabled is
         // off; private editors see it only for suggested states.
-        return (hasOwnItems && (ignorePersonalDisabled || itemActiveStatus != ItemActiveStatus.PersonalDisabled)
+        return (hasOwnItems && (ignorePersonalDisabled || itemActiveStatus != ItemActiveStatus.Disable)
                 || (canPrivateEdit &&
                     (itemActiveStatus == ItemActiveStatus.PersonalSuggestedNew
                      || itemActiveStatus == ItemActiveStatus.SuggestedChanging
@@ -159,7 +159,7 @@ public static class ItemButtonsHelper
                                                      ? boolValue
                                                      : throw new InvalidOperationException($"For {nameof(ItemButtonsHelper)}.{nameof(CalculateButtonAdminOrOwnerVisibility)} last parameters is invalid"));
         return (canApprove
-                || hasOwnItems && (ignorePersonalDisabled || itemActiveStatus != ItemActiveStatus.PersonalDisabled)
+                || hasOwnItems && (ignorePersonalDisabled || itemActiveStatus != ItemActiveStatus.Disable)
                 || (canPrivateEdit &&
                     (itemActiveStatus == ItemActiveStatus.PersonalSuggestedNew
                      || itemActiveStatus == ItemActiveStatus.SuggestedChanging
