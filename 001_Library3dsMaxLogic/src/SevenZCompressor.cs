@@ -81,7 +81,7 @@ namespace Library._3dsMax.Logic
                     (archiveFormat == InArchiveFormat.Rar || archiveFormat == InArchiveFormat.Rar4) ? ".rar" :
                     null;
 
-                var needsRename = expectedExtension != null && expectedExtension.Equals(Path.GetExtension(sourceFile), StringComparison.OrdinalIgnoreCase);
+                var needsRename = expectedExtension != null && !expectedExtension.Equals(Path.GetExtension(sourceFile), StringComparison.OrdinalIgnoreCase);
                 var fileWithChangedExtension = string.Empty;
 
                 if (needsRename)

@@ -103,10 +103,9 @@ namespace Library.Archives
                 var tempArchivePath = _pathProvider.Combine(_pathProvider.GetTempPath(),
                                                             $"temp-model-{Guid.NewGuid()}.7z");
 
-                // Although the file is named .7z, the output format is Zip with LZMA2 entries.
                 var compressor = new SevenZipCompressor
                 {
-                    ArchiveFormat = OutArchiveFormat.Zip,
+                    ArchiveFormat = OutArchiveFormat.SevenZip,
                     CompressionMethod = CompressionMethod.Lzma2,
                     CompressionLevel = CompressionLevel.Normal,
                     CompressionMode = CompressionMode.Create

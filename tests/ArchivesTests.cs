@@ -1,0 +1,140 @@
+using System.IO;
+using System.Text;
+using Library._3dsMax.Logic;
+using Library.Archives;
+using Library.Infrastructure.IO;
+using Xunit;
+
+namespace Library.Tests;
+
+public class ArchivesTests : IDisposable
+{
+    private readonly string _folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "archives-" + Guid.NewGuid())).FullName;
+
+    public void Dispose() => Directory.Delete(_folder, true);
+
+    private string MakeFolder()
+    {
+        var source = Directory.CreateDirectory(Path.Combine(_folder, "model", "maps")).Parent.FullName;
+        File.WriteAllText(Path.Combine(source, "model.max"), "scene");
+        File.WriteAllText(Path.Combine(source, "maps", "wood.jpg"), "texture");
+        return source;
+    }
+
+    private string Corrupt(string archive)
+    {
+        var bytes = File.ReadAllBytes(archive);
+        for (var i = 34; i < 38; i++) bytes[i] ^= 0x5A;
+        var path = Path.Combine(_folder, "corrupt.7z");
+        File.WriteAllBytes(path, bytes);
+        return path;
+    }
+
+    [Fact]
+    public void ToolbarButtonIsInsertedBeforeAnotherAndRemovedByPattern()
+    {
+        var cui = Path.Combine(_folder, "MaxUI.cuix");
+        File.WriteAllText(cui, "<ADSK_CUI><CUIWindows><Window name=\"Main Toolbar\"><Items>"
+            + "<Item actionID=\"undo\" tip=\"Undo\" /><Item actionID=\"redo\" tip=\"Redo\" /></Items></Window></CUIWindows></ADSK_CUI>");
+        SettingsButtonData Button(string actionId) => new()
+        {
+            TypeId = "2", Type = "CTB_MACROBUTTON", Width = "0", Height = "0", ControlId = "0", MacroTypeId = "2",
+            MacroType = "Library", ActionTableId = "647394", ImageId = "-1", ImageName = "lib", ActionId = actionId, Tip = "Library", Label = "Library"
+        };
+
+        Assert.True(SettingsEditorService.InsertButton(cui, Button("OpenLibrary"), new SettingsButtonData { Tip = "redo" }));
+        Assert.False(SettingsEditorService.InsertButton(cui, Button("openlibrary")));
+        Assert.Throws<InvalidOperationException>(() => SettingsEditorService.InsertButton(cui, Button("Other"), new SettingsButtonData { Tip = "none" }));
+        var actions = System.Xml.Linq.XDocument.Load(cui).Descendants("Item").Select(item => (string)item.Attribute("actionID"));
+        Assert.Equal(new[] { "undo", "OpenLibrary", "redo" }, actions);
+
+        Assert.Equal(1, SettingsEditorService.RemoveButton(cui, new SettingsButtonData { MacroType = "library" }));
+        Assert.Equal(2, System.Xml.Linq.XDocument.Load(cui).Descendants("Item").Count());
+        var backup = Assert.Single(Directory.GetFiles(_folder, "MaxUI_*_BackUp.cuix"));
+        Assert.Contains("OpenLibrary", File.ReadAllText(backup));
+    }
+
+    [Fact]
+    public void CompressorPacksUnpacksAndTestsArchives()
+    {
+        var library = Path.Combine(_folder, "7z.dll");
+        File.WriteAllText(library, "");
+        var compressor = new SevenZCompressor(library);
+        var archive = Path.Combine(_folder, "model.7z");
+
+        Assert.Equal("OK", compressor.Compress(MakeFolder(), archive));
+        Assert.True(compressor.CheckArchive(archive));
+        // The format comes from the content: a .bin name is renamed for the unpack and back.
+        var renamed = Path.ChangeExtension(archive, ".bin");
+        File.Move(archive, renamed);
+        var target = Directory.CreateDirectory(Path.Combine(_folder, "out")).FullName;
+        Assert.Equal("OK", compressor.Unpack(target, renamed, true));
+        Assert.Equal("texture", File.ReadAllText(Path.Combine(target, "model", "maps", "wood.jpg")));
+        Assert.True(File.Exists(renamed));
+        var flat = Directory.CreateDirectory(Path.Combine(_folder, "flat")).FullName;
+        Assert.Equal("OK", compressor.Unpack(flat, renamed, false));
+        Assert.True(File.Exists(Path.Combine(flat, "wood.jpg")));
+
+        var corrupt = Corrupt(renamed);
+        Assert.False(compressor.CheckArchive(corrupt));
+        Assert.Equal("CheckFaild", compressor.Unpack(target, corrupt, true));
+        Assert.Equal("Source directory not exist", compressor.Compress(Path.Combine(_folder, "none"), archive));
+    }
+
+    private static SevenZipArchiveExtractor Extractor()
+    {
+        var directoryProvider = new DirectoryProvider();
+        return new SevenZipArchiveExtractor(new FileProvider(directoryProvider), new PathProvider(directoryProvider), directoryProvider);
+    }
+
+    [Fact]
+    public async Task FilesAndContentsArePackedIntoOneTempArchive()
+    {
+        var source = Path.Combine(MakeFolder(), "model.max");
+        var archive = (await Extractor().CompressAsync(new[] { new FileByPath { SourceFilePath = source, DestinationFileName = "model.max" } },
+            new[] { new FileByContent { SourceFileContent = Encoding.UTF8.GetBytes("{}"), DestinationFileName = "info.json" } })).GetValueOrThrow();
+
+        Assert.EndsWith(".7z", archive);
+        Assert.Equal(SevenZip.InArchiveFormat.SevenZip, InArchiveFormatOf(archive));
+        Assert.Equal(new[] { "info.json", "model.max" }, (await Extractor().GetFileNamesAsync(archive)).GetValueOrThrow().OrderBy(name => name));
+        File.Delete(archive);
+
+        var duplicate = await Extractor().CompressAsync(null, new[] { new FileByContent { SourceFileContent = new byte[1], DestinationFileName = "a" }, new FileByContent { SourceFileContent = new byte[1], DestinationFileName = "a" } });
+        Assert.True(duplicate.IsFaulted);
+    }
+
+    private static SevenZip.InArchiveFormat InArchiveFormatOf(string archive)
+    {
+        using var extractor = new SevenZip.SevenZipExtractor(archive);
+        return extractor.Format;
+    }
+
+    private class Recorder : IProgress<int>
+    {
+        public List<int> Values { get; } = new();
+        public void Report(int value) => Values.Add(value);
+    }
+
+    [Fact]
+    public async Task ArchiveIsExtractedWithProgressTestedListedAndReadByEntry()
+    {
+        var archive = Path.Combine(_folder, "item.zip");
+        new SevenZip.SevenZipCompressor { ArchiveFormat = SevenZip.OutArchiveFormat.Zip, PreserveDirectoryRoot = true }
+            .CompressDirectory(MakeFolder(), archive, null, "*", true);
+        var extractor = Extractor();
+        var target = Path.Combine(_folder, "out");
+        var progress = new Recorder();
+
+        Assert.True((await extractor.ExtractAsync(archive, target, progress)).GetValueOrThrow());
+        Assert.Equal(new[] { 0, 50 }, progress.Values);
+        Assert.Equal("scene", File.ReadAllText(Path.Combine(target, "model", "model.max")));
+        Assert.True((await extractor.CheckAsync(archive)).GetValueOrThrow());
+        Assert.Contains("model/maps", (await extractor.GetFileNamesAsync(archive)).GetValueOrThrow());
+        Assert.Equal("texture", Encoding.UTF8.GetString((await extractor.GetFileContentAsync(archive, "model/maps/wood.jpg")).GetValueOrThrow()));
+        Assert.Equal("scene", (await extractor.GetFileContentAsync(archive, "model/model.max", null)).GetValueOrThrow());
+
+        Assert.True((await extractor.GetFileContentAsync(archive, "model/none.max")).IsFaulted);
+        Assert.False((await extractor.CheckAsync(Corrupt(archive))).GetValueOrThrow());
+        Assert.True((await extractor.GetFileNamesAsync(Path.Combine(_folder, "none.7z"))).IsFaulted);
+    }
+}
