@@ -20,6 +20,10 @@ namespace Library.Domain.Models
         /// <summary>
         /// Продаваемый объект.
         /// </summary>
-        Paid = 3
+        Paid = 3,
+        /// <summary>
+        /// Объект Vallanix, доступен как бесплатный.
+        /// </summary>
+        Vallanix = 4
     }
 }

@@ -32,6 +32,10 @@ namespace Library.Domain.Models
 		/// <summary>
 		/// Прочее.
 		/// </summary>
-		Other = 6
+		Other = 6,
+		/// <summary>
+		/// Изображение.
+		/// </summary>
+		Image = 7
 	}
 }

@@ -28,7 +28,7 @@ namespace Library.Logic.CategoriesSelector
 
             // ToArray copies the filtered sequence once, so callers get a fixed snapshot rather
             // than a query that re-runs on each enumeration.
-            IReadOnlyCollection<Domain.Models.CategoryItem> categories = (await _filterByCategoriesQuery.GetFilteredCategoriesAsync().ConfigureAwait(false)).ToArray();
+            var categories = (await _filterByCategoriesQuery.GetFilteredCategoriesAsync().ConfigureAwait(false)).ToArray();
             return categories;
         }
     }

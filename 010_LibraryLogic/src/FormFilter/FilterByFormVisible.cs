@@ -1,6 +1,4 @@
 using Library.Common;
-using Library.Logic.Model;
-using Library.Model;
 using System;
 
 namespace Library.Logic.FormFilter

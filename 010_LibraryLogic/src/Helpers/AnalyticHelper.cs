@@ -17,7 +17,7 @@ namespace Library.Logic.Helpers
             return item.AccessStatus switch
             {
                 ItemAccessStatus.Free => "free",
-                ItemAccessStatus.Stand => "stand",
+                ItemAccessStatus.Standard => "stand",
                 ItemAccessStatus.Pro => "pro",
                 ItemAccessStatus.Paid => "paid",
                 _ => throw new ArgumentOutOfRangeException(nameof(item.AccessStatus), item.AccessStatus, null),

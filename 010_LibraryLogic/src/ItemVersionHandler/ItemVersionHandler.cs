@@ -141,7 +141,7 @@ namespace Library.Logic.ItemVersionHandler
 
             // The category chain is walked to its last entry, and only items under "Scripts" there
             // have their cache cleared and are queued for download again.
-            if (item.State == ItemState.Exist 
+            if (item.State == ItemState.Cached 
                 && item.Category
                     .Flatten(category => category.Parent)
                     .Last()

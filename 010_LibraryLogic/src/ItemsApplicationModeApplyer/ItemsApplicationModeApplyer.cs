@@ -40,16 +40,16 @@ namespace Library.Logic.ItemsApplicationModeApplyer
                     // 2D shows published assets and images, plus models only when they have
                     // additional images, and never token-paid items.
                     return items
-                        .Where(c => c.ActiveStatus == ItemActiveStatus.Published)
+                        .Where(c => c.ActiveStatus == ItemActiveStatus.Active)
                         .Where(c =>
                             (c.Type == ItemType.Asset ||
                             c.Type == ItemType.Image ||
                             c.Type == ItemType.Model && c.AdditionalImages?.Any() == true) &&
-                            c.AccessStatus != ItemAccessStatus.PayedByToken);
+                            c.AccessStatus != ItemAccessStatus.Paid);
 
                 case ApplicationModeType.Mode3D:
                     return items
-                        .Where(c => c.ActiveStatus == ItemActiveStatus.Published);
+                        .Where(c => c.ActiveStatus == ItemActiveStatus.Active);
 
                 case ApplicationModeType.MyItems:
                     // A failed purchase lookup falls back to owned items only instead of failing
@@ -66,7 +66,7 @@ namespace Library.Logic.ItemsApplicationModeApplyer
 
                 case ApplicationModeType.Moderation:
                     return items
-                        .Where(c => c.ActiveStatus == ItemActiveStatus.Review);
+                        .Where(c => c.ActiveStatus == ItemActiveStatus.OnModeration);
 
                 default:
                     // Any mode without a case here throws.

@@ -102,18 +102,18 @@ namespace Library.Logic.ItemsCustomDownloader
                 {
                     if (itemResult.IsFaulted)
                     {
-                        result.Add(new CategoryDownloadState(itemId, ItemState.Failed, string.Empty, itemResult.Exception));
+                        result.Add(new CategoryDownloadState(itemId, ItemState.DownloadingError, string.Empty, itemResult.Exception));
                         continue;
                     }
 
                     var path = await DownloadItemAsync(pathToSave, null, itemResult.Value, overwrite, guidAsFolderName, unpackArchives, splitByVendors, token, cancellationToken)
                         .ConfigureAwait(false);
 
-                    result.Add(new CategoryDownloadState(itemId, ItemState.Successfully, path));
+                    result.Add(new CategoryDownloadState(itemId, ItemState.Cached, path));
                 }
                 catch (Exception e)
                 {
-                    result.Add(new CategoryDownloadState(itemId, ItemState.Failed, string.Empty, e));
+                    result.Add(new CategoryDownloadState(itemId, ItemState.DownloadingError, string.Empty, e));
                 }
 
                 // The check comes after the result is recorded, so a cancelled run still throws
@@ -230,11 +230,11 @@ namespace Library.Logic.ItemsCustomDownloader
                     var path = await DownloadItemAsync(pathToSave, categoryItem, downloadItem, overwrite, guidAsFolderName, unpackArchives, splitByVendors, token, cancellationToken)
                         .ConfigureAwait(false);
 
-                    result.Add(new CategoryDownloadState(downloadItem.Id, ItemState.Successfully, path));
+                    result.Add(new CategoryDownloadState(downloadItem.Id, ItemState.Cached, path));
                 }
                 catch (Exception ex)
                 {
-                    result.Add(new CategoryDownloadState(downloadItem.Id, ItemState.Failed, string.Empty, ex));
+                    result.Add(new CategoryDownloadState(downloadItem.Id, ItemState.DownloadingError, string.Empty, ex));
                 }
 
                 cancellationToken.ThrowIfCancellationRequested();
@@ -275,7 +275,7 @@ namespace Library.Logic.ItemsCustomDownloader
                         cancellationToken.ThrowIfCancellationRequested();
                         return result;
                     },
-                    ThreadLoading.Quad,
+                    ThreadLoading.High,
                     cancellationToken);
         }
 
@@ -338,7 +338,7 @@ namespace Library.Logic.ItemsCustomDownloader
 
             // The preview gets its extension from the response Content-Type, so its final path is
             // known only from imageDownloadResult.Value.
-            var imageDownloadResult = await DownloadItemImageAsync(item.Id, imagePathWithoutExtension, ImageSize.Origin, token, cancellationToken)
+            var imageDownloadResult = await DownloadItemImageAsync(item.Id, imagePathWithoutExtension, ImageSize.Large, token, cancellationToken)
                 .ConfigureAwait(false);
 
             if (imageDownloadResult.IsFaulted)
@@ -358,7 +358,7 @@ namespace Library.Logic.ItemsCustomDownloader
                 _directoryProvider.CreateDirectoryIfMissing(additionalImagePath);
 
                 var filePath = _pathProvider.Combine(additionalImagePath, $"{itemName} {itemIndex++:D2}{additionalImage.LargeExt}");
-                var additionalImageResult = await DownloadItemAdditionalImageAsync(additionalImage.Id, filePath, ImageSize.Origin, token, cancellationToken)
+                var additionalImageResult = await DownloadItemAdditionalImageAsync(additionalImage.Id, filePath, ImageSize.Large, token, cancellationToken)
                     .ConfigureAwait(false);
 
                 // If any additional image fails, the archive, the preview and the whole images

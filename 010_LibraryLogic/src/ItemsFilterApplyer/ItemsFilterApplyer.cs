@@ -90,7 +90,7 @@ namespace Library.Logic.ItemsFilterApplyer
 
             if (_filterByPaid.IsFilterApplied)
             {
-                items = items.Where(c => c.AccessStatus == ItemAccessStatus.PayedByToken);
+                items = items.Where(c => c.AccessStatus == ItemAccessStatus.Paid);
             }
 
             if (_filterByFree.IsFilterApplied)
@@ -137,7 +137,7 @@ namespace Library.Logic.ItemsFilterApplyer
 
             if (_filterByDownloaded.IsFilterApplied)
             {
-                items = items.Where(c => c.State == ItemState.Local);
+                items = items.Where(c => c.State == ItemState.Cached);
             }
 
             if (_filterByHasWebsite.IsFilterApplied)

@@ -91,7 +91,7 @@ namespace Library.Logic.LimitHelpers
         {
             using (await _asyncLock.LockAsync().ConfigureAwait(false))
             {
-                return IsLimitExpiredInternal(DateTime.Now) ? LimitState.Expired : LimitState.NotExpired;
+                return IsLimitExpiredInternal(DateTime.Now) ? LimitState.LimitReached : LimitState.Available;
             }
         }
 

@@ -86,8 +86,8 @@ namespace Library.Logic.LimitHelpers
 				}
 
 				// Warns once half the limit is used; with CountInLimit 10, counts 5 to 9 give
-				// Warning.
-				return _currentCount > 0 && _currentCount >= CountInLimit / 2 ? LimitState.Warning : LimitState.Available;
+				// HalfLimit.
+				return _currentCount > 0 && _currentCount >= CountInLimit / 2 ? LimitState.HalfLimit : LimitState.Available;
 			}
 		}
 

@@ -1,5 +1,3 @@
-using Library.Logic.Model;
-using Library.Model;
 using System;
 
 namespace Library.Logic.Filters.Impl
