@@ -28,6 +28,10 @@ namespace Library.Domain.Models
         /// <summary>
         /// Объект частично только для чтения.
         /// </summary>
-        PartialReadOnly = 5
+        PartialReadOnly = 5,
+        /// <summary>
+        /// Объект Vallanix, доступен как бесплатный.
+        /// </summary>
+        Vallanix = 6
     }
 }
