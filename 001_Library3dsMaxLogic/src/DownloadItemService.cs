@@ -20,6 +20,12 @@ namespace Library._3dsMax.Logic
 
 		private const int DownloadingTimeoutSeconds = 1200;
 
+		/// <summary>
+		/// Opens each link; the shell by default. A host whose shell has no handler for the scheme
+		/// (Mono on Linux) sets it to start the handler with the link.
+		/// </summary>
+		public static Func<System.Diagnostics.ProcessStartInfo, System.Diagnostics.Process> StartProcess { get; set; } = System.Diagnostics.Process.Start;
+
 		private readonly IRegistrySettingsProvider _registrySettingsProvider;
 
 		public DownloadItemService()
@@ -39,14 +45,16 @@ namespace Library._3dsMax.Logic
 			{
 				return DownloadItemResult.Success;
 			}
+			// States left from an earlier run are cleared, so only this run's answers end the waits.
+			this._registrySettingsProvider.CleanItemDownloadStates();
 			// Only the first id is launched here, so a handler that never responds is detected
 			// before every item has been requested.
 			DownloadItemService.RunDownloading(ids.Take(1));
 			var states = await this.WaitAsync(ids.Take(1).ToArray(), DownloadItemService.IsStarted, WaitBeginDownloadingSeconds)
 				.ConfigureAwait(continueOnCapturedContext: false);
-			// WaitAsync maps a never-seen state to Failed, so the single result is not null here,
-			// and a Failed first item counts as started.
-			if (DownloadItemService.IsNotStarted(states.Single()))
+			// WaitAsync maps a never-seen state to Failed, so the stored state is read again: only
+			// a state the handler wrote counts as started, a Failed first item included.
+			if (DownloadItemService.IsNotStarted(this._registrySettingsProvider.GetItemDownloadState(ids[0])))
 			{
 				return DownloadItemResult.BeginDownloadingError;
 			}
@@ -64,6 +72,8 @@ namespace Library._3dsMax.Logic
 			// are reported as Failed after the timeout, they are relaunched too.
 			var failedItemIds = Enumerable.Range(0, states.Length).Where((int index) => DownloadItemService.IsFailed(states[index])).Select((int index) => ids[index])
 				.ToArray();
+			// The failed states are cleared first, or the wait below would end on them at once.
+			this._registrySettingsProvider.CleanItemDownloadStates();
 			DownloadItemService.RunDownloading(failedItemIds);
 			// The second wait covers only the retried ids, so the final result ignores the items
 			// that already succeeded.
@@ -86,7 +96,7 @@ namespace Library._3dsMax.Logic
 					FileName = $"{ConfigurationTokens.CommandPrefix}//{DownloadItemService.DownloadItemCommand}?id={Uri.EscapeDataString(itemId ?? string.Empty)}",
 					UseShellExecute = true
 				};
-				System.Diagnostics.Process.Start(startInfo);
+				DownloadItemService.StartProcess(startInfo);
 			}
 		}
 
@@ -126,6 +136,11 @@ namespace Library._3dsMax.Logic
 			return states.Select((ItemDownloadState? state) => state ?? ItemDownloadState.Failed).ToArray();
 		}
 
+		private ItemDownloadState?[] GetItemDownloadStates(IReadOnlyList<string> itemIds)
+		{
+			return itemIds.Select(this._registrySettingsProvider.GetItemDownloadState).ToArray();
+		}
+
 		private static bool IsNotStarted(ItemDownloadState? state)
 		{
 			return !state.HasValue || !DownloadItemService.IsStarted(state);
@@ -133,7 +148,7 @@ namespace Library._3dsMax.Logic
 
 		private static bool IsStarted(ItemDownloadState? state)
 		{
-			return state == ItemDownloadState.Downloading || DownloadItemService.IsFinished(state);
+			return state == ItemDownloadState.Started || DownloadItemService.IsFinished(state);
 		}
 
 		private static bool IsFinished(ItemDownloadState? state)

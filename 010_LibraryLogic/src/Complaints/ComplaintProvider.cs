@@ -44,7 +44,7 @@ namespace Library.Logic.Complaints
                     .ConfigureAwait(false);
                 // Any status other than Success becomes a failure that carries the server's error
                 // text.
-                return response.Status == Api.Base.ResponseStatus.Success
+                return response.Status == Api.Base.ResponseStatus.Ok
                     ? TryResult.Success
                     : new ComplaintProviderException("Unable to send complaint. Please try again later. Error = " +
                                                      response.Error).ToFailedTryResult();
@@ -72,7 +72,7 @@ namespace Library.Logic.Complaints
                         .ToFailedTryResult();
                 var response = await _complaintsApi.GetAsync(itemId, userInfo.Value.Token)
                     .ConfigureAwait(false);
-                return response.Status == Api.Base.ResponseStatus.Success
+                return response.Status == Api.Base.ResponseStatus.Ok
                     ? (TryResult<ComplaintDto>) response.Result.ToDto()
                     : (TryResult<ComplaintDto>) new ComplaintProviderException("Unable to get complaint. Please try again later. Error = " +
                                                      response.Error).ToFailedTryResult();

@@ -46,10 +46,10 @@ namespace Library.Logic.MaxVersionParser
         {
             try
             {
-                // Only existing 2D or 3D image items have a cached scene file to read; anything
-                // else yields null.
-                if (item.State != ItemState.Exist 
-                    || item.Type != ItemType.Image2D && item.Type != ItemType.Image3D)
+                // Only cached models and assets have a scene file to read; anything else yields
+                // null.
+                if (item.State != ItemState.Cached 
+                    || item.Type != ItemType.Model && item.Type != ItemType.Asset)
                 {
                     return default(int?);
                 }

@@ -73,7 +73,7 @@ public class NewsProvider : INewsProvider
             ? await _userProvider.GetFeatureUsesAsync().ConfigureAwait(false)
             : (FeatureUsesResponse)null;
 
-        var uses = (featureUsesResult.IsFaulted ? null : featureUsesResult.Value.Uses)?
+        var uses = (featureUsesResult.IsFaulted ? null : featureUsesResult.Value?.Uses)?
             .Select(used => new FeatureUsedRequest
             {
                 Feature = used.Feature,
@@ -87,11 +87,11 @@ public class NewsProvider : INewsProvider
         var latestEntry = _registrySettingsProvider.LastNewsIndex;
         var newsesTryResult = await _newsService.GetAsync(
                 latestEntry,
-                type: NewsDestinationType.Modal,
+                destination: NewsDestinationType.ClientAll,
                 newsType: NewsType.All,
-                source: source,
+                utmSource: source,
                 lists: accountTestListNames,
-                usedFeatures: uses)
+                featureUses: uses)
             .ConfigureAwait(false);
 
         if (newsesTryResult.IsFaulted)
@@ -142,7 +142,7 @@ public class NewsProvider : INewsProvider
     {
         var latestEntry = _registrySettingsProvider.LastNewsIndex;
         var newsesTryResult = await _newsService
-            .GetAsync(latestEntry, NewsDestinationType.Modal, NewsType.Modal)
+            .GetAsync(latestEntry, NewsDestinationType.ClientAll, NewsType.Modal, null, null, null)
             .ConfigureAwait(false);
 
         if (newsesTryResult.IsFaulted)

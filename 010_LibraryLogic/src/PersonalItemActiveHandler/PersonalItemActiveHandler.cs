@@ -99,9 +99,9 @@ namespace Library.Logic.PersonalItemActiveHandler
 
 			var personalItems = items.Value.Where(i => i.IsPersonal).ToArray();
 			// Personal items are split in list order: the first AvailablePersonalItems get
-			// CanDrop, all later ones NotOwned.
-			personalItems.Take(activeSubscription.Value.Tariff.AvailablePersonalItems).ForEach(item => item.ActiveStatus = ItemActiveStatus.CanDrop);
-			personalItems.Skip(activeSubscription.Value.Tariff.AvailablePersonalItems).ForEach(item => item.ActiveStatus = ItemActiveStatus.NotOwned);
+			// Active, all later ones Disable.
+			personalItems.Take(activeSubscription.Value.Tariff.AvailablePersonalItems).ForEach(item => item.ActiveStatus = ItemActiveStatus.Active);
+			personalItems.Skip(activeSubscription.Value.Tariff.AvailablePersonalItems).ForEach(item => item.ActiveStatus = ItemActiveStatus.Disable);
 		}
 
 		public void Dispose()

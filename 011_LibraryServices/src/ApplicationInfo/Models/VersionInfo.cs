@@ -92,12 +92,41 @@ namespace Library.Services.ApplicationInfo.Models
         protected bool Equals(
             VersionInfo other)
         {
-            // All four parts must match. No ordering is defined, so this cannot tell which version
-            // is newer.
+            // All four parts must match. Which version is newer is told by the operators below.
             return Major == other.Major
                 && Minor == other.Minor
                 && Build == other.Build
                 && Revision == other.Revision;
+        }
+
+        /// <summary>
+        ///     Is the left version newer: parts compared in order, major first.
+        /// </summary>
+        public static bool operator >(
+            VersionInfo left,
+            VersionInfo right)
+        {
+            return Compare(left, right) > 0;
+        }
+
+        /// <summary>
+        ///     Is the left version older.
+        /// </summary>
+        public static bool operator <(
+            VersionInfo left,
+            VersionInfo right)
+        {
+            return Compare(left, right) < 0;
+        }
+
+        private static int Compare(
+            VersionInfo left,
+            VersionInfo right)
+        {
+            var result = left.Major.CompareTo(right.Major);
+            result = result != 0 ? result : left.Minor.CompareTo(right.Minor);
+            result = result != 0 ? result : left.Build.CompareTo(right.Build);
+            return result != 0 ? result : left.Revision.CompareTo(right.Revision);
         }
 
         #endregion
