@@ -16,15 +16,6 @@ using Library.Api.Update;
 
 namespace Library.Api
 {
-    /// <summary>
-    /// LibraryApiClient passes one instance of this to every API it builds, so a single handler
-    /// sees failures from all of them.
-    /// </summary>
-    public interface IRequestErrorHandler
-    {
-        void Handle(SendRequestException exception);
-    }
-
     public class RequestErrorHandler : IRequestErrorHandler
     {
         public event EventHandler OnUnauthorizedError;

@@ -13,9 +13,13 @@ namespace Library.Infrastructure.Network
 
         private static readonly Uri GoogleGenerate204Uri = new Uri("http://google.com/generate_204", UriKind.Absolute);
 
-        public NetworkChecker() {
+        private readonly Uri _probeUri;
+
+        /// <summary> probeUri: the address asked for a 2xx answer; the default is the outside host. </summary>
+        public NetworkChecker(Uri probeUri = null) {
             // One HttpClient lives for the checker's lifetime and is freed in Dispose.
             _httpClient = new HttpClient();
+            _probeUri = probeUri ?? GoogleGenerate204Uri;
         }
 
         /// <inheritdoc />
@@ -32,7 +36,7 @@ namespace Library.Infrastructure.Network
                     // whichever comes first.
                     internetCheckCancellationTokenSource.CancelAfter(timeout);
 
-                    using (var response = await _httpClient.GetAsync(GoogleGenerate204Uri, internetCheckCancellationTokenSource.Token).ConfigureAwait(false))
+                    using (var response = await _httpClient.GetAsync(_probeUri, internetCheckCancellationTokenSource.Token).ConfigureAwait(false))
                     {
                         // Any 2xx status counts as connected, not only 204.
                         return response.IsSuccessStatusCode;

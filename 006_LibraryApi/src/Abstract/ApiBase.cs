@@ -94,7 +94,7 @@ namespace Library.Api.Abstract
 			throw exception;
 		}
 
-		private async Task<RestClient> GetRestClientAsync()
+		protected async Task<RestClient> GetRestClientAsync()
 		{
 			// The client keeps the base URL found at first use; a later RefreshBaseUrl does not
 			// change it.

@@ -38,6 +38,14 @@ namespace Library.Api.BaseUrl
 			return InitializeAndGetValueAsync(() => _availableAddress.NullIfEmpty() ?? throw new InvalidOperationException("Not found available address"));
 		}
 
+		/// <summary>
+		/// Pings like GetBaseUrlAsync on first use, but answers false instead of throwing.
+		/// </summary>
+		public Task<bool> IsBaseUrlExistedAsync()
+		{
+			return InitializeAndGetValueAsync(() => !_availableAddress.IsNullOrEmpty());
+		}
+
 		public void RefreshBaseUrl()
 		{
 			_isInitialized = false;

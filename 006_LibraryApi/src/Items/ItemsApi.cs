@@ -120,7 +120,7 @@ namespace Library.Api.Items
         /// No token is passed, so this request is sent without the caller's token.
         /// </summary>
         public Task<Response<ItemsPropertiesResponse>> GetItemsPropertiesAsync(CancellationToken cancellationToken = default)
-            => SendRequestAsync<Response<ItemsPropertiesResponse>>("api/v1/items/properties", Method.Get, cancellationToken: cancellationToken);
+            => SendRequestAsync<Response<ItemsPropertiesResponse>>("api/v1/items/properties", Method.Get, null, cancellationToken);
 
         /// <summary>
         /// A POST with every argument in the query string and no body.

@@ -18,6 +18,6 @@ public class ModelsApi : ApiBase, IModelsApi
 		// name is concatenated into the path as is. For example, "x" requests updates/x.json, and
 		// a null name gives updates/.json. No token is sent.
 		return SendRequestAsync<ModelResponse>("updates/" + name + ".json",
-			Method.GET, null, cancellationToken);
+			Method.Get, null, cancellationToken);
 	}
 }

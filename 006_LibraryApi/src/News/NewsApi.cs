@@ -23,7 +23,7 @@ namespace Library.Api.News
         public Task<Response<IReadOnlyCollection<NewsResponse>>> GetNewsAsync(int lastIndex, NewsDestinationType destination,
             NewsType newsType, string utmSource, ICollection<ListRequest> lists, ICollection<FeatureUsedRequest> featureUses, CancellationToken cancellationToken = default)
         {
-            return SendRequestAsync<Response<IReadOnlyCollection<NewsResponse>>>("api/v1/news/get", RestSharp.Method.POST, null, request =>
+            return SendRequestAsync<Response<IReadOnlyCollection<NewsResponse>>>("api/v1/news/get", RestSharp.Method.Post, null, request =>
             {
                 // Enums are sent as integers, so renumbering NewsDestinationType or NewsType
                 // changes what the service receives.

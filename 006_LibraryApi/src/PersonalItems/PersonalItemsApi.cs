@@ -9,7 +9,6 @@ using Library.Api.PersonalItems.Requests;
 using Library.Api.PersonalItems.Responses;
 using RestSharp;
 using Pri.LongPath;
-using Library.Domain.Models.External.Requests;
 using System.Linq;
 using Library.Infrastructure.Extensions;
 using Library.Api.Extensions;

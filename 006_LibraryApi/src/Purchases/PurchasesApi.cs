@@ -19,7 +19,7 @@ public class PurchasesApi : ApiBase, IPurchasesApi
 
 	public Task<Response<IReadOnlyCollection<PurchaseResponse>>> GetActivePurchasesAsync(string token, CancellationToken cancellationToken = default)
 	{
-		return SendRequestAsync<Response<IReadOnlyCollection<PurchaseResponse>>>("api/v1/purchases", Method.GET,
+		return SendRequestAsync<Response<IReadOnlyCollection<PurchaseResponse>>>("api/v1/purchases", Method.Get,
 			token, cancellationToken);
 	}
 
@@ -28,7 +28,7 @@ public class PurchasesApi : ApiBase, IPurchasesApi
 		// Each id becomes an indexed query key built from nameof(itemIds). For example, ids "a"
 		// and "b" give itemIds[0]=a and itemIds[1]=b. An empty sequence adds no ids, and a null
 		// one throws in Select when the request is built.
-		return SendRequestAsync<Response<BuyResponse>>("api/v1/purchases/purchase", Method.POST, token,
+		return SendRequestAsync<Response<BuyResponse>>("api/v1/purchases/purchase", Method.Post, token,
 			request => itemIds
 				.Select((id, i) => ($"{nameof(itemIds)}[{i}]", id))
 				.ForEach(pair => request.AddQueryParameterIfNotNull(pair.Item1, pair.Item2)), cancellationToken);

@@ -17,6 +17,6 @@ public class TariffsApi : ApiBase, ITariffsApi
 	{
 		// Only the session token and cancellation token are passed. This overload adds no query
 		// parameters.
-		return SendRequestAsync<Response<CalculatedTariffsResponse>>("api/v1/tariffs", Method.GET, token, cancellationToken);
+		return SendRequestAsync<Response<CalculatedTariffsResponse>>("api/v1/tariffs", Method.Get, token, cancellationToken);
 	}
 }

@@ -17,7 +17,7 @@ public class UpdateApi : ApiBase, IUpdateApi
 	{
 		// No session token is passed. The query key comes from nameof(email), so renaming the
 		// parameter renames the key sent.
-		return SendRequestAsync<UpdateResponse>("api/v1/update", Method.GET, null,
+		return SendRequestAsync<UpdateResponse>("api/v1/update", Method.Get, null,
 			request => request
 				.AddQueryParameterIfNotNull(nameof(email), email), cancellationToken);
 	}

@@ -21,7 +21,7 @@ public class UserGroupsApi : ApiBase, IUserGroupsApi
 	/// </summary>
 	public Task<Response<IReadOnlyCollection<UserGroupResponse>>> GetUserGroupsAsync(string token, bool getAllGroups, CancellationToken cancellationToken = new())
 	{
-		return SendRequestAsync<Response<IReadOnlyCollection<UserGroupResponse>>>("api/v1/usergroups", Method.GET,
+		return SendRequestAsync<Response<IReadOnlyCollection<UserGroupResponse>>>("api/v1/usergroups", Method.Get,
 			token,
 			request => request
 				.AddQueryParameterIfNotNull("GetAllGroups", getAllGroups), cancellationToken

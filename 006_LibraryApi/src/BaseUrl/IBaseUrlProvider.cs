@@ -1,0 +1,16 @@
+namespace Library.Api.BaseUrl
+{
+	/// <summary>
+	/// The address list of the catalogue API.
+	/// </summary>
+	public interface IBaseUrlProvider : IBaseUrlProviderBase
+	{
+	}
+
+	/// <summary>
+	/// The address list of the news API.
+	/// </summary>
+	public interface IBaseNewsUrlProvider : IBaseUrlProviderBase
+	{
+	}
+}

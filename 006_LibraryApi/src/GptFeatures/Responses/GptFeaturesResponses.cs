@@ -1,0 +1,22 @@
+namespace Library.Api.GptFeatures.Responses
+{
+    /// <summary>
+    /// Text holds the answer; for the analyse calls it is a JSON document.
+    /// </summary>
+    public class GetImprovePromptResponse
+    {
+        public string Text { get; set; }
+    }
+
+    public class GetAnalyzeImageResponse : GetImprovePromptResponse
+    {
+    }
+
+    public class GetAnalyzeVendorResponse : GetImprovePromptResponse
+    {
+    }
+
+    public class GetAnalyzeCategoryResponse : GetImprovePromptResponse
+    {
+    }
+}

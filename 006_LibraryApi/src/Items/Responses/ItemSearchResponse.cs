@@ -1,0 +1,8 @@
+namespace Library.Api.Items.Responses
+{
+    public class ItemSearchResponse
+    {
+        public string Id { get; set; }
+        public double? Score { get; set; }
+    }
+}
