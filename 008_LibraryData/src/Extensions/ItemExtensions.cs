@@ -45,7 +45,7 @@ public static class ItemExtensions
     }
 
     /// <summary>
-    /// A personal item is always stored as owned, and a server item always starts in the Available
+    /// A personal item is always stored as owned, and a server item always starts in the NotCached
     /// state.
     /// </summary>
     public static Item ToEntity(this ItemDto item, bool isPersonal)
@@ -80,7 +80,7 @@ public static class ItemExtensions
             RetailArticle = item.RetailArticle,
             IsAllowPurchaseBySubscription = item.IsAllowPurchaseBySubscription,
             Price = item.Price,
-            State = (int)ItemState.Available,
+            State = (int)ItemState.NotCached,
             Touches = item.Touches,
             AdditionalImages = string.Join(",", item.AdditionalImages.Select(i => $"{i.Sort}:{i.Id}")),
             CustomProps = SerializeCustomProps(item.CustomProps),
@@ -206,12 +206,12 @@ public static class ItemExtensions
             Type = item.ItemType.ToEnum(ItemType.Color),
             ItemForm = item.ItemForm.ToEnum(ItemForm.Rigid),
             ItemRender = item.ItemRender.ToEnum(ItemRender.Diffuse),
-            ItemMapping = item.ItemMapping.ToEnum(ItemMapping.World),
+            ItemMapping = item.ItemMapping.ToEnum(ItemMapping.RealWorldMapSize),
             ItemMaterials = itemMaterials,
             Category = category,
             Description = item.Description,
-            ActiveStatus = item.ActiveStatus.ToEnum(ItemActiveStatus.Available),
-            AccessStatus = item.AccessStatus.ToEnum(ItemAccessStatus.Available),
+            ActiveStatus = item.ActiveStatus.ToEnum(ItemActiveStatus.Active),
+            AccessStatus = item.AccessStatus.ToEnum(ItemAccessStatus.Free),
             IsOwned = item.IsOwned || item.IsPersonal,
             CanBeShared = item.CanBeShared,
             CreatedAt = item.CreatedAt,

@@ -48,7 +48,11 @@ namespace Library.Domain.Models
 		/// <summary>
 		/// Без формы.
 		/// </summary>
-		Shapeless = 10
+		Shapeless = 10,
+		/// <summary>
+		/// Жёсткая.
+		/// </summary>
+		Rigid = 11
 
 	}
 }

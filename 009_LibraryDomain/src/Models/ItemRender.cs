@@ -16,6 +16,10 @@ namespace Library.Domain.Models
 		/// <summary>
 		/// Corona и VRay.
 		/// </summary>
-		CoronaAndVRay = 2
+		CoronaAndVRay = 2,
+		/// <summary>
+		/// Diffuse.
+		/// </summary>
+		Diffuse = 3
 	}
 }

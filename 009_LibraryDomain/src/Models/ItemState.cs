@@ -32,6 +32,14 @@ namespace Library.Domain.Models
         /// <summary>
         /// Ошибка при распаковке.
         /// </summary>
-        ExtractionError = 7
+        ExtractionError = 7,
+        /// <summary>
+        /// Скачивание приостановлено.
+        /// </summary>
+        Paused = 8,
+        /// <summary>
+        /// Отобран фильтром для скачивания.
+        /// </summary>
+        DownloadFilter = 9
     }
 }

@@ -32,6 +32,14 @@ namespace Library.Domain.Models
 		/// <summary>
 		/// Прочее.
 		/// </summary>
-		Other = 6
+		Other = 6,
+		/// <summary>
+		/// Цвет.
+		/// </summary>
+		Color = 7,
+		/// <summary>
+		/// Декаль.
+		/// </summary>
+		Decal = 8
 	}
 }

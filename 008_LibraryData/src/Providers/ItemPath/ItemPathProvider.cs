@@ -11,7 +11,6 @@ namespace Library.Data.Providers.ItemPath
     using Library.Infrastructure;
     using Library.Infrastructure.Extensions;
     using Library.Infrastructure.IO;
-    using Library.Infrastructure.IO.Exceptions;
     using Library.Data.CacheFolderProvider;
 
     /// <summary>
@@ -51,7 +50,7 @@ namespace Library.Data.Providers.ItemPath
 			{
 				ItemType.Model => "Model",
 				ItemType.Asset => "Asset",
-				ItemType.MaxMaterial => "MaxMaterial",
+				ItemType.Material => "MaxMaterial",
 				ItemType.Multitexture => "Multitexture",
 				_ => ""
 			};
@@ -102,7 +101,7 @@ namespace Library.Data.Providers.ItemPath
 		{
 			try
 			{
-				if (item.Type != ItemType.MaxMaterial)
+				if (item.Type != ItemType.Material)
 					return new RepositoryException("BaseItem is not material").ToFailedTryResult<string>();
 
 				var itemPath = await GetPathAsync(item).ConfigureAwait(false);
@@ -231,7 +230,7 @@ namespace Library.Data.Providers.ItemPath
 						// is kept.
 						return _pathProvider.Combine(item.Id, "Model", _pathProvider.GetFileName(getPathResult.Value));
 				}
-				case ItemType.MaxMaterial:
+				case ItemType.Material:
 				{
 					var getPathResult = await GetMaterialFilePathAsync(item).ConfigureAwait(false);
 					if (getPathResult.IsFaulted)

@@ -25,7 +25,6 @@ using Library.Data.Repository.Items;
 using Library.Services.Extensions;
 using Library.Services.Helpers;
 using Nito.AsyncEx;
-using Library.Infrastructure.Extensions.AsyncExtensions;
 
 namespace Library.Data.Providers.Items
 {
@@ -427,7 +426,7 @@ namespace Library.Data.Providers.Items
 
 		public Task<TryResult<ICollection<ModelItem>>> GetItemsAsync(int categoryId)
 		{
-			return WaitReadyAndGetValueAsync(() => _modelItems.Values.Where(m => m.Category !=null && m.Category.Id == categoryId).ToArray().ToTryResult());	
+			return WaitReadyAndGetValueAsync(() => _modelItems.Values.Where(m => m.Category !=null && m.Category.Id == categoryId).ToArray().ToTryResult<ICollection<ModelItem>>());	
 		}
 		
 		public Task<TryResult<ICollection<ModelItem>>> GetItemsAsync(IEnumerable<int> categoryIds)
@@ -435,18 +434,18 @@ namespace Library.Data.Providers.Items
 			return WaitReadyAndGetValueAsync(() =>
 			{
 				var ids = categoryIds.Distinct().ToHashSet();
-				return _modelItems.Values.Where(m => m.Category != null && ids.Contains(m.Category.Id)).ToArray().ToTryResult();
+				return _modelItems.Values.Where(m => m.Category != null && ids.Contains(m.Category.Id)).ToArray().ToTryResult<ICollection<ModelItem>>();
 			});	
 		}
 
 		public Task<TryResult<ModelItem>> GetItemByIdAsync(string id)
 		{
-			return WaitReadyAndGetValueAsync(() => _modelItems.TryGetValue(id, out var item) ? item : new KeyNotFoundException("Not found item " + id).ToFailedTryResult());
+			return WaitReadyAndGetValueAsync(() => _modelItems.TryGetValue(id, out var item) ? item : new KeyNotFoundException("Not found item " + id).ToFailedTryResult<ModelItem>());
 		}
 
 		public Task<TryResult<ICollection<ModelItem>>> GetItemsByIdsAsync(IEnumerable<string> ids)
 		{
-			return WaitReadyAndGetValueAsync(() => ids.Select(id => _modelItems.TryGetValue(id, out var item) ? item : null).Where(item => item != null).ToArray().ToTryResult());
+			return WaitReadyAndGetValueAsync(() => ids.Select(id => _modelItems.TryGetValue(id, out var item) ? item : null).Where(item => item != null).ToArray().ToTryResult<ICollection<ModelItem>>());
 		}
 		
 		public Task<TryResult> DownloadItemImageAsync(ModelItem item, ImageSize imageSize, string token = null)
@@ -487,7 +486,7 @@ namespace Library.Data.Providers.Items
 
 			// The name has no extension. The helper below finds the file whatever extension it was
 			// saved with.
-			var path = _pathProvider.Combine(folder, imageSize == ImageSize.Big ? "640" : "170");
+			var path = _pathProvider.Combine(folder, imageSize == ImageSize.Large ? "640" : "170");
 			
 			var downloadResult = item.IsPersonal
 				? await DownloadItemImageAsync(
@@ -507,7 +506,7 @@ namespace Library.Data.Providers.Items
 		
 		private static bool IsNeedDownloadImage(ItemImage image, ImageSize imageSize)
 		{
-			return (imageSize == ImageSize.Big ? image?.Image : image?.SmallImage).IsNullOrEmpty();
+			return (imageSize == ImageSize.Large ? image?.Image : image?.SmallImage).IsNullOrEmpty();
 		}
 
 		private static void ClearImageIfEmpty(ItemImage image, ImageSize imageSize)
@@ -515,7 +514,7 @@ namespace Library.Data.Providers.Items
 			if (image == null)
 				return;
 
-			if (imageSize == ImageSize.Big)
+			if (imageSize == ImageSize.Large)
 			{
 				if (image.Image.IsNullOrEmpty()) image.Image = null;
 			}
@@ -533,7 +532,7 @@ namespace Library.Data.Providers.Items
 		
 		private static void SetImage(ItemImage image, ImageSize imageSize, string imagePath)
 		{
-			if (imageSize == ImageSize.Big) image.Image = imagePath;
+			if (imageSize == ImageSize.Large) image.Image = imagePath;
 			if (imageSize == ImageSize.Small) image.SmallImage = imagePath;
 		}
 
@@ -573,7 +572,7 @@ namespace Library.Data.Providers.Items
 		{
 			// Additional images are named after the image id and size, for example 12_640, so they
 			// share the item's Images folder without colliding.
-			var filePathWithoutExtension = _pathProvider.Combine(path, $"{image.Id}_{(imageSize == ImageSize.Big ? "640" : "170")}");
+			var filePathWithoutExtension = _pathProvider.Combine(path, $"{image.Id}_{(imageSize == ImageSize.Large ? "640" : "170")}");
 			
 			var downloadResult = item.IsPersonal
 				? await DownloadItemImageAsync(
@@ -713,7 +712,7 @@ namespace Library.Data.Providers.Items
 
 				// All of the item's files are removed before the state is set to NotCached and
 				// saved.
-				_directoryProvider.Delete(filesPathResult.Value, isRecursive:true);
+				_directoryProvider.Delete(filesPathResult.Value, recursive:true);
 
 				item.State = ItemState.NotCached;
 
@@ -730,7 +729,7 @@ namespace Library.Data.Providers.Items
 				return new CacheException("Cache is not initialized").ToFailedTryResult();
 			
 			var folder = _pathProvider.Combine(cacheFolderResult.Value, "Cache", item.Id, "Images");
-			_directoryProvider.Delete(folder, isRecursive:true);
+			_directoryProvider.Delete(folder, recursive:true);
 			
 			// The main image is handled together with the additional ones. A missing main image is
 			// skipped.
