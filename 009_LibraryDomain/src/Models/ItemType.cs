@@ -36,6 +36,14 @@ namespace Library.Domain.Models
 		/// <summary>
 		/// Изображение.
 		/// </summary>
-		Image = 7
+		Image = 7,
+		/// <summary>
+		/// Цвет.
+		/// </summary>
+		Color = 8,
+		/// <summary>
+		/// Декаль.
+		/// </summary>
+		Decal = 9
 	}
 }
