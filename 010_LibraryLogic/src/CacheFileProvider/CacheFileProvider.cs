@@ -54,7 +54,9 @@ namespace Library.Logic.CacheFileProvider
                                       .Select(itemPath =>
                                        {
                                            var imagesDirectory = _pathProvider.Combine(itemPath, "Images");
-                                           return _directoryProvider.GetFiles(imagesDirectory, "*", SearchOption.TopDirectoryOnly);
+                                           return _directoryProvider.Exists(imagesDirectory)
+                                               ? _directoryProvider.GetFiles(imagesDirectory, "*", SearchOption.TopDirectoryOnly)
+                                               : Array.Empty<string>();
                                        })
                                       .SelectMany(itemsFiles => itemsFiles)
                                       .Where(itemsFile => ImageHelper.IsImage(_pathProvider, itemsFile))

@@ -69,7 +69,7 @@ namespace Library.Logic.ItemsCustomDownloader
             bool splitByVendors,
             bool unpackArchives,
             bool overwrite,
-            IProgress<(int value, int count)> progress = null,
+            IProgress<(int countLoaded, int countAll)> progress = null,
             CancellationToken cancellationToken = default)
         {
             // Either a faulted user lookup or an empty token ends up as a blank token, so both
@@ -138,7 +138,7 @@ namespace Library.Logic.ItemsCustomDownloader
             bool splitByVendors,
             bool unpackArchives,
             bool overwrite,
-            IProgress<(int value, int count)> progress = null,
+            IProgress<(int countLoaded, int countAll)> progress = null,
             CancellationToken cancellationToken = default)
         {
             if (pathToSave.IsNullOrWhiteSpace())
@@ -168,10 +168,14 @@ namespace Library.Logic.ItemsCustomDownloader
                 throw infoResult.Exception;
             }
 
-            // A failed page does not throw here; its faulted result flows into SelectMany below
-            // through the result's Value.
+            // A failed page throws here, before its empty Value could reach SelectMany below.
             var parts = await GetAllPartsAsync(infoResult.Value.PartsCount, categoryItem.Id, token, cancellationToken)
                 .ConfigureAwait(false);
+            var getFirstFailedResult = parts.GetFirstFailedOrSuccess();
+            if (getFirstFailedResult.IsFaulted)
+            {
+                throw getFirstFailedResult.Exception;
+            }
 
             // The filters only build up a lazy query; nothing is evaluated until ToArray, so the
             // filter order matters only for topPopular.
@@ -261,7 +265,7 @@ namespace Library.Logic.ItemsCustomDownloader
                     {
                         if (isBreak)
                         {
-                            return (IReadOnlyCollection<ItemDto>)null;
+                            return ((IReadOnlyCollection<ItemDto>)null).ToTryResult();
                         }
 
                         var result = await _itemsService.GetPartAsync(page, token, categoryId, cancellationToken)
@@ -293,14 +297,13 @@ namespace Library.Logic.ItemsCustomDownloader
             string token,
             CancellationToken cancellationToken)
         {
-            // An empty folder means the vendor could not be resolved; the item is skipped and an
-            // empty path is reported as success.
+            // An empty folder means the vendor could not be resolved; the item fails.
             var itemFolder = await GetItemFolderAsync(rootPath, categoryItem, item, guidAsFolderName, splitByVendors).ConfigureAwait(false);
 
             // Если не удалось получить папку итема, скачивание не выполняется
             if (itemFolder.IsNullOrEmpty())
             {
-                return string.Empty;
+                throw new InvalidOperationException($"Vendor {item.VendorId} of item {item.Id} is not found");
             }
 
             // Without overwrite, a folder holding at least one file in any subfolder counts as
@@ -320,12 +323,10 @@ namespace Library.Logic.ItemsCustomDownloader
             // the same path.
             _fileProvider.Delete(archivePath);
 
-            // If the link cannot be fetched, an empty path comes back instead of an exception, so
-            // the caller still records Successfully.
             var linkResult = await _itemsService.GetItemLinkAsync(item.Id, token, cancellationToken).ConfigureAwait(false);
             if (linkResult.IsFaulted)
             {
-                return string.Empty;
+                throw linkResult.Exception;
             }
 
             var itemDownloadResult = await _itemDownloaderApi.TryDownloadItemAsync(linkResult.Value.Link, archivePath, null, cancellationToken)
@@ -333,7 +334,7 @@ namespace Library.Logic.ItemsCustomDownloader
             if (itemDownloadResult.IsFaulted)
             {
                 _fileProvider.Delete(archivePath);
-                return string.Empty;
+                throw itemDownloadResult.Exception;
             }
 
             // The preview gets its extension from the response Content-Type, so its final path is
@@ -407,20 +408,20 @@ namespace Library.Logic.ItemsCustomDownloader
                     // Guid или название
                     guidAsFolderName
                         ? item.Id
-                        : _pathProvider.RemoveInvalidPathChars(item.Name));
+                        : _pathProvider.RemoveInvalidFileNameChars(item.Name));
             }
 
             // The vendor list is fetched again for every item when splitByVendors is set.
             var vendorsResult = await _vendorsProvider.GetItemsAsync().ConfigureAwait(false);
 
-            // Если не удалось получить вендоров, то возвращаем пустую строку - скачивание не удалось
+            // Если не удалось получить вендоров, скачивание не удалось
             if (vendorsResult.IsFaulted)
             {
-                return string.Empty;
+                throw vendorsResult.Exception;
             }
 
-            // An item whose vendor is not in the list gets an empty folder, and the download is
-            // skipped.
+            // An item whose vendor is not in the list gets an empty folder, and the download
+            // fails.
             var vendor = vendorsResult.Value.FirstOrDefault(w => w.Id == item.VendorId);
 
             if (vendor == null)
@@ -432,11 +433,11 @@ namespace Library.Logic.ItemsCustomDownloader
                 rootPath,
                 // Название категории или пустая строка, если категория не указана
                 (categoryItem?.Name).EmptyIfNull(),
-                vendor.Name,
+                _pathProvider.RemoveInvalidFileNameChars(vendor.Name),
                 // Guid или название
                 guidAsFolderName
                     ? item.Id
-                    : _pathProvider.RemoveInvalidPathChars(item.Name));
+                    : _pathProvider.RemoveInvalidFileNameChars(item.Name));
         }
 
         /// <summary>
@@ -478,7 +479,9 @@ namespace Library.Logic.ItemsCustomDownloader
             if (tryResult.IsFaulted || tryResult.Value == null)
                 {
                 _fileProvider.Delete(tempFileName);
-                return tryResult.ChangePayload();
+                return tryResult.IsFaulted
+                    ? tryResult.ChangePayload()
+                    : new InvalidOperationException("Missing headers in download image result").ToFailedTryResult();
             }
 
             // The headers from the download are needed even when no extension is added; a missing
@@ -507,7 +510,11 @@ namespace Library.Logic.ItemsCustomDownloader
 
             try
             {
-                _fileProvider.Move(tempFileName, fileName);
+                var moveResult = _fileProvider.Move(tempFileName, fileName);
+                if (moveResult.IsFaulted)
+                {
+                    return moveResult;
+                }
             }
             catch (Exception ex)
             {

@@ -57,7 +57,7 @@ public class ItemsSelector : IItemsSelector
 		{
 			// A provider failure is returned with its payload type changed, and no filtering is
 			// done.
-			return tryGetItemsResult.ChangePayload<IReadOnlyCollection<ModelItem>>();
+			return tryGetItemsResult.ChangePayload();
 		}
 
 		return await GetFilteredItemsAsync(tryGetItemsResult.Value, isApplyCurrentApplicationMode: true).ConfigureAwait(false);
@@ -72,7 +72,7 @@ public class ItemsSelector : IItemsSelector
         var tryGetItemsResult = await GetItemsByCategoryWithoutSortingAsync(categoryIds, isGetSubCategoriesItems).ConfigureAwait(false);
         if (tryGetItemsResult.IsFaulted)
         {
-            return tryGetItemsResult.ChangePayload<IReadOnlyCollection<ModelItem>>();
+            return tryGetItemsResult.ChangePayload();
         }
 
         var items = await GetFilteredAndSortedItemsAsync(tryGetItemsResult.Value).ConfigureAwait(false);
@@ -89,7 +89,7 @@ public class ItemsSelector : IItemsSelector
 
         var tryGetItemsByCategoryResult = await _categoriesProvider.GetItemsByIdsAsync(categoryIds).ConfigureAwait(false);
 		if (tryGetItemsByCategoryResult.IsFaulted)
-			return tryGetItemsByCategoryResult.ChangePayload<ICollection<ModelItem>>();
+			return tryGetItemsByCategoryResult.ChangePayload();
 
 		// Flatten walks the Categories tree so subcategory ids are requested along with the chosen
 		// ones.
@@ -101,7 +101,7 @@ public class ItemsSelector : IItemsSelector
         var tryGetItemsResult = await GetItemsByCollectionWithoutSortingAsync(collectionId, isGetSubCollectionsItems).ConfigureAwait(false);
         if (tryGetItemsResult.IsFaulted)
         {
-            return tryGetItemsResult.ChangePayload<IReadOnlyCollection<ModelItem>>();
+            return tryGetItemsResult.ChangePayload();
         }
 
         var collectionItems = tryGetItemsResult;
@@ -122,7 +122,7 @@ public class ItemsSelector : IItemsSelector
         var tryGetCollectionResult = await _collectionsProvider.GetCollectionAsync(collectionId).ConfigureAwait(false);
         if (tryGetCollectionResult.IsFaulted)
         {
-            return tryGetCollectionResult.ChangePayload<Dictionary<string, CollectionModelItem>>();
+            return tryGetCollectionResult.ChangePayload();
         }
 
         // ToDictionary throws ArgumentException when the same item Id appears twice, for example

@@ -506,7 +506,7 @@ namespace Library.Logic.UpdateProviders
                 // GetFirstFailedOrSuccess stops the caller before these null values would reach
                 // SelectMany.
                 if (isBreak)
-                    return (IReadOnlyCollection<ItemDto>)null;
+                    return ((IReadOnlyCollection<ItemDto>)null).ToTryResult();
                 var result = await _itemsService
                     .GetPartAsync(page, token, categoryId, cancellationToken)
                     .ConfigureAwait(false);
@@ -621,6 +621,26 @@ namespace Library.Logic.UpdateProviders
             var updateResult = await updateValues.Invoke(values).ConfigureAwait(false);
             IncrementStep(IncrementStepOnUpdate);
             return updateResult;
+        }
+
+        private Task<TryResult> UpdateVendorsAsync(IReadOnlyCollection<VendorDto> vendors, CancellationToken cancellationToken)
+        {
+            return UpdateAsync(vendors, _vendorsProvider.UpdateCacheAsync, cancellationToken);
+        }
+
+        private Task<TryResult> UpdateCategoriesAsync(IReadOnlyCollection<CategoryDto> categories, CancellationToken cancellationToken)
+        {
+            return UpdateAsync(categories, _categoriesProvider.UpdateCacheAsync, cancellationToken);
+        }
+
+        private Task<TryResult> UpdatePersonalItemsAsync(IReadOnlyCollection<PersonalItemDto> personalItems, CancellationToken cancellationToken)
+        {
+            return UpdateAsync(personalItems, _itemsProvider.UpdatePersonalCacheAsync, cancellationToken);
+        }
+
+        private Task<TryResult> UpdateCollectionsAsync(IReadOnlyCollection<CollectionDto> collections, CancellationToken cancellationToken)
+        {
+            return UpdateAsync(collections, _collectionsProvider.UpdateCacheAsync, cancellationToken);
         }
     }
 }
