@@ -22,8 +22,16 @@ namespace Library.Domain.Models
         /// </summary>
         Paid = 3,
         /// <summary>
+        /// Одобренный объект.
+        /// </summary>
+        Approved = 4,
+        /// <summary>
+        /// Объект частично только для чтения.
+        /// </summary>
+        PartialReadOnly = 5,
+        /// <summary>
         /// Объект Vallanix, доступен как бесплатный.
         /// </summary>
-        Vallanix = 4
+        Vallanix = 6
     }
 }
