@@ -1,5 +1,4 @@
 // Stand-in for the catalogue server: an HTTP server on 127.0.0.1 answering the routes the API classes call.
-using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -893,8 +892,5 @@ namespace CatalogServer
 		private static JObject Fail(string error) => new JObject { ["Status"] = "Error", ["Error"] = error, ["Result"] = null };
 
 		private static T Found<T>(T value, string what) where T : class => value ?? throw new HttpError(404, what + " not found");
-
-		private static double ParseDouble(string value) =>
-			double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var result) ? result : double.Parse(value);
 	}
 }
