@@ -22,6 +22,7 @@ namespace CatalogServer
 	{
 		public byte[] Bytes;
 		public string ContentType;
+		public int Status = 200;
 	}
 
 	/// <summary>
@@ -258,6 +259,8 @@ namespace CatalogServer
 			};
 			var bytes = raw.Bytes;
 			var offset = 0;
+			if (status == 200)
+				status = raw.Status;
 			// Downloads may resume: "Range: bytes=N-" sends the tail from N.
 			var range = Regex.Match(context.Request.Headers["Range"] ?? "", @"bytes=(\d+)-");
 			if (status == 200 && result is Raw && range.Success)
@@ -397,6 +400,9 @@ namespace CatalogServer
 				var category = Found(d.Categories.FirstOrDefault(c => c.Id.ToString() == r["id"]), "Category");
 				return Picture(Catalog.Png((byte)(category.Id * 40), 200, (byte)(category.Id * 10)));
 			});
+
+			// The network check's probe.
+			Map("GET", "generate_204", false, r => new Raw { Bytes = new byte[0], ContentType = "text/plain", Status = 204 });
 
 			// Files: archives, temp uploads and the update; plain links, no API key.
 			Map("GET", "files/setup.exe", false, r => new Raw { Bytes = Catalog.Installer, ContentType = "application/octet-stream" });
