@@ -14,7 +14,7 @@ namespace Library.Services.Extensions
     public static class ItemExtension
     {
         /// <summary>
-        /// Unknown enum strings fall back per field: type to Model, mapping to Standard, status to
+        /// Unknown enum strings fall back per field: type to Model, mapping to Classic, status to
         /// Draft, access to Pro, form and render to their default values.
         /// </summary>
         public static ItemDto ToDto(this ItemResponse item)
@@ -29,7 +29,7 @@ namespace Library.Services.Extensions
                 ItemType = item.ItemType.ToEnum(ItemType.Model),
                 ItemForm = item.ItemForm.ToEnum(default(ItemForm)),
                 ItemRender = item.ItemRender.ToEnum(default(ItemRender)),
-                ItemMapping = item.ItemMapping.ToEnum(ItemMapping.Standard),
+                ItemMapping = item.ItemMapping.ToEnum(ItemMapping.Classic),
                 ItemMaterials = item.ItemMaterials.EmptyIfNull()
                     .Where(material => material.IsEnumDefined<ItemMaterial>())
                     .Select(material => material.ToEnum<ItemMaterial>())

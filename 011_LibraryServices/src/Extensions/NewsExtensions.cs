@@ -8,7 +8,7 @@ namespace Library.Services.Extensions
     public static class NewsExtensions
     {
         /// <summary>
-        /// Type and Destination fall back to their Default values when unrecognized. Buttons and
+        /// Type and Destination fall back to their zero values when unrecognized. Buttons and
         /// Utms are projected without a null guard, so a response missing either list throws here.
         /// </summary>
         public static NewsDto ToDto(this NewsResponse response)
@@ -17,13 +17,13 @@ namespace Library.Services.Extensions
             {
                 Id = response.Id,
                 Index = response.Index,
-                Type = response.Type.ToEnum(NewsType.Default),
+                Type = response.Type.ToEnum(default(NewsType)),
                 Image = response.Image,
                 Description = response.Description,
                 EnglishDescription = response.EnglishDescription,
                 IsCritical = response.IsCritical,
                 IsMaintenance = response.IsMaintenance,
-                Destination = response.Destination.ToEnum(NewsDestinationType.Default),
+                Destination = response.Destination.ToEnum(default(NewsDestinationType)),
                 Delay = response.Delay,
                 IsShowOnExit = response.IsShowOnExit,
                 Buttons = response.Buttons.Select(button => new NewsButtonDto

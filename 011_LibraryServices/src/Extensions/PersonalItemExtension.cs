@@ -27,7 +27,7 @@ namespace Library.Services.Extensions
                 ItemType = item.ItemType.ToEnum(ItemType.Model),
                 ItemForm = item.ItemForm.ToEnum(default(ItemForm)),
                 ItemRender = item.ItemRender.ToEnum(default(ItemRender)),
-                ItemMapping = item.ItemMapping.ToEnum(ItemMapping.Standard),
+                ItemMapping = item.ItemMapping.ToEnum(ItemMapping.Classic),
                 ItemMaterials = item.ItemMaterials.EmptyIfNull()
                     .Where(material => material.IsEnumDefined<ItemMaterial>())
                     .Select(material => material.ToEnum<ItemMaterial>())

@@ -3,6 +3,7 @@ using Library.Api.Items;
 using Library.Api.Items.Requests;
 using Library.Domain.DTO;
 using Library.Domain.Enums;
+using Library.Domain.Models;
 using Library.Infrastructure;
 using Library.Infrastructure.Extensions;
 using Library.Infrastructure.IO;
@@ -11,6 +12,8 @@ using Library.Services.ApplicationInfo;
 using Library.Services.CryptHelper;
 using Library.Services.Exceptions;
 using Library.Services.Extensions;
+using Library.Services.Helpers;
+using Library.Services.Items.Data;
 using Library.Services.Network;
 using System;
 using System.Collections.Generic;
@@ -455,6 +458,99 @@ namespace Library.Services.Items
             {
                 return (TryResult<ItemDto>)new ItemsServiceException($"Can't retrieve parse draft from server", exception)
                             .ToFailedTryResult();
+            }
+        }
+
+        /// <summary>
+        /// The archive goes to a temporary link first, then the item is created with its main image
+        /// and the first group of additional images; the other image groups and the item data
+        /// follow in groups of at most 5 MB. The temporary link is removed at the end either way.
+        /// </summary>
+        public async Task<TryResult<ItemDto>> UploadItemAsync(UploaderModelItem item,
+                                                              string token = default,
+                                                              Action<UploadItemProgress> progress = default,
+                                                              CancellationToken cancellationToken = default)
+        {
+            var isConnected = await _networkCheckService.GetIsConnectedAsync()
+                                                        .ConfigureAwait(false);
+
+            if (!isConnected)
+            {
+                return (TryResult<ItemDto>)new ItemsServiceException("Network connection error.").ToFailedTryResult();
+            }
+
+            var uploadProgress = new UploadItemProgress();
+            string? link = null;
+
+            try
+            {
+                var linkResponse = await _itemsApi.CreateItemLinkAsync(token, cancellationToken)
+                                                  .ConfigureAwait(false);
+
+                if (linkResponse.Status == ResponseStatus.Error || !linkResponse.Error.IsNullOrEmpty())
+                {
+                    return (TryResult<ItemDto>)new ItemsServiceException($"Retrieve item link error: [{linkResponse.Status}] {linkResponse.Error}")
+                                .ToFailedTryResult();
+                }
+
+                link = linkResponse.Result;
+
+                var uploadResult = await _simpleFileUploader.TryUploadFileAsync(link, item.Path,
+                                                                                new Progress<int>(p => item.UploadPathProgress = p),
+                                                                                cancellationToken: cancellationToken)
+                                                            .ConfigureAwait(false);
+
+                if (uploadResult.IsFaulted)
+                {
+                    return (TryResult<ItemDto>)new ItemsServiceException("Can't upload item file by link", uploadResult.Exception)
+                                .ToFailedTryResult();
+                }
+
+                uploadProgress.IsItemUpload = true;
+                progress?.Invoke(uploadProgress);
+
+                var fileHash = _cryptHelper.CalcHash(_fileProvider.ReadAllBytes(item.Path));
+                var request = item.ToRequest(link, _fileProvider.GetFileInfo(item.Path).Length, fileHash, _applicationInfoProvider.GetVersion());
+                var image = item.Image.IsSignificant() ? _fileProvider.GetFileInfo(item.Image) : default;
+                var imageGroups = FileGroups.Split(item.AdditionalImages.EmptyIfNull().Select(_fileProvider.GetFileInfo), ItemImageFilesQuerySize)
+                                            .ToArray();
+
+                var uploadedItem = await _itemsApi.UploadItemAsync(request, image, imageGroups.First(), token, cancellationToken)
+                                                  .ConfigureAwait(false);
+
+                uploadProgress.IsItemSent = true;
+                progress?.Invoke(uploadProgress);
+
+                foreach (var imageGroup in imageGroups.Skip(1))
+                {
+                    uploadedItem = await _itemsApi.UpdateAdditionalImagesAsync(uploadedItem.Id, true, item.IsMultiUpload, imageGroup, token, cancellationToken)
+                                                  .ConfigureAwait(false);
+                }
+
+                foreach (var dataGroup in FileGroups.Split(item.ItemData.EmptyIfNull().Select(_fileProvider.GetFileInfo), ItemDataFilesQuerySize)
+                                                    .Where(group => group.Any()))
+                {
+                    uploadedItem = await _itemsApi.UploadItemDataAsync(uploadedItem.Id, dataGroup, token, cancellationToken)
+                                                  .ConfigureAwait(false);
+                }
+
+                uploadProgress.IsItemDataSent = true;
+                progress?.Invoke(uploadProgress);
+
+                return uploadedItem.ToDto();
+            }
+            catch (Exception exception)
+            {
+                return (TryResult<ItemDto>)new ItemsServiceException($"Can't upload item to server", exception)
+                            .ToFailedTryResult();
+            }
+            finally
+            {
+                if (link != null)
+                {
+                    // A failed removal does not change the upload result.
+                    await _itemsApi.DeleteItemLinkAsync(link, token).ContinueWith(_ => { }).ConfigureAwait(false);
+                }
             }
         }
 

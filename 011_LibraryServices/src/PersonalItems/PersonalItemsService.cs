@@ -195,6 +195,79 @@ namespace Library.Services.PersonalItems
 		}
 
 		/// <summary>
+		/// The archive is put to a temporary link, then the item is created with its main image
+		/// and the first group of additional images; the other groups (at most 5 MB each) follow.
+		/// The temporary link is removed at the end either way.
+		/// </summary>
+		public async Task<TryResult<PersonalItemDto>> UploadItemAsync(
+			PersonalUploaderModelItem item, string? token = null, Action<PersonalUploadItemProgress>? progress = null,
+			CancellationToken cancellationToken = default)
+		{
+			if (await _networkCheckService.GetIsConnectedAsync().ConfigureAwait(false) == false)
+			{
+				return new ItemsServiceException("Network connection error.").ToFailedTryResult();
+			}
+
+			var uploadProgress = new PersonalUploadItemProgress();
+			string? link = null;
+
+			try
+			{
+				var linkResponse = await _personalItemsApi.CreateItemLinkAsync(token, cancellationToken).ConfigureAwait(false);
+
+				if (linkResponse.Status == ResponseStatus.Error || string.IsNullOrEmpty(linkResponse.Error) == false)
+				{
+					return new ItemsServiceException($"Retrieve personal item link error: [{linkResponse.Status}] {linkResponse.Error}")
+						.ToFailedTryResult();
+				}
+
+				link = linkResponse.Result;
+
+				var content = _fileProvider.ReadAllBytes(item.Path);
+				var uploadResult = await UploadByLinkAsync(link, content, cancellationToken).ConfigureAwait(false);
+				if (uploadResult.IsFaulted)
+				{
+					return uploadResult.ChangePayload();
+				}
+
+				uploadProgress.IsItemUpload = true;
+				progress?.Invoke(uploadProgress);
+
+				var request = item.ToRequest(link, content.Length, _cryptHelper.CalcHash(content), _applicationInfoProvider.GetVersion());
+				var image = item.Image.IsSignificant() ? _fileProvider.GetFileInfo(item.Image) : null;
+				var imageGroups = FileGroups.Split(item.AdditionalImages.EmptyIfNull().Select(_fileProvider.GetFileInfo), ItemImageFilesQuerySize)
+					.ToArray();
+
+				var uploadedItem = await _personalItemsApi.UploadItemAsync(request, image, imageGroups.First(), token, cancellationToken)
+					.ConfigureAwait(false);
+
+				uploadProgress.IsItemSent = true;
+				progress?.Invoke(uploadProgress);
+
+				foreach (var imageGroup in imageGroups.Skip(1))
+				{
+					uploadedItem = await _personalItemsApi.UpdateAdditionalImagesAsync(uploadedItem.Id, true, imageGroup, token, cancellationToken)
+						.ConfigureAwait(false);
+				}
+
+				return uploadedItem.ToDto();
+			}
+			catch (Exception e)
+			{
+				return new ItemsServiceException("Can't upload personal item to server", e)
+					.ToFailedTryResult();
+			}
+			finally
+			{
+				if (link != null)
+				{
+					// A failed removal does not change the upload result.
+					await _personalItemsApi.DeleteItemLinkAsync(link, token).ContinueWith(_ => { }).ConfigureAwait(false);
+				}
+			}
+		}
+
+		/// <summary>
 		/// Sends the whole content in one HTTP PUT to the given link; only status 200 counts as
 		/// success.
 		/// </summary>
