@@ -60,11 +60,14 @@ namespace Library.Analytics.Impl.Amplitude
 			_amplitudeOfflineStorageFilePath = pathProvider
 				.Combine(pathProvider.GetLocalAppDataWithFolderPath(), AmplitudeOfflineStorageFileName);
 
-			// The service is handed an open stream on the storage file before the file is deleted
-			// below; if the open fails it gets null and runs without persistence.
-			_amplitudeService = AmplitudeService.Initialize(apiKey: ApiKey,
-				onError: null,
-				persistDataStream: GetPersistenceStream());
+			// The service reads the saved events from the storage file, which is closed before it
+			// is deleted below; if the open fails it gets null and runs without persistence.
+			using (var persistenceStream = GetPersistenceStream())
+			{
+				_amplitudeService = AmplitudeService.Initialize(apiKey: ApiKey,
+					onError: null,
+					persistDataStream: persistenceStream);
+			}
 
 			// WARNING! Amplitude doesnt destroy data instantly, to minimyze forence data corruption in case of crash we need to delete the storage and start fresh
 			_fileProvider.Delete(_amplitudeOfflineStorageFilePath);
@@ -221,9 +224,12 @@ namespace Library.Analytics.Impl.Amplitude
 
 		public void SaveEvents()
 		{
-			// Persists pending events to a fresh stream on the same file; if the file is open
-			// elsewhere the stream is null.
-			_amplitudeService.Uninitialize(GetPersistenceStream());
+			// Persists pending events to a fresh stream on the same file, closed once written; if
+			// the file is open elsewhere the stream is null.
+			using (var persistenceStream = GetPersistenceStream())
+			{
+				_amplitudeService.Uninitialize(persistenceStream);
+			}
 		}
 
 		public async Task UpdateLanguageAsync()

@@ -870,15 +870,15 @@ namespace Library.Logic.RegistrySettingsProvider
                 return default;
             }
 
-            // Text that names no ItemDownloadState member is reported as FAILURE, not null, so an
+            // Text that names no ItemDownloadState member is reported as Failed, not null, so an
             // unknown or corrupted state counts as a failed download.
-            return stateString.ToEnum(ItemDownloadState.FAILURE);
+            return stateString.ToEnum(ItemDownloadState.Failed);
         }
 
         public void SetItemDownloadState(string id, ItemDownloadState state)
         {
             // States are stored by enum name, not number, so renaming a member turns saved states
-            // into FAILURE on the next read.
+            // into Failed on the next read.
             GetItemDownloadStateSetting(id).SetValue(_registryProvider, state.ToString());
         }
 
