@@ -17,8 +17,8 @@ using Microsoft.Win32;
 namespace Library.Logic.RegistrySettingsProvider
 {
     /// <summary>
-    /// Each property reads or writes the registry through its RegistrySetting on every access, so
-    /// values written by another process show up on the next read.
+    /// Each property reads or writes the registry through its RegistrySetting on every access; the
+    /// download states, written by another process, are read afresh so they show up on the next read.
     /// </summary>
     public class RegistrySettingsProvider : IRegistrySettingsProvider
     {
