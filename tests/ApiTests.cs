@@ -32,7 +32,7 @@ public sealed class CatalogServerFixture : IDisposable
     {
         var port = FreePort();
         Url = $"http://127.0.0.1:{port}/";
-        var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CatalogServer.exe");
+        var exe = Path.Combine(Path.GetDirectoryName(typeof(CatalogServerFixture).Assembly.Location), "CatalogServer.exe");
         var onMono = Type.GetType("Mono.Runtime") != null;
         _process = Process.Start(new ProcessStartInfo(onMono ? "mono" : exe, (onMono ? $"\"{exe}\" " : "") + port)
         {
