@@ -50,6 +50,9 @@ namespace Library.Logic.LimitHelpers
 				var isLimitExpiredInternal = await IsLimitExpiredInternalAsync().ConfigureAwait(false);
 				switch (isLimitExpiredInternal)
 				{
+					// A failed subscription lookup counts nothing, so the stored count, not read
+					// yet, is not overwritten.
+					case LimitState.Error:
 					case LimitState.NotLimited:
 						return;
 					case LimitState.LimitReached:
