@@ -1,3 +1,4 @@
+using Library.Api.Abstract;
 using Library.Data.ImageValidator;
 using Library.Infrastructure;
 using Library.Infrastructure.Extensions;
@@ -41,7 +42,7 @@ namespace Library.Data.Helpers
                 if (downloadResult.IsFaulted)
                 {
                     exception = downloadResult.Exception;
-                    if (exception is WebException webException && webException.Response is HttpWebResponse httpWebResponse && httpWebResponse.StatusCode == HttpStatusCode.NotFound)
+                    if (exception is SendRequestException sendRequestException && sendRequestException.StatusCode == HttpStatusCode.NotFound)
                     {
                         break;
                     }
@@ -56,15 +57,21 @@ namespace Library.Data.Helpers
                     continue;
                 }
 
+                if (validateResult.Value == false)
+                {
+                    exception = new InvalidOperationException("Downloaded file is not an image");
+                    continue;
+                }
+
                 // The header lookup is case-sensitive only if the dictionary that comes back is
-                // case-sensitive.
+                // case-sensitive. Parameters such as "; charset" are dropped from the media type.
                 if (downloadResult.Value.TryGetValue("Content-Type", out string contentType) == false)
                 {
                     exception = new InvalidOperationException("Missing Content-Type header in download image result");
                     break;
                 }
 
-                if (ImageHelper.TryGetExtension(contentType, out string extension) == false)
+                if (ImageHelper.TryGetExtension(contentType?.Split(';')[0].Trim(), out string extension) == false)
                 {
                     exception = new InvalidOperationException($"Unknown Content-Type={contentType} header in download image result");
                     break;
