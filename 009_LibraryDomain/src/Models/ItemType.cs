@@ -34,8 +34,16 @@ namespace Library.Domain.Models
 		/// </summary>
 		Other = 6,
 		/// <summary>
+		/// Цвет.
+		/// </summary>
+		Color = 7,
+		/// <summary>
+		/// Декаль.
+		/// </summary>
+		Decal = 8,
+		/// <summary>
 		/// Изображение.
 		/// </summary>
-		Image = 7
+		Image = 9
 	}
 }
