@@ -34,16 +34,16 @@ namespace Library.Domain.Models
 		/// </summary>
 		Other = 6,
 		/// <summary>
-		/// Изображение.
-		/// </summary>
-		Image = 7,
-		/// <summary>
 		/// Цвет.
 		/// </summary>
-		Color = 8,
+		Color = 7,
 		/// <summary>
 		/// Декаль.
 		/// </summary>
-		Decal = 9
+		Decal = 8,
+		/// <summary>
+		/// Изображение.
+		/// </summary>
+		Image = 9
 	}
 }
