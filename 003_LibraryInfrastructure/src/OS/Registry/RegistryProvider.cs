@@ -9,6 +9,8 @@ namespace Library.OS.Registry
 {
     /// <summary>
     /// Calls are serialised: Mono's registry fails when two threads open and close one key at once.
+    /// Each call opens and closes its key: Mono keeps the values of a key left open in memory, and
+    /// would not see what other processes write (download states).
     /// </summary>
     public class RegistryProvider : IRegistryProvider, IRegistryAppSettingsProvider
     {
@@ -19,11 +21,12 @@ namespace Library.OS.Registry
         {
             try
             {
-                // Registry.GetValue gives the default (null) when the key or the value is missing.
+                // A missing key or value gives null.
                 object value;
                 lock (RegistryLock)
+                using (var registryKey = OpenCurrentUserSubKey(key, false))
                 {
-                    value = Microsoft.Win32.Registry.GetValue(key, name, null);
+                    value = registryKey?.GetValue(name);
                 }
 
                 return value == null ? TryGetResult.NotFound<object>() : TryGetResult.Found(value);
@@ -69,10 +72,11 @@ namespace Library.OS.Registry
         {
             try
             {
-                // Registry.SetValue creates the key if it is missing.
+                // The key is created if it is missing.
                 lock (RegistryLock)
+                using (var registryKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(ToCurrentUserSubKey(key)))
                 {
-                    Microsoft.Win32.Registry.SetValue(key, name, value, valueKind);
+                    registryKey.SetValue(name, value, valueKind);
                 }
 
                 return TryResult.Success;
@@ -103,12 +107,17 @@ namespace Library.OS.Registry
 
         private static RegistryKey OpenCurrentUserSubKey(string key, bool writable)
         {
+            return Microsoft.Win32.Registry.CurrentUser.OpenSubKey(ToCurrentUserSubKey(key), writable);
+        }
+
+        private static string ToCurrentUserSubKey(string key)
+        {
             if (!key.StartsWith(CurrentUserPrefix, StringComparison.OrdinalIgnoreCase))
             {
                 throw new ArgumentException($"Not a {RegistryRootTokens.HKEY_CURRENT_USER} key: {key}", nameof(key));
             }
 
-            return Microsoft.Win32.Registry.CurrentUser.OpenSubKey(key.Substring(CurrentUserPrefix.Length), writable);
+            return key.Substring(CurrentUserPrefix.Length);
         }
     }
 }
