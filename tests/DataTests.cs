@@ -3,7 +3,17 @@ using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using Library.Analytics.Logger;
+using Library.Api;
+using Library.Api.BaseUrl;
+using Library.Api.Images;
+using Library.Api.Ping;
+using Library.Common;
+using Library.Data.CacheFolderProvider;
 using Library.Data.Database;
+using Library.Data.Providers.Categories;
+using Library.Data.Providers.Collections;
+using Library.Data.Providers.ItemPath;
+using Library.Data.Providers.Items;
 using Library.Data.Providers.Vendors;
 using Library.Data.Repository.Categories;
 using Library.Data.Repository.Collections;
@@ -11,7 +21,18 @@ using Library.Data.Repository.Items;
 using Library.Data.Repository.Vendors;
 using Library.Domain.DTO;
 using Library.Domain.Entities;
+using Library.Domain.Enums;
+using Library.Domain.Models;
 using Library.Infrastructure.IO;
+using Library.Infrastructure.Network;
+using Library.Services.ApplicationInfo;
+using Library.Services.Categories;
+using Library.Services.Collections;
+using Library.Services.CryptHelper;
+using Library.Services.Items;
+using Library.Services.Network;
+using Library.Services.PersonalItems;
+using Library.Services.Vendors;
 using Xunit;
 
 namespace Library.Tests;
@@ -47,16 +68,81 @@ public class ListLogger : ILogger
     public void LogWithTrack(Exception exception, ExceptionType exceptionType, bool includeStackTrace = true) => Exceptions.Add(exception);
 }
 
-public class DataTests : IClassFixture<DataFolderFixture>
+public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<CatalogServerFixture>
 {
+    private const string Chair = "00000000-0000-0000-0000-000000000001";
+    private const string Lamp = "00000000-0000-0000-0000-000000000004";
     private readonly DirectoryProvider _directoryProvider = new();
     private readonly PathProvider _pathProvider;
     private readonly FileProvider _fileProvider;
+    private readonly CatalogServerFixture _server;
+    private readonly LibraryApiClient _api;
+    private readonly INetworkCheckService _network;
+    private readonly string _libraryFolder;
 
-    public DataTests(DataFolderFixture fixture)
+    public DataTests(DataFolderFixture folder, CatalogServerFixture server)
     {
         _pathProvider = new PathProvider(_directoryProvider);
         _fileProvider = new FileProvider(_directoryProvider);
+        _server = server;
+        _api = server.Client();
+        _network = new NetworkCheckService(new NetworkChecker(new Uri(server.Url + "files/update.png")));
+        _libraryFolder = Path.Combine(folder.Root, "Library");
+    }
+
+    /// <summary>
+    /// The cache providers joined as the program joins them.
+    /// </summary>
+    private sealed class Cache
+    {
+        public VendorsProvider Vendors;
+        public CategoriesProvider Categories;
+        public ItemsProvider Items;
+        public CollectionsProvider Collections;
+        public ItemPathProvider Paths;
+    }
+
+    /// <summary>
+    /// Loads the caches from the database as the program does at start.
+    /// </summary>
+    private async Task<Cache> StartCacheAsync(IDatabase database)
+    {
+        var logger = new ListLogger();
+        var imageApi = new ImageApi(new BaseUrlProvider(new PingApi(), new[] { _server.Url }), new RequestErrorHandler());
+        var validator = new Library.Data.ImageValidator.ImageValidator(_fileProvider);
+        var folder = new CacheFolderProvider();
+        await folder.SetFolderAsync(_libraryFolder);
+        var cache = new Cache { Vendors = new VendorsProvider(logger, new VendorsRepository(database)), Paths = new ItemPathProvider(_fileProvider, _pathProvider, _directoryProvider, folder) };
+        cache.Categories = new CategoriesProvider(logger, imageApi, _fileProvider, _pathProvider, validator, _directoryProvider, folder, new CategoriesRepository(database));
+        cache.Items = new ItemsProvider(logger, imageApi, _fileProvider, _pathProvider, validator, new ItemsRepository(database), cache.Vendors, cache.Paths, _directoryProvider, cache.Categories, folder);
+        cache.Collections = new CollectionsProvider(logger, cache.Items, new CollectionsService(_api.CollectionsApi, _network), new CollectionsRepository(database));
+        foreach (var provider in new Func<Task<Library.Infrastructure.TryResult>>[] { cache.Vendors.InitializeCacheAsync, cache.Categories.InitializeCacheAsync, cache.Items.InitializeCacheAsync, cache.Collections.InitializeCacheAsync })
+            Assert.False((await provider()).IsFaulted);
+        Assert.Empty(logger.Exceptions);
+        return cache;
+    }
+
+    /// <summary>
+    /// The catalogue, fetched in parts as the program's update does.
+    /// </summary>
+    private async Task<IEnumerable<ItemDto>> FetchItemsAsync(string token)
+    {
+        var itemsService = new ItemsService(_api.ItemsApi, new CryptHelper(), _fileProvider, null, _network, new ApplicationInfoProvider(new EntryAssemblyProvider()));
+        var info = (await itemsService.GetInfoAsync(token)).Value;
+        var parts = await Task.WhenAll(Enumerable.Range(0, info.PartsCount).Select(page => itemsService.GetPartAsync(page, token)));
+        return parts.SelectMany(part => part.Value);
+    }
+
+    /// <summary>
+    /// Vendors, categories, the catalogue and the user's personal items put in the cache.
+    /// </summary>
+    private async Task FillFromServerAsync(Cache cache, string token)
+    {
+        var personalItems = new PersonalItemsService(new CryptHelper(), _fileProvider, _api.PersonalItemsApi, null, _network, new ApplicationInfoProvider(new EntryAssemblyProvider()));
+        Assert.False((await cache.Vendors.UpdateCacheAsync((await new VendorsService(_api.VendorsApi, _network).GetAsync(token)).Value)).IsFaulted);
+        Assert.False((await cache.Categories.UpdateCacheAsync((await new CategoriesService(_api.CategoriesApi, _network).GetAsync(token)).Value)).IsFaulted);
+        Assert.False((await cache.Items.UpdateCacheAsync(await FetchItemsAsync(token))).IsFaulted);
+        Assert.False((await cache.Items.UpdatePersonalCacheAsync((await personalItems.GetAsync(token)).Value)).IsFaulted);
     }
 
     private string DbPath => Path.Combine(_pathProvider.GetLocalAppDataWithFolderPath(), SqliteDatabase.FileName);
@@ -190,22 +276,144 @@ public class DataTests : IClassFixture<DataFolderFixture>
     }
 
     [Fact]
-    public async Task J22_VendorsAreLoadedAndSyncedFromServerData()
+    public async Task J22_CachesAreSyncedFromTheServerAndLoadedAgainAtStart()
     {
+        var token = await _server.LoginAsync("user@example.com");
         var database = await NewDatabaseAsync();
-        var vendors = new VendorsProvider(new ListLogger(), new VendorsRepository(database));
-        await vendors.InitializeCacheAsync();
-        await vendors.UpdateCacheAsync(new[] { new VendorDto { Id = 1, Name = "A" }, new VendorDto { Id = 2, Name = "B" } });
-        var first = (await vendors.GetItemByIdAsync(1)).Value;
-        await vendors.UpdateCacheAsync(new[] { new VendorDto { Id = 1, Name = "A2", Touches = 4 }, new VendorDto { Id = 3, Name = "C" } });
+        var cache = await StartCacheAsync(database);
+        await FillFromServerAsync(cache, token);
+        var collections = new CollectionsService(_api.CollectionsApi, _network);
+        var room = (await collections.AddCollectionAsync(token, "Гостиная")).Value;
+        await collections.AddItemCollectionAsync(token, room.Id, Chair);
+        Assert.False((await cache.Collections.UpdateCacheAsync((await collections.GetCollectionsAsync(token)).Value)).IsFaulted);
+        var vendor = (await cache.Vendors.GetItemByIdAsync(1)).Value;
+        await cache.Vendors.UpdateCacheAsync(new[] { new VendorDto { Id = 1, Name = "Акме 2", EnglishName = "Acme" } });
+        Assert.Same(vendor, (await cache.Vendors.GetItemByIdAsync(1)).Value);
 
-        Assert.Same(first, (await vendors.GetItemByIdAsync(1)).Value);
-        Assert.Equal(("A2", 4), (first.Name, first.Touches));
+        // The program's next start reads it all from the database.
+        var restarted = await StartCacheAsync(CreateDatabase());
+        Assert.Equal(new[] { "Мебель", "Освещение", "Материалы", "Скрипты" }, (await restarted.Categories.GetItemsAsync()).Value.OrderBy(c => c.Id).Select(c => c.Name));
+        var chairs = (await restarted.Categories.GetItemByIdAsync(2)).Value;
+        Assert.Equal("Мебель", chairs.Parent.Name);
+        Assert.Single((await restarted.Vendors.GetItemsAsync()).Value);
+        var chair = (await restarted.Items.GetItemByIdAsync(Chair)).Value;
+        Assert.Equal((chairs, "Акме 2", 500, ItemState.NotCached), (chair.Category, chair.Vendor.Name, chair.TrianglesNumber, chair.State));
+        Assert.Equal(new[] { 41f, 80f, 50f }, chair.Dimensions);
+        Assert.Contains((await restarted.Items.GetItemsAsync(1)).Value, item => item.Id == Catalogue(2));
+        var shelf = (await restarted.Items.GetItemByIdAsync(Catalogue(8))).Value;
+        Assert.True(shelf.IsPersonal && shelf.IsOwned);
+        Assert.Same(chair, (await restarted.Collections.GetCollectionAsync(room.Id)).Value.Items.Single().Item);
 
-        // A new start loads the same set from the database.
-        var restarted = new VendorsProvider(new ListLogger(), new VendorsRepository(CreateDatabase()));
-        await restarted.InitializeCacheAsync();
-        Assert.Equal(new[] { "A2", "C" }, (await restarted.GetItemsAsync()).Value.OrderBy(v => v.Id).Select(v => v.Name));
-        Assert.Equal(new[] { 3 }, (await restarted.GetItemsByIdsAsync(new[] { 2, 3 })).Value.Select(v => v.Id));
+        // An item the server no longer lists leaves the cache and the database; personal items stay.
+        await restarted.Items.UpdateCacheAsync((await FetchItemsAsync(token)).Where(item => item.Id != Lamp));
+        Assert.True((await restarted.Items.GetItemByIdAsync(Lamp)).IsFaulted);
+        Assert.DoesNotContain((await new ItemsRepository(database).GetItemsAsync()).Value, item => item.Id == Lamp);
+        Assert.True((await restarted.Items.GetItemByIdAsync(Catalogue(8))).Value.IsPersonal);
+    }
+
+    private static string Catalogue(int n) => $"00000000-0000-0000-0000-{n:D12}";
+
+    [Fact]
+    public async Task J23_CollectionsAreEditedThroughTheCache()
+    {
+        var owner = await _server.LoginAsync();
+        var token = await _server.LoginAsync();
+        var service = new CollectionsService(_api.CollectionsApi, _network);
+        var shared = (await service.AddCollectionAsync(owner, "Общая")).Value;
+        await service.AddItemCollectionAsync(owner, shared.Id, Lamp);
+        await service.AddShareCollectionAsync(owner, shared.Id);
+        var cache = await StartCacheAsync(await NewDatabaseAsync());
+        await FillFromServerAsync(cache, token);
+        var collections = cache.Collections;
+
+        var mine = (await collections.AddCollectionAsync(token, "Гостиная")).Value;
+        Assert.False((await collections.UpdateCollectionAsync(token, mine.Id, "Зал")).IsFaulted);
+        var added = (await collections.AddCollectionItemAsync(token, mine.Id, Chair)).Value;
+        await collections.AddCollectionItemAsync(token, mine.Id, Lamp);
+        Assert.True((await collections.AddShareCollectionAsync(token, mine.Id)).Value.CanBeShared);
+        Assert.False((await collections.DeleteShareCollectionAsync(token, mine.Id)).IsFaulted);
+        Assert.False((await collections.DeleteCollectionItemAsync(token, mine.Id, added)).IsFaulted);
+        Assert.Equal(("Зал", false, Lamp), (mine.Name, mine.CanBeShared, mine.Items.Single().Item.Id));
+
+        Assert.Equal(Lamp, (await collections.AddAccessCollectionAsync(token, shared.Id)).Value.Items.Single().Item.Id);
+        var copy = (await collections.AddCopyCollectionAsync(token, shared.Id)).Value;
+        Assert.False((await collections.DeleteAccessCollectionAsync(token, shared.Id)).IsFaulted);
+        Assert.False((await collections.DeletePartialCacheAsync(Lamp)).IsFaulted);
+        Assert.Empty(mine.Items);
+        await collections.AddCollectionItemAsync(token, copy.Id, Chair);
+        Assert.False((await collections.DeleteCollectionAllItemsAsync(token, copy.Id)).IsFaulted);
+
+        var history = (await collections.AddCollectionAsync(token, ConfigurationTokens.FixedCollectionNameHistory)).Value;
+        await service.AddItemCollectionAsync(token, history.Id, Chair);
+        Assert.False((await collections.UpdateHistoryCollectionAsync(token)).IsFaulted);
+        Assert.Equal(Chair, history.Items.Single().Item.Id);
+        Assert.False((await collections.DeleteCollectionAsync(token, mine.Id)).IsFaulted);
+
+        var restarted = (await StartCacheAsync(CreateDatabase())).Collections;
+        Assert.Equal(new[] { (copy.Id, 0), (history.Id, 1) }, (await restarted.GetCollectionsAsync()).Value.OrderBy(c => c.Id).Select(c => (c.Id, c.Items.Count)));
+        Assert.False((await restarted.GetCollectionAsync(history.Id)).Value.IsCanBeActivated);
+    }
+
+    [Fact]
+    public async Task J24_ItemFilesOnDisk()
+    {
+        var token = await _server.LoginAsync();
+        var database = await NewDatabaseAsync();
+        var cache = await StartCacheAsync(database);
+        await FillFromServerAsync(cache, token);
+        var chair = (await cache.Items.GetItemByIdAsync(Chair)).Value;
+        var folder = Path.Combine(_libraryFolder, "Cache", Chair);
+        Assert.Equal(Path.Combine(folder, "Model"), (await cache.Paths.GetFilesPathAsync(chair)).Value);
+        Assert.True((await cache.Paths.GetModelFilePathAsync(chair)).IsFaulted);
+
+        Directory.CreateDirectory(Path.Combine(folder, "Model"));
+        File.WriteAllText(Path.Combine(folder, "Model", "chair.max"), "max");
+        File.WriteAllText(Path.Combine(folder, "notes.txt"), "unknown");
+        Assert.Equal(Path.Combine(Chair, "Model", "chair.max"), (await cache.Paths.GetRelativeFilePathAsync(chair)).Value);
+        await cache.Items.CheckItemLocalFilesAsync(chair);
+        Assert.Equal(ItemState.Cached, chair.State);
+        Assert.Equal((int)ItemState.Cached, (await new ItemsRepository(database).GetItemsAsync()).Value.Single(item => item.Id == Chair).State);
+
+        Assert.False((await cache.Items.DownloadItemImageAsync(chair, ImageSize.Large, token)).IsFaulted);
+        Assert.False((await cache.Items.DownloadItemAdditionalImageAsync(chair, chair.AdditionalImages.First(), ImageSize.Small, token)).IsFaulted);
+        Assert.Equal(Path.Combine(folder, "Images", "640.png"), chair.MainImage.Image);
+        Assert.True(File.Exists(chair.AdditionalImages.First().SmallImage));
+        var category = (await cache.Categories.GetItemByIdAsync(2)).Value;
+        Assert.False((await cache.Categories.DownloadCategoryImageAsync(category)).IsFaulted);
+        Assert.Equal(Path.Combine(_libraryFolder, "Cache", "2", "Images", "170.png"), category.MainImage.SmallImage);
+
+        Assert.False((await cache.Items.ClearItemUnknownModelFilesAsync(Chair)).IsFaulted);
+        Assert.Equal(2, Directory.GetFiles(Path.Combine(folder, "Images")).Length);
+        Assert.False(File.Exists(Path.Combine(folder, "notes.txt")) || File.Exists(Path.Combine(folder, "Model", "chair.max")));
+
+        var cleared = new List<string>();
+        cache.Items.ClearImagePath += (_, path) => cleared.Add(path);
+        await cache.Items.ClearItemImagesAsync(chair);
+        Assert.Equal(2, cleared.Count);
+        Assert.Null(chair.MainImage.Image);
+        Assert.False(Directory.Exists(Path.Combine(folder, "Images")));
+
+        await cache.Items.ClearItemCacheAsync(chair);
+        Assert.Equal(ItemState.NotCached, chair.State);
+    }
+
+    [Fact]
+    public async Task DownloadedImagesAreKeptOnlyWhenTheyAreImages()
+    {
+        var token = await _server.LoginAsync("user@example.com");
+        var cache = await StartCacheAsync(await NewDatabaseAsync());
+        await FillFromServerAsync(cache, token);
+        var notImage = Path.Combine(_libraryFolder, "not-image.png");
+        Directory.CreateDirectory(_libraryFolder);
+        File.WriteAllText(notImage, "not an image");
+        var shelf = (await cache.Items.GetItemByIdAsync(Catalogue(8))).Value;
+        var uploaded = await _api.PersonalItemsApi.UpdateAdditionalImagesAsync(shelf.Id, true, new[] { new Pri.LongPath.FileInfo(notImage) }, token);
+        var image = new ItemImage { Id = uploaded.Images.Last().Id };
+
+        Assert.True((await cache.Items.DownloadItemAdditionalImageAsync(shelf, image, ImageSize.Small, token)).IsFaulted);
+        Assert.Null(image.SmallImage);
+        Assert.False((await cache.Items.DownloadItemAdditionalImageAsync(shelf, shelf.AdditionalImages.First(), ImageSize.Small, token)).IsFaulted);
+        Assert.Equal(new[] { $"{shelf.AdditionalImages.First().Id}_170.png" }, Directory.GetFiles(Path.Combine(_libraryFolder, "Cache", shelf.Id, "Images")).Select(Path.GetFileName));
+        Assert.True((await cache.Items.DownloadItemAdditionalImageAsync(shelf, new ItemImage { Id = 99999 }, ImageSize.Small, token)).IsFaulted);
     }
 }
