@@ -19,6 +19,7 @@ namespace Library.Data.Repository
     public abstract class BaseRepository<TEntity> where TEntity : new()
     {
         private static readonly PropertyInfo[] Properties = typeof(TEntity).GetProperties();
+        private static readonly Dictionary<string, PropertyInfo> PropertiesByName = Properties.ToDictionary(property => property.Name);
 
         private readonly IDatabase _database;
         private readonly string _table;
@@ -137,9 +138,8 @@ namespace Library.Data.Repository
             var entity = new TEntity();
             for (var i = 0; i < record.FieldCount; i++)
             {
-                var property = Properties.FirstOrDefault(p => p.Name == record.GetName(i));
                 var value = record.GetValue(i);
-                if (property == null || value is DBNull)
+                if (!PropertiesByName.TryGetValue(record.GetName(i), out var property) || value is DBNull)
                     continue;
 
                 var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
