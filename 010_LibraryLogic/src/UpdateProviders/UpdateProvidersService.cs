@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Library.Data.Database;
-using Library.Data.Models;
 using Library.Data.Providers.Categories;
 using Library.Data.Providers.Collections;
 using Library.Data.Providers.Items;
