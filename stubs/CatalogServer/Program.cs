@@ -1,5 +1,4 @@
 // Stand-in for the catalogue server: an HTTP server on 127.0.0.1 answering the routes the API classes call.
-using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -23,6 +22,7 @@ namespace CatalogServer
 	{
 		public byte[] Bytes;
 		public string ContentType;
+		public int Status = 200;
 	}
 
 	/// <summary>
@@ -259,6 +259,8 @@ namespace CatalogServer
 			};
 			var bytes = raw.Bytes;
 			var offset = 0;
+			if (status == 200)
+				status = raw.Status;
 			// Downloads may resume: "Range: bytes=N-" sends the tail from N.
 			var range = Regex.Match(context.Request.Headers["Range"] ?? "", @"bytes=(\d+)-");
 			if (status == 200 && result is Raw && range.Success)
@@ -398,6 +400,9 @@ namespace CatalogServer
 				var category = Found(d.Categories.FirstOrDefault(c => c.Id.ToString() == r["id"]), "Category");
 				return Picture(Catalog.Png((byte)(category.Id * 40), 200, (byte)(category.Id * 10)));
 			});
+
+			// The network check's probe.
+			Map("GET", "generate_204", false, r => new Raw { Bytes = new byte[0], ContentType = "text/plain", Status = 204 });
 
 			// Files: archives, temp uploads and the update; plain links, no API key.
 			Map("GET", "files/setup.exe", false, r => new Raw { Bytes = Catalog.Installer, ContentType = "application/octet-stream" });
@@ -893,8 +898,5 @@ namespace CatalogServer
 		private static JObject Fail(string error) => new JObject { ["Status"] = "Error", ["Error"] = error, ["Result"] = null };
 
 		private static T Found<T>(T value, string what) where T : class => value ?? throw new HttpError(404, what + " not found");
-
-		private static double ParseDouble(string value) =>
-			double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var result) ? result : double.Parse(value);
 	}
 }
