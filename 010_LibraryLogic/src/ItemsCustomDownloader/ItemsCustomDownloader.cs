@@ -103,6 +103,7 @@ namespace Library.Logic.ItemsCustomDownloader
                     if (itemResult.IsFaulted)
                     {
                         result.Add(new CategoryDownloadState(itemId, ItemState.DownloadingError, string.Empty, itemResult.Exception));
+                        progress?.Report((++count, itemIds.Count));
                         continue;
                     }
 
@@ -314,6 +315,7 @@ namespace Library.Logic.ItemsCustomDownloader
                 return itemFolder;
             }
 
+            _directoryProvider.CreateDirectoryIfMissing(itemFolder);
             var itemName = _pathProvider.RemoveInvalidFileNameChars(item.Name);
             var archivePath = _pathProvider.Combine(itemFolder, $"{itemName}.7z");
             var imagePathWithoutExtension = _pathProvider.Combine(itemFolder, itemName);

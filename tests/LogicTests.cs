@@ -1,0 +1,354 @@
+using System.IO;
+using System.Linq;
+using Library.Analytics.Google;
+using Library.Api;
+using Library.Api.BaseUrl;
+using Library.Api.Images;
+using Library.Api.ItemDownloaderApi;
+using Library.Api.Ping;
+using Library.Archives;
+using Library.Data.CacheFolderProvider;
+using Library.Data.Database;
+using Library.Data.Providers.Categories;
+using Library.Data.Providers.Collections;
+using Library.Data.Providers.ItemPath;
+using Library.Data.Providers.Items;
+using Library.Data.Providers.UserGroups;
+using Library.Data.Providers.Vendors;
+using Library.Data.Repository.Categories;
+using Library.Data.Repository.Collections;
+using Library.Data.Repository.Items;
+using Library.Data.Repository.Vendors;
+using Library.Domain.Models;
+using Library.Infrastructure;
+using Library.Infrastructure.IO;
+using Library.Infrastructure.Network;
+using Library.Logic.ApplicationMode;
+using Library.Logic.CategoriesSelector;
+using Library.Logic.Comparers.Models;
+using Library.Logic.DownloadQueue;
+using Library.Logic.DownloadQueue.Enums;
+using Library.Logic.Filters.Impl;
+using Library.Logic.FormFilter;
+using Library.Logic.HashSumChecker;
+using Library.Logic.ItemArchiveReader;
+using Library.Logic.ItemsApplicationModeApplyer;
+using Library.Logic.ItemsCustomDownloader;
+using Library.Logic.ItemsFilterApplyer;
+using Library.Logic.ItemsSelector;
+using Library.Logic.LimitHelpers;
+using Library.Logic.MaterialFilter;
+using Library.Logic.RegistrySettingsProvider;
+using Library.Logic.Subscriptions;
+using Library.Logic.UpdateProviders;
+using Library.Logic.Users;
+using Library.Logic.VendorFilter;
+using Library.OS.Registry;
+using Library.Services.ApplicationInfo;
+using Library.Services.Categories;
+using Library.Services.Collections;
+using Library.Services.CryptHelper;
+using Library.Services.Items;
+using Library.Services.Network;
+using Library.Services.PersonalItems;
+using Library.Services.Vendors;
+using Xunit;
+
+namespace Library.Tests;
+
+public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<CatalogServerFixture>
+{
+    private const string Email = "user@example.com";
+    private const string Chair = "00000000-0000-0000-0000-000000000001";
+    private const string Table = "00000000-0000-0000-0000-000000000002";
+    private const string Sofa = "00000000-0000-0000-0000-000000000003";
+    private const string Lamp = "00000000-0000-0000-0000-000000000004";
+    private const string Oak = "00000000-0000-0000-0000-000000000005";
+    private const string Script = "00000000-0000-0000-0000-000000000006";
+    private const string Shelf = "00000000-0000-0000-0000-000000000008";
+
+    private readonly CatalogServerFixture _server;
+    private readonly DataFolderFixture _folder;
+
+    public LogicTests(DataFolderFixture folder, CatalogServerFixture server)
+    {
+        _folder = folder;
+        _server = server;
+    }
+
+    /// <summary>
+    /// The logic classes joined as the program joins them, on a new cache database, the stand-in
+    /// server and the settings of a signed-in user.
+    /// </summary>
+    private sealed class App
+    {
+        public RegistrySettingsProvider Settings;
+        public SqliteDatabase Database;
+        public ItemsProvider Items;
+        public CollectionsProvider Collections;
+        public ItemsService ItemsService;
+        public UpdateProvidersService Update;
+        public UserProvider User;
+        public ApplicationModeProvider Mode = new();
+        public FilterByFree Free = new();
+        public FilterByPaid Paid = new();
+        public FilterByPro Pro = new();
+        public FilterByOwned Owned = new();
+        public FilterByGrade Grade = new();
+        public FilterByAuthor Author = new();
+        public FilterByPersonal Personal = new();
+        public FilterByPurchased Purchased = new();
+        public FilterByDownloaded Downloaded = new();
+        public FilterByHasWebsite HasWebsite = new();
+        public FilterByVendorKnown VendorKnown = new();
+        public FilterByTrianglesNumber Triangles = new();
+        public FilterByForm Form = new();
+        public FilterByMaterial Material = new();
+        public FilterByVendor Vendor;
+        public FilterByItemsQuery Query;
+        public ItemsSelector Selector;
+        public CategoriesSelector CategoriesSelector;
+        public GoogleTracker Tracker = new();
+        public DownloadTimeLimitHelper TimeLimit = new();
+        public DownloadTotalLimitHelper TotalLimit;
+        public DownloadTaskQueue Queue;
+        public ItemsCustomDownloader Downloader;
+        public string Token;
+    }
+
+    private async Task<App> StartAsync(IItemDownloaderApi itemDownloaderApi = null)
+    {
+        var directoryProvider = new DirectoryProvider();
+        var pathProvider = new PathProvider(directoryProvider);
+        var fileProvider = new FileProvider(directoryProvider);
+        var api = _server.Client();
+        var network = new NetworkCheckService(new NetworkChecker(new Uri(_server.Url + "files/update.png")));
+        var imageApi = new ImageApi(new BaseUrlProvider(new PingApi(), new[] { _server.Url }), new RequestErrorHandler());
+        var applicationInfo = new ApplicationInfoProvider(new EntryAssemblyProvider());
+        var logger = new ListLogger();
+        var cacheFolder = new CacheFolderProvider();
+        await cacheFolder.SetFolderAsync(Path.Combine(_folder.Root, "Library"));
+
+        var app = new App { Settings = new RegistrySettingsProvider(pathProvider, new RegistryProvider()), Token = await _server.LoginAsync(Email) };
+        app.Settings.Token = app.Token;
+        app.Settings.SortItemType = SortItemType.OldFirst;
+        await new SqliteDatabase(pathProvider, fileProvider, directoryProvider).RemoveFileDbAsync();
+        app.Database = new SqliteDatabase(pathProvider, fileProvider, directoryProvider);
+        Assert.False((await app.Database.InitializeDatabaseAsync()).IsFaulted);
+
+        var paths = new ItemPathProvider(fileProvider, pathProvider, directoryProvider, cacheFolder);
+        var vendors = new VendorsProvider(logger, new VendorsRepository(app.Database));
+        var validator = new Library.Data.ImageValidator.ImageValidator(fileProvider);
+        var categories = new CategoriesProvider(logger, imageApi, fileProvider, pathProvider, validator, directoryProvider, cacheFolder, new CategoriesRepository(app.Database));
+        app.Items = new ItemsProvider(logger, imageApi, fileProvider, pathProvider, validator, new ItemsRepository(app.Database), vendors, paths, directoryProvider, categories, cacheFolder);
+        var collectionsService = new CollectionsService(api.CollectionsApi, network);
+        app.Collections = new CollectionsProvider(logger, app.Items, collectionsService, new CollectionsRepository(app.Database));
+        app.ItemsService = new ItemsService(api.ItemsApi, new CryptHelper(), fileProvider, null, network, applicationInfo);
+        app.Update = new UpdateProvidersService(app.Database, app.ItemsService, app.Items, new VendorsService(api.VendorsApi, network), vendors,
+            new CategoriesService(api.CategoriesApi, network), categories, collectionsService, new UserGroupsProvider(api.UserGroupsApi), app.Collections,
+            new PersonalItemsService(new CryptHelper(), fileProvider, api.PersonalItemsApi, null, network, applicationInfo), app.Settings);
+
+        app.User = new UserProvider(api.UsersApi, app.Settings);
+        var subscription = new SubscriptionProvider(api.ItemsApi, api.TariffsApi, app.User, api.PurchasesApi, api.SubscriptionsApi, app.Settings);
+        var modeApplyer = new ItemsApplicationModeApplyer(subscription, app.Mode);
+        var filterApplyer = new ItemsFilterApplyer(app.Pro, app.Paid, app.Free, app.Owned, app.Grade, app.Author, app.Personal, app.Purchased,
+            app.Downloaded, app.HasWebsite, app.VendorKnown, subscription, app.Triangles, modeApplyer);
+        app.Vendor = new FilterByVendor(app.Items, vendors, app.Collections, app.Settings);
+        app.Query = new FilterByItemsQuery(app.ItemsService, app.Items);
+        app.Selector = new ItemsSelector(app.Form, app.Vendor, app.Items, app.Material, categories, app.Query, filterApplyer, app.Collections, app.Mode, app.Settings);
+        app.CategoriesSelector = new CategoriesSelector(app.Query);
+
+        var archiveExtractor = new SevenZipArchiveExtractor(fileProvider, pathProvider, directoryProvider);
+        app.TotalLimit = new DownloadTotalLimitHelper(app.User, subscription, app.Settings);
+        app.Queue = new DownloadTaskQueue(fileProvider, pathProvider, app.ItemsService, app.User, app.Items, app.Tracker, new HashSumChecker(fileProvider),
+            paths, archiveExtractor, directoryProvider, itemDownloaderApi ?? new ItemDownloaderApi(), app.TimeLimit, app.TotalLimit);
+        app.Downloader = new ItemsCustomDownloader(imageApi, fileProvider, app.ItemsService, app.User, pathProvider, vendors, directoryProvider, new ItemDownloaderApi(), app.Queue);
+
+        Assert.False((await app.Update.InitializeAllAsync()).IsFaulted);
+        return app;
+    }
+
+    private static async Task<string[]> IdsAsync(Task<TryResult<IReadOnlyCollection<ModelItem>>> select) =>
+        (await select).GetValueOrThrow().Select(item => item.Id).ToArray();
+
+    [Fact]
+    public async Task J26_RefreshFromTheServerAndDeleteAnItem()
+    {
+        var app = await StartAsync();
+        Assert.Empty((await app.Items.GetItemsAsync()).Value);
+
+        Assert.False((await app.Update.UpdateAllAsync(Email, app.Token)).IsFaulted);
+        var items = (await app.Items.GetItemsAsync()).Value;
+        Assert.Equal(new[] { Chair, Table, Sofa, Lamp, Oak, Script, Shelf }, items.Select(item => item.Id).Where(id => id != "00000000-0000-0000-0000-000000000007").OrderBy(id => id));
+        Assert.Equal(Email, app.Settings.LastUserEmail);
+        await app.Update.WaitLoadingAsync();
+
+        foreach (var update in new Func<string, CancellationToken, Task<TryResult>>[] { app.Update.UpdateOwnedItemsAsync, app.Update.UpdatePersonalItemsAsync, app.Update.UpdateCollectionsAsync })
+            Assert.False((await update(app.Token, default)).IsFaulted);
+        Assert.True((await app.Update.UpdateAllAsync(Email, "not a token")).IsFaulted);
+
+        var shelf = items.Single(item => item.Id == Shelf);
+        Assert.False((await app.Update.DeleteItemAsync(shelf, app.Token)).IsFaulted);
+        Assert.DoesNotContain((await app.Items.GetItemsAsync()).Value, item => item.Id == Shelf);
+        Assert.True((await app.Update.DeleteItemAsync(items.Single(item => item.Id == Chair), app.Token)).IsFaulted);
+    }
+
+    [Fact]
+    public async Task J27_SelectFilterAndSortItems()
+    {
+        var app = await StartAsync();
+        Assert.False((await app.Update.UpdateAllAsync(Email, app.Token)).IsFaulted);
+
+        // Categories with and without their subcategories, oldest first as the settings say; the
+        // disabled armchair and the draft shelf are not shown.
+        Assert.Equal(new[] { Chair, Table, Sofa }, await IdsAsync(app.Selector.GetItemsByCategoriesAsync(new[] { 1 }, true)));
+        Assert.Equal(new[] { Table, Sofa }, await IdsAsync(app.Selector.GetItemsByCategoriesAsync(new[] { 1 }, false)));
+        app.Settings.SortItemType = SortItemType.NewFirst;
+        Assert.Equal(new[] { Sofa, Table, Chair }, await IdsAsync(app.Selector.GetItemsByCategoriesAsync(new[] { 1 }, true)));
+
+        // A collection, newest added first, whatever the application mode.
+        var collection = (await app.Collections.AddCollectionAsync(app.Token, "Picked")).GetValueOrThrow();
+        foreach (var id in new[] { Lamp, Oak })
+            (await app.Collections.AddCollectionItemAsync(app.Token, collection.Id, id)).GetValueOrThrow();
+        app.Mode.ApplicationMode = ApplicationModeType.Moderation;
+        Assert.Equal(new[] { Oak, Lamp }, await IdsAsync(app.Selector.GetItemsByCollectionAsync(collection.Id, false)));
+
+        // Application modes.
+        Assert.Empty(await IdsAsync(app.Selector.GetItemsWithoutSortingAsync()));
+        app.Mode.ApplicationMode = ApplicationModeType.MyItems;
+        Assert.Equal(new[] { Shelf }, await IdsAsync(app.Selector.GetItemsByCategoriesAsync(new[] { 1 }, true)));
+        app.Mode.ApplicationMode = ApplicationModeType.Mode2D;
+        Assert.Equal(new[] { Chair, Table, Sofa, Script }, (await IdsAsync(app.Selector.GetItemsWithoutSortingAsync())).Except(new[] { Shelf }).OrderBy(id => id));
+        app.Mode.ApplicationMode = ApplicationModeType.Mode3D;
+
+        // Each filter family narrows the same selection; cleaning the filter gives it back.
+        async Task<string[]> Filtered() => (await IdsAsync(app.Selector.GetItemsWithoutSortingAsync())).OrderBy(id => id).ToArray();
+        async Task AssertFilter(Action apply, Action clean, params string[] expected)
+        {
+            apply();
+            Assert.Equal(expected, await Filtered());
+            clean();
+        }
+
+        var all = await Filtered();
+        await AssertFilter(app.Free.FilterOnlyFree, app.Free.CleanFilterOnlyFree, Chair, Oak, Script);
+        await AssertFilter(app.Paid.FilterOnlyPaid, app.Paid.CleanFilterOnlyPaid, Lamp);
+        await AssertFilter(app.Pro.FilterOnlyPro, app.Pro.CleanFilterOnlyPro, Table);
+        await AssertFilter(app.Owned.FilterOnlyOwned, app.Owned.CleanFilterOnlyOwned);
+        app.Mode.ApplicationMode = ApplicationModeType.MyItems;
+        await AssertFilter(app.Personal.FilterOnlyPersonal, app.Personal.CleanFilterOnlyPersonal, Shelf);
+        app.Mode.ApplicationMode = ApplicationModeType.Mode3D;
+        await AssertFilter(app.Purchased.FilterOnlyPurchased, app.Purchased.CleanFilterOnlyPurchased);
+        await AssertFilter(app.Downloaded.FilterOnlyDownloaded, app.Downloaded.CleanFilterOnlyDownloaded);
+        await AssertFilter(() => app.Grade.FilterOnlyGrade(0), app.Grade.CleanFilterOnlyGrade, all);
+        await AssertFilter(() => app.Author.FilterOnlyAuthor("nordwood"), app.Author.CleanFilterOnlyAuthor, Table, Lamp, Oak);
+        await AssertFilter(app.HasWebsite.FilterOnlyHasWebsite, app.HasWebsite.CleanFilterOnlyHasWebsite, Chair, Table, Sofa, Lamp, Oak, Script);
+        await AssertFilter(app.VendorKnown.FilterOnlyVendorKnown, app.VendorKnown.CleanFilterOnlyVendorKnown, Table, Lamp, Oak);
+        await AssertFilter(() => app.Triangles.FilterOnlyTrianglesNumberRange(1000, 2000), app.Triangles.CleanFilterOnlyTrianglesNumberRange, Table, Sofa, Lamp);
+        Assert.Equal(all, await Filtered());
+
+        await app.Form.ShowFormMarksAsync();
+        await AssertFilter(() => app.Form.MarkFormCollection.First().IsSelected = true, app.Form.DeselectAllForms);
+        await app.Material.ShowMaterialMarksAsync();
+        await AssertFilter(() => app.Material.MarkMaterialCollection.Single(mark => mark.Value == ItemMaterial.Wood).IsSelected = true, app.Material.DeselectAllMaterials, Chair, Table, Oak);
+        await app.Vendor.RefreshVendorsByCategoryIdsAsync(new[] { 4 });
+        await app.Vendor.ShowSavedVendorMarksAsync();
+        await AssertFilter(() => app.Vendor.MarkVendorCollection.Single().IsSelected = true, app.Vendor.DeselectAllVendors, Table, Lamp, Oak);
+        Assert.Equal(all, await Filtered());
+
+        // The search query filter gives the items found and their categories.
+        Assert.True((await app.CategoriesSelector.GetCategoriesForFilteredCategoriesAsync()).IsFaulted);
+        await app.Query.FilterItemsByQueryAsync("chair", null, null, null, app.Token);
+        Assert.Equal(new[] { Chair }, await IdsAsync(app.Selector.GetItemsForFilteredCategoriesAsync()));
+        Assert.Equal(new[] { 2 }, (await app.CategoriesSelector.GetCategoriesForFilteredCategoriesAsync()).Value.Select(category => category.Id));
+    }
+
+    /// <summary>
+    /// The item downloader as the program has it, with the archive spoilt on the way.
+    /// </summary>
+    private sealed class SpoilingDownloader : IItemDownloaderApi
+    {
+        public async Task<TryResult> TryDownloadItemAsync(string link, string path, IProgress<int> progress = null, CancellationToken cancellationToken = default)
+        {
+            var result = await new ItemDownloaderApi().TryDownloadItemAsync(link, path, progress, cancellationToken);
+            File.AppendAllText(path, "!");
+            return result;
+        }
+    }
+
+    [Fact]
+    public async Task J28_DownloadIntoTheCacheWithHashCheckAndLimits()
+    {
+        var app = await StartAsync();
+        Assert.False((await app.Update.UpdateAllAsync(Email, app.Token)).IsFaulted);
+        var chair = (await app.Items.GetItemByIdAsync(Chair)).Value;
+        var states = new List<ItemState>();
+        chair.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(ModelItem.State)) states.Add(chair.State); };
+
+        await app.Queue.AddTaskAsync(chair, true);
+        Assert.Equal("Queued Downloading Extraction Cached", string.Join(" ", states));
+        var itemFolder = Path.Combine(_folder.Root, "Library", "Cache", Chair);
+        Assert.Equal(Chair + " Стул венский", File.ReadAllText(Path.Combine(itemFolder, "Model", "Vienna chair.max")));
+        Assert.False(File.Exists(Path.Combine(itemFolder, Chair + ".7z")));
+        Assert.Equal(DownloadQueueState.Idle, app.Queue.State);
+
+        // A spoilt archive does not match the hash given with the link and is not extracted.
+        var spoilt = await StartAsync(new SpoilingDownloader());
+        var oak = (await app.Items.GetItemByIdAsync(Oak)).Value;
+        await spoilt.Queue.AddTaskAsync(oak, true);
+        Assert.Equal(ItemState.DownloadingError, oak.State);
+        Assert.Empty(Directory.GetFiles(Path.Combine(_folder.Root, "Library", "Cache", Oak), "*", SearchOption.AllDirectories));
+
+        // Ten downloads a minute; the free tariff's daily count is kept in the settings.
+        for (var use = await app.TimeLimit.GetCurrentCountAsync(); use < app.TimeLimit.CountInLimit; use++)
+            await app.TimeLimit.WriteOneUseAsync();
+        await Assert.ThrowsAsync<InvalidOperationException>(() => app.Queue.AddTaskAsync(chair, true));
+        Assert.Contains(app.Tracker.Events, e => e.Action == nameof(GoogleConstants.Downloads.MinuteLimitReached));
+
+        app.Settings.CurrentDownloading = (1000 << 9) + DateTime.Now.Date.AddDays(1).DayOfYear - 1;
+        var fresh = await StartAsync();
+        Assert.Equal(LimitState.LimitReached, await fresh.TotalLimit.IsLimitExpiredAsync());
+        await Assert.ThrowsAsync<InvalidOperationException>(() => fresh.Queue.AddTaskAsync(chair, true));
+        Assert.Contains(fresh.Tracker.Events, e => e.Action == nameof(GoogleConstants.Downloads.TotalLimitReached));
+        app.Settings.CurrentDownloading = 0;
+    }
+
+    [Fact]
+    public async Task J29_BulkDownloadByIdList()
+    {
+        var app = await StartAsync();
+        Assert.False((await app.Update.UpdateAllAsync(Email, app.Token)).IsFaulted);
+        var folder = Path.Combine(_folder.Root, "Export");
+        var progress = new List<(int, int)>();
+
+        var states = await app.Downloader.DownloadItemsAsync(folder, new[] { Chair, Lamp, "missing" }, false, true, true, true, new SyncProgress(progress.Add));
+
+        Assert.True(states[0].Exception == null, states[0].Exception?.ToString());
+        Assert.Equal("Cached DownloadingError DownloadingError", string.Join(" ", states.Select(state => state.ItemState)));
+        var chairFolder = Path.Combine(folder, "Акме", "Стул венский");
+        Assert.Equal(chairFolder, states[0].ResultFolder);
+        Assert.True(File.Exists(Path.Combine(chairFolder, "Стул венский.png")));
+        Assert.True(File.Exists(Path.Combine(chairFolder, "images", "Стул венский 01.png")));
+        Assert.True(File.Exists(Path.Combine(chairFolder, "Model", "Vienna chair.max")));
+        Assert.Null(states[0].Exception);
+        Assert.NotNull(states[1].Exception);
+        Assert.Equal(new[] { (0, 3), (1, 3), (2, 3), (3, 3) }, progress);
+
+        var mainFile = await new ItemArchiveReader(new PathProvider(new DirectoryProvider()), new SevenZipArchiveExtractor(new FileProvider(new DirectoryProvider()), new PathProvider(new DirectoryProvider()), new DirectoryProvider()))
+            .GetMainItemFileAsync(ItemType.Model, Path.Combine(chairFolder, "Стул венский.7z"));
+        Assert.Equal(Chair + " Стул венский", System.Text.Encoding.UTF8.GetString(mainFile));
+
+        app.Settings.Token = null;
+        await Assert.ThrowsAsync<Exception>(() => app.Downloader.DownloadItemsAsync(folder, new[] { Chair }, false, false, false, true));
+    }
+
+    /// <summary>
+    /// Reports at once, on the reporting thread.
+    /// </summary>
+    private sealed class SyncProgress : IProgress<(int countLoaded, int countAll)>
+    {
+        private readonly Action<(int, int)> _report;
+        public SyncProgress(Action<(int, int)> report) => _report = report;
+        public void Report((int countLoaded, int countAll) value) => _report(value);
+    }
+}
