@@ -45,21 +45,19 @@ namespace Library._3dsMax.Logic
 			{
 				return DownloadItemResult.Success;
 			}
-			// States left from an earlier run are cleared, so only this run's answers end the waits.
-			this._registrySettingsProvider.CleanItemDownloadStates();
 			// Only the first id is launched here, so a handler that never responds is detected
 			// before every item has been requested.
-			DownloadItemService.RunDownloading(ids.Take(1));
+			this.RunDownloading(ids.Take(1));
 			var states = await this.WaitAsync(ids.Take(1).ToArray(), DownloadItemService.IsStarted, WaitBeginDownloadingSeconds)
 				.ConfigureAwait(continueOnCapturedContext: false);
-			// WaitAsync maps a never-seen state to Failed, so the stored state is read again: only
-			// a state the handler wrote counts as started, a Failed first item included.
+			// WaitAsync maps a never-answered state to Failed, so the stored state is read again:
+			// only a state the handler wrote counts as started, a Failed first item included.
 			if (DownloadItemService.IsNotStarted(this._registrySettingsProvider.GetItemDownloadState(ids[0])))
 			{
 				return DownloadItemResult.BeginDownloadingError;
 			}
 			// The first id is not relaunched; the wait below covers all ids, including the first.
-			DownloadItemService.RunDownloading(ids.Skip(1));
+			this.RunDownloading(ids.Skip(1));
 			// States come back in the same order as ids, which lets the failure indices below map
 			// back to ids.
 			states = await this.WaitAsync(ids, DownloadItemService.IsFinished)
@@ -72,9 +70,7 @@ namespace Library._3dsMax.Logic
 			// are reported as Failed after the timeout, they are relaunched too.
 			var failedItemIds = Enumerable.Range(0, states.Length).Where((int index) => DownloadItemService.IsFailed(states[index])).Select((int index) => ids[index])
 				.ToArray();
-			// The failed states are cleared first, or the wait below would end on them at once.
-			this._registrySettingsProvider.CleanItemDownloadStates();
-			DownloadItemService.RunDownloading(failedItemIds);
+			this.RunDownloading(failedItemIds);
 			// The second wait covers only the retried ids, so the final result ignores the items
 			// that already succeeded.
 			states = await this.WaitAsync(failedItemIds, DownloadItemService.IsFinished)
@@ -87,10 +83,12 @@ namespace Library._3dsMax.Logic
 		/// characters such as '&amp;' or '#' cannot alter the query, and a null id is sent as an
 		/// empty value.
 		/// </summary>
-		private static void RunDownloading(IEnumerable<string> itemIds)
+		private void RunDownloading(IEnumerable<string> itemIds)
 		{
 			foreach (var itemId in itemIds)
 			{
+				// A state left from an earlier launch is replaced, so only this launch's answer ends the wait.
+				this._registrySettingsProvider.SetItemDownloadState(itemId, ItemDownloadState.Prepared);
 				var startInfo = new System.Diagnostics.ProcessStartInfo
 				{
 					FileName = $"{ConfigurationTokens.CommandPrefix}//{DownloadItemService.DownloadItemCommand}?id={Uri.EscapeDataString(itemId ?? string.Empty)}",
@@ -133,7 +131,7 @@ namespace Library._3dsMax.Logic
 			}
 			while (secondsPassed++ < (downloadingTimeoutSeconds ?? DownloadItemService.DownloadingTimeoutSeconds));
 			// Any item that never reported a state is treated as a failure.
-			return states.Select((ItemDownloadState? state) => state ?? ItemDownloadState.Failed).ToArray();
+			return states.Select((ItemDownloadState? state) => state is null or ItemDownloadState.Prepared ? ItemDownloadState.Failed : state.Value).ToArray();
 		}
 
 		private ItemDownloadState?[] GetItemDownloadStates(IReadOnlyList<string> itemIds)
