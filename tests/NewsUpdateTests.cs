@@ -100,7 +100,7 @@ public class NewsUpdateTests : IClassFixture<CatalogServerFixture>
         var installer = Path.Combine(Path.GetTempPath(), $"setup-{Guid.NewGuid()}.exe");
         var downloader = new FileDownloader(files);
         Assert.False((await downloader.TryDownloadFileAsync(update.Path, installer)).IsFaulted);
-        Assert.StartsWith("#!/bin/sh", File.ReadAllText(installer));
+        Assert.StartsWith("MZ", File.ReadAllText(installer));
         File.Delete(installer);
 
         // A failed download is handled (logged and tracked) and nothing is run; the database and

@@ -73,6 +73,13 @@ namespace CatalogServer
 
 		public static void Main(string[] args)
 		{
+			// Served as the update's installer too: run silently (/S), it only leaves a mark beside itself.
+			if (args.Length > 0 && args[0] == "/S")
+			{
+				File.WriteAllText(typeof(Program).Assembly.Location + ".ran", string.Join(" ", args));
+				return;
+			}
+
 			var port = args.Length > 0 ? int.Parse(args[0]) : 5080;
 			Start(port);
 			Console.WriteLine($"Catalogue server on http://127.0.0.1:{port}/");

@@ -618,10 +618,10 @@ namespace Library.Domain.Models
 
 		private static bool CalculateIsFree(ItemAccessStatus accessStatus, bool isOwned)
 		{
-			// Ownership always makes an item free. Otherwise only Paid (for sale) and Pro count as
-			// not free, so any other access status is free. For example, Paid and not owned gives
-			// false, while Paid and owned gives true.
-			var isFree = isOwned || (accessStatus != ItemAccessStatus.Paid && accessStatus != ItemAccessStatus.Pro);
+			// Ownership always makes an item free. Otherwise only Standard, Paid (for sale) and Pro
+			// count as not free, so any other access status is free. For example, Paid and not owned
+			// gives false, while Paid and owned gives true.
+			var isFree = isOwned || (accessStatus != ItemAccessStatus.Paid && accessStatus != ItemAccessStatus.Standard && accessStatus != ItemAccessStatus.Pro);
 
 			return isFree;
 		}

@@ -10,7 +10,6 @@ using Library.Infrastructure;
 using Library.Infrastructure.Extensions;
 using Library.Infrastructure.IO;
 using Library.Infrastructure.Network;
-using Library.Infrastructure.Utils;
 using Library.Logic.Network.Models;
 #endregion
 
@@ -131,7 +130,7 @@ namespace Library.Logic.Network
                                 .GroupBy(h => h.Key)
                                 .ToDictionary(g => g.Key, g => string.Join(", ", g.SelectMany(h => h.Value)));
 
-                            return (IDictionary<string, string>)groupedResponseHeaders;
+                            return ((IDictionary<string, string>)groupedResponseHeaders).ToTryResult();
                         }
                     }
                 }
