@@ -212,7 +212,7 @@ public sealed class Composition
 
     /// <summary>
     /// What the program does at start: the cache folder from the settings (the app-data folder by
-    /// default), the handlers hooked, the caches loaded from the database.
+    /// default), the handlers hooked, the database opened and the caches loaded from it.
     /// </summary>
     public async Task<TryResult> StartAsync()
     {
@@ -220,7 +220,8 @@ public sealed class Composition
         await CacheFolder.SetFolderAsync(libraryPath).ConfigureAwait(false);
         VersionHandler.HookEvents();
         PersonalItemActive.HookEvents();
-        return await Update.InitializeAllAsync().ConfigureAwait(false);
+        var database = await Database.InitializeDatabaseAsync().ConfigureAwait(false);
+        return database.IsFaulted ? database : await Update.InitializeAllAsync().ConfigureAwait(false);
     }
 
     /// <summary>

@@ -52,6 +52,7 @@ using Library.Services.Items;
 using Library.Services.Network;
 using Library.Services.PersonalItems;
 using Library.Services.Vendors;
+using Library.Example;
 using Xunit;
 
 namespace Library.Tests;
@@ -77,94 +78,18 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
     }
 
     /// <summary>
-    /// The logic classes joined as the program joins them, on a new cache database, the stand-in
-    /// server and the settings of a signed-in user.
+    /// The program's joining, on a new cache database, the stand-in server and the settings of a
+    /// signed-in user.
     /// </summary>
-    private sealed class App
+    private async Task<Composition> StartAsync(IItemDownloaderApi itemDownloaderApi = null)
     {
-        public RegistrySettingsProvider Settings;
-        public SqliteDatabase Database;
-        public ItemsProvider Items;
-        public CollectionsProvider Collections;
-        public ItemsService ItemsService;
-        public UpdateProvidersService Update;
-        public UserProvider User;
-        public ApplicationModeProvider Mode = new();
-        public FilterByFree Free = new();
-        public FilterByPaid Paid = new();
-        public FilterByPro Pro = new();
-        public FilterByOwned Owned = new();
-        public FilterByGrade Grade = new();
-        public FilterByAuthor Author = new();
-        public FilterByPersonal Personal = new();
-        public FilterByPurchased Purchased = new();
-        public FilterByDownloaded Downloaded = new();
-        public FilterByHasWebsite HasWebsite = new();
-        public FilterByVendorKnown VendorKnown = new();
-        public FilterByTrianglesNumber Triangles = new();
-        public FilterByForm Form = new();
-        public FilterByMaterial Material = new();
-        public FilterByVendor Vendor;
-        public FilterByItemsQuery Query;
-        public ItemsSelector Selector;
-        public CategoriesSelector CategoriesSelector;
-        public GoogleTracker Tracker = new();
-        public DownloadTimeLimitHelper TimeLimit = new();
-        public DownloadTotalLimitHelper TotalLimit;
-        public DownloadTaskQueue Queue;
-        public ItemsCustomDownloader Downloader;
-        public string Token;
-    }
-
-    private async Task<App> StartAsync(IItemDownloaderApi itemDownloaderApi = null)
-    {
-        var directoryProvider = new DirectoryProvider();
-        var pathProvider = new PathProvider(directoryProvider);
-        var fileProvider = new FileProvider(directoryProvider);
-        var api = _server.Client();
-        var network = new NetworkCheckService(new NetworkChecker(new Uri(_server.Url + "files/update.png")));
-        var imageApi = new ImageApi(new BaseUrlProvider(new PingApi(), new[] { _server.Url }), new RequestErrorHandler());
-        var applicationInfo = new ApplicationInfoProvider(new EntryAssemblyProvider());
-        var logger = new ListLogger();
-        var cacheFolder = new CacheFolderProvider();
-        await cacheFolder.SetFolderAsync(Path.Combine(_folder.Root, "Library"));
-
-        var app = new App { Settings = new RegistrySettingsProvider(pathProvider, new RegistryProvider()), Token = await _server.LoginAsync(Email) };
-        app.Settings.Token = app.Token;
+        var directories = new DirectoryProvider();
+        await new SqliteDatabase(new PathProvider(directories), new FileProvider(directories), directories).RemoveFileDbAsync();
+        var app = new Composition(_server.Url, itemDownloaderApi);
+        app.Settings.Token = await _server.LoginAsync(Email);
         app.Settings.SortItemType = SortItemType.OldFirst;
-        await new SqliteDatabase(pathProvider, fileProvider, directoryProvider).RemoveFileDbAsync();
-        app.Database = new SqliteDatabase(pathProvider, fileProvider, directoryProvider);
-        Assert.False((await app.Database.InitializeDatabaseAsync()).IsFaulted);
-
-        var paths = new ItemPathProvider(fileProvider, pathProvider, directoryProvider, cacheFolder);
-        var vendors = new VendorsProvider(logger, new VendorsRepository(app.Database));
-        var validator = new Library.Data.ImageValidator.ImageValidator(fileProvider);
-        var categories = new CategoriesProvider(logger, imageApi, fileProvider, pathProvider, validator, directoryProvider, cacheFolder, new CategoriesRepository(app.Database));
-        app.Items = new ItemsProvider(logger, imageApi, fileProvider, pathProvider, validator, new ItemsRepository(app.Database), vendors, paths, directoryProvider, categories, cacheFolder);
-        var collectionsService = new CollectionsService(api.CollectionsApi, network);
-        app.Collections = new CollectionsProvider(logger, app.Items, collectionsService, new CollectionsRepository(app.Database));
-        app.ItemsService = new ItemsService(api.ItemsApi, new CryptHelper(), fileProvider, null, network, applicationInfo);
-        app.Update = new UpdateProvidersService(app.Database, app.ItemsService, app.Items, new VendorsService(api.VendorsApi, network), vendors,
-            new CategoriesService(api.CategoriesApi, network), categories, collectionsService, new UserGroupsProvider(api.UserGroupsApi), app.Collections,
-            new PersonalItemsService(new CryptHelper(), fileProvider, api.PersonalItemsApi, null, network, applicationInfo), app.Settings);
-
-        app.User = new UserProvider(api.UsersApi, app.Settings);
-        var subscription = new SubscriptionProvider(api.ItemsApi, api.TariffsApi, app.User, api.PurchasesApi, api.SubscriptionsApi, app.Settings);
-        var modeApplyer = new ItemsApplicationModeApplyer(subscription, app.Mode);
-        var filterApplyer = new ItemsFilterApplyer(app.Pro, app.Paid, app.Free, app.Owned, app.Grade, app.Author, app.Personal, app.Purchased,
-            app.Downloaded, app.HasWebsite, app.VendorKnown, subscription, app.Triangles, modeApplyer);
-        app.Vendor = new FilterByVendor(app.Items, vendors, app.Collections, app.Settings);
-        app.Query = new FilterByItemsQuery(app.ItemsService, app.Items);
-        app.Selector = new ItemsSelector(app.Form, app.Vendor, app.Items, app.Material, categories, app.Query, filterApplyer, app.Collections, app.Mode, app.Settings);
-        app.CategoriesSelector = new CategoriesSelector(app.Query);
-
-        var archiveExtractor = new SevenZipArchiveExtractor(fileProvider, pathProvider, directoryProvider);
-        app.TotalLimit = new DownloadTotalLimitHelper(app.User, subscription, app.Settings);
-        app.Queue = new DownloadTaskQueue(fileProvider, pathProvider, app.ItemsService, app.User, app.Items, app.Tracker, new HashSumChecker(fileProvider),
-            paths, archiveExtractor, directoryProvider, itemDownloaderApi ?? new ItemDownloaderApi(), app.TimeLimit, app.TotalLimit);
-        app.Downloader = new ItemsCustomDownloader(imageApi, fileProvider, app.ItemsService, app.User, pathProvider, vendors, directoryProvider, new ItemDownloaderApi(), app.Queue);
-
-        Assert.False((await app.Update.InitializeAllAsync()).IsFaulted);
+        app.Settings.LibraryPath = Path.Combine(_folder.Root, "Library");
+        Assert.False((await app.StartAsync()).IsFaulted);
         return app;
     }
 
@@ -177,27 +102,27 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
         var app = await StartAsync();
         Assert.Empty((await app.Items.GetItemsAsync()).Value);
 
-        Assert.False((await app.Update.UpdateAllAsync(Email, app.Token)).IsFaulted);
+        Assert.False((await app.Update.UpdateAllAsync(Email, app.Settings.Token)).IsFaulted);
         var items = (await app.Items.GetItemsAsync()).Value;
         Assert.Equal(new[] { Chair, Table, Sofa, Lamp, Oak, Script, Shelf }, items.Select(item => item.Id).Where(id => id != "00000000-0000-0000-0000-000000000007").OrderBy(id => id));
         Assert.Equal(Email, app.Settings.LastUserEmail);
         await app.Update.WaitLoadingAsync();
 
         foreach (var update in new Func<string, CancellationToken, Task<TryResult>>[] { app.Update.UpdateOwnedItemsAsync, app.Update.UpdatePersonalItemsAsync, app.Update.UpdateCollectionsAsync })
-            Assert.False((await update(app.Token, default)).IsFaulted);
+            Assert.False((await update(app.Settings.Token, default)).IsFaulted);
         Assert.True((await app.Update.UpdateAllAsync(Email, "not a token")).IsFaulted);
 
         var shelf = items.Single(item => item.Id == Shelf);
-        Assert.False((await app.Update.DeleteItemAsync(shelf, app.Token)).IsFaulted);
+        Assert.False((await app.Update.DeleteItemAsync(shelf, app.Settings.Token)).IsFaulted);
         Assert.DoesNotContain((await app.Items.GetItemsAsync()).Value, item => item.Id == Shelf);
-        Assert.True((await app.Update.DeleteItemAsync(items.Single(item => item.Id == Chair), app.Token)).IsFaulted);
+        Assert.True((await app.Update.DeleteItemAsync(items.Single(item => item.Id == Chair), app.Settings.Token)).IsFaulted);
     }
 
     [Fact]
     public async Task J27_SelectFilterAndSortItems()
     {
         var app = await StartAsync();
-        Assert.False((await app.Update.UpdateAllAsync(Email, app.Token)).IsFaulted);
+        Assert.False((await app.Update.UpdateAllAsync(Email, app.Settings.Token)).IsFaulted);
 
         // Categories with and without their subcategories, oldest first as the settings say; the
         // disabled armchair and the draft shelf are not shown.
@@ -207,9 +132,9 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
         Assert.Equal(new[] { Sofa, Table, Chair }, await IdsAsync(app.Selector.GetItemsByCategoriesAsync(new[] { 1 }, true)));
 
         // A collection, newest added first, whatever the application mode.
-        var collection = (await app.Collections.AddCollectionAsync(app.Token, "Picked")).GetValueOrThrow();
+        var collection = (await app.Collections.AddCollectionAsync(app.Settings.Token, "Picked")).GetValueOrThrow();
         foreach (var id in new[] { Lamp, Oak })
-            (await app.Collections.AddCollectionItemAsync(app.Token, collection.Id, id)).GetValueOrThrow();
+            (await app.Collections.AddCollectionItemAsync(app.Settings.Token, collection.Id, id)).GetValueOrThrow();
         app.Mode.ApplicationMode = ApplicationModeType.Moderation;
         Assert.Equal(new[] { Oak, Lamp }, await IdsAsync(app.Selector.GetItemsByCollectionAsync(collection.Id, false)));
 
@@ -258,7 +183,7 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
 
         // The search query filter gives the items found and their categories.
         Assert.True((await app.CategoriesSelector.GetCategoriesForFilteredCategoriesAsync()).IsFaulted);
-        await app.Query.FilterItemsByQueryAsync("chair", null, null, null, app.Token);
+        await app.Query.FilterItemsByQueryAsync("chair", null, null, null, app.Settings.Token);
         Assert.Equal(new[] { Chair }, await IdsAsync(app.Selector.GetItemsForFilteredCategoriesAsync()));
         Assert.Equal(new[] { 2 }, (await app.CategoriesSelector.GetCategoriesForFilteredCategoriesAsync()).Value.Select(category => category.Id));
     }
@@ -280,7 +205,7 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
     public async Task J28_DownloadIntoTheCacheWithHashCheckAndLimits()
     {
         var app = await StartAsync();
-        Assert.False((await app.Update.UpdateAllAsync(Email, app.Token)).IsFaulted);
+        Assert.False((await app.Update.UpdateAllAsync(Email, app.Settings.Token)).IsFaulted);
         var chair = (await app.Items.GetItemByIdAsync(Chair)).Value;
         var states = new List<ItemState>();
         chair.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(ModelItem.State)) states.Add(chair.State); };
@@ -317,7 +242,7 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
     public async Task J29_BulkDownloadByIdList()
     {
         var app = await StartAsync();
-        Assert.False((await app.Update.UpdateAllAsync(Email, app.Token)).IsFaulted);
+        Assert.False((await app.Update.UpdateAllAsync(Email, app.Settings.Token)).IsFaulted);
         var folder = Path.Combine(_folder.Root, "Export");
         var progress = new List<(int, int)>();
 
