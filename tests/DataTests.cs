@@ -33,6 +33,7 @@ using Library.Services.Items;
 using Library.Services.Network;
 using Library.Services.PersonalItems;
 using Library.Services.Vendors;
+using Library.Example;
 using Xunit;
 
 namespace Library.Tests;
@@ -91,58 +92,35 @@ public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalog
     }
 
     /// <summary>
-    /// The cache providers joined as the program joins them.
+    /// Loads the caches from the database as the program does at start, through its joining.
     /// </summary>
-    private sealed class Cache
+    private async Task<Composition> StartCacheAsync()
     {
-        public VendorsProvider Vendors;
-        public CategoriesProvider Categories;
-        public ItemsProvider Items;
-        public CollectionsProvider Collections;
-        public ItemPathProvider Paths;
-    }
-
-    /// <summary>
-    /// Loads the caches from the database as the program does at start.
-    /// </summary>
-    private async Task<Cache> StartCacheAsync(IDatabase database)
-    {
-        var logger = new ListLogger();
-        var imageApi = new ImageApi(new BaseUrlProvider(new PingApi(), new[] { _server.Url }), new RequestErrorHandler());
-        var validator = new Library.Data.ImageValidator.ImageValidator(_fileProvider);
-        var folder = new CacheFolderProvider();
-        await folder.SetFolderAsync(_libraryFolder);
-        var cache = new Cache { Vendors = new VendorsProvider(logger, new VendorsRepository(database)), Paths = new ItemPathProvider(_fileProvider, _pathProvider, _directoryProvider, folder) };
-        cache.Categories = new CategoriesProvider(logger, imageApi, _fileProvider, _pathProvider, validator, _directoryProvider, folder, new CategoriesRepository(database));
-        cache.Items = new ItemsProvider(logger, imageApi, _fileProvider, _pathProvider, validator, new ItemsRepository(database), cache.Vendors, cache.Paths, _directoryProvider, cache.Categories, folder);
-        cache.Collections = new CollectionsProvider(logger, cache.Items, new CollectionsService(_api.CollectionsApi, _network), new CollectionsRepository(database));
-        foreach (var provider in new Func<Task<Library.Infrastructure.TryResult>>[] { cache.Vendors.InitializeCacheAsync, cache.Categories.InitializeCacheAsync, cache.Items.InitializeCacheAsync, cache.Collections.InitializeCacheAsync })
-            Assert.False((await provider()).IsFaulted);
-        Assert.Empty(logger.Exceptions);
-        return cache;
+        var app = new Composition(_server.Url);
+        app.Settings.LibraryPath = _libraryFolder;
+        Assert.False((await app.StartAsync()).IsFaulted);
+        return app;
     }
 
     /// <summary>
     /// The catalogue, fetched in parts as the program's update does.
     /// </summary>
-    private async Task<IEnumerable<ItemDto>> FetchItemsAsync(string token)
+    private static async Task<IEnumerable<ItemDto>> FetchItemsAsync(Composition app, string token)
     {
-        var itemsService = new ItemsService(_api.ItemsApi, new CryptHelper(), _fileProvider, null, _network, new ApplicationInfoProvider(new EntryAssemblyProvider()));
-        var info = (await itemsService.GetInfoAsync(token)).Value;
-        var parts = await Task.WhenAll(Enumerable.Range(0, info.PartsCount).Select(page => itemsService.GetPartAsync(page, token)));
+        var info = (await app.ItemsService.GetInfoAsync(token)).Value;
+        var parts = await Task.WhenAll(Enumerable.Range(0, info.PartsCount).Select(page => app.ItemsService.GetPartAsync(page, token)));
         return parts.SelectMany(part => part.Value);
     }
 
     /// <summary>
     /// Vendors, categories, the catalogue and the user's personal items put in the cache.
     /// </summary>
-    private async Task FillFromServerAsync(Cache cache, string token)
+    private static async Task FillFromServerAsync(Composition cache, string token)
     {
-        var personalItems = new PersonalItemsService(new CryptHelper(), _fileProvider, _api.PersonalItemsApi, null, _network, new ApplicationInfoProvider(new EntryAssemblyProvider()));
-        Assert.False((await cache.Vendors.UpdateCacheAsync((await new VendorsService(_api.VendorsApi, _network).GetAsync(token)).Value)).IsFaulted);
-        Assert.False((await cache.Categories.UpdateCacheAsync((await new CategoriesService(_api.CategoriesApi, _network).GetAsync(token)).Value)).IsFaulted);
-        Assert.False((await cache.Items.UpdateCacheAsync(await FetchItemsAsync(token))).IsFaulted);
-        Assert.False((await cache.Items.UpdatePersonalCacheAsync((await personalItems.GetAsync(token)).Value)).IsFaulted);
+        Assert.False((await cache.Vendors.UpdateCacheAsync((await cache.VendorsService.GetAsync(token)).Value)).IsFaulted);
+        Assert.False((await cache.Categories.UpdateCacheAsync((await cache.CategoriesService.GetAsync(token)).Value)).IsFaulted);
+        Assert.False((await cache.Items.UpdateCacheAsync(await FetchItemsAsync(cache, token))).IsFaulted);
+        Assert.False((await cache.Items.UpdatePersonalCacheAsync((await cache.PersonalItemsService.GetAsync(token)).Value)).IsFaulted);
     }
 
     private string DbPath => Path.Combine(_pathProvider.GetLocalAppDataWithFolderPath(), SqliteDatabase.FileName);
@@ -280,7 +258,7 @@ public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalog
     {
         var token = await _server.LoginAsync("user@example.com");
         var database = await NewDatabaseAsync();
-        var cache = await StartCacheAsync(database);
+        var cache = await StartCacheAsync();
         await FillFromServerAsync(cache, token);
         var collections = new CollectionsService(_api.CollectionsApi, _network);
         var room = (await collections.AddCollectionAsync(token, "Гостиная")).Value;
@@ -291,7 +269,7 @@ public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalog
         Assert.Same(vendor, (await cache.Vendors.GetItemByIdAsync(1)).Value);
 
         // The program's next start reads it all from the database.
-        var restarted = await StartCacheAsync(CreateDatabase());
+        var restarted = await StartCacheAsync();
         Assert.Equal(new[] { "Мебель", "Освещение", "Материалы", "Скрипты" }, (await restarted.Categories.GetItemsAsync()).Value.OrderBy(c => c.Id).Select(c => c.Name));
         var chairs = (await restarted.Categories.GetItemByIdAsync(2)).Value;
         Assert.Equal("Мебель", chairs.Parent.Name);
@@ -305,7 +283,7 @@ public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalog
         Assert.Same(chair, (await restarted.Collections.GetCollectionAsync(room.Id)).Value.Items.Single().Item);
 
         // An item the server no longer lists leaves the cache and the database; personal items stay.
-        await restarted.Items.UpdateCacheAsync((await FetchItemsAsync(token)).Where(item => item.Id != Lamp));
+        await restarted.Items.UpdateCacheAsync((await FetchItemsAsync(restarted, token)).Where(item => item.Id != Lamp));
         Assert.True((await restarted.Items.GetItemByIdAsync(Lamp)).IsFaulted);
         Assert.DoesNotContain((await new ItemsRepository(database).GetItemsAsync()).Value, item => item.Id == Lamp);
         Assert.True((await restarted.Items.GetItemByIdAsync(Catalogue(8))).Value.IsPersonal);
@@ -322,7 +300,8 @@ public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalog
         var shared = (await service.AddCollectionAsync(owner, "Общая")).Value;
         await service.AddItemCollectionAsync(owner, shared.Id, Lamp);
         await service.AddShareCollectionAsync(owner, shared.Id);
-        var cache = await StartCacheAsync(await NewDatabaseAsync());
+        await NewDatabaseAsync();
+        var cache = await StartCacheAsync();
         await FillFromServerAsync(cache, token);
         var collections = cache.Collections;
 
@@ -349,7 +328,7 @@ public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalog
         Assert.Equal(Chair, history.Items.Single().Item.Id);
         Assert.False((await collections.DeleteCollectionAsync(token, mine.Id)).IsFaulted);
 
-        var restarted = (await StartCacheAsync(CreateDatabase())).Collections;
+        var restarted = (await StartCacheAsync()).Collections;
         Assert.Equal(new[] { (copy.Id, 0), (history.Id, 1) }, (await restarted.GetCollectionsAsync()).Value.OrderBy(c => c.Id).Select(c => (c.Id, c.Items.Count)));
         Assert.False((await restarted.GetCollectionAsync(history.Id)).Value.IsCanBeActivated);
     }
@@ -359,17 +338,17 @@ public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalog
     {
         var token = await _server.LoginAsync();
         var database = await NewDatabaseAsync();
-        var cache = await StartCacheAsync(database);
+        var cache = await StartCacheAsync();
         await FillFromServerAsync(cache, token);
         var chair = (await cache.Items.GetItemByIdAsync(Chair)).Value;
         var folder = Path.Combine(_libraryFolder, "Cache", Chair);
-        Assert.Equal(Path.Combine(folder, "Model"), (await cache.Paths.GetFilesPathAsync(chair)).Value);
-        Assert.True((await cache.Paths.GetModelFilePathAsync(chair)).IsFaulted);
+        Assert.Equal(Path.Combine(folder, "Model"), (await cache.ItemPaths.GetFilesPathAsync(chair)).Value);
+        Assert.True((await cache.ItemPaths.GetModelFilePathAsync(chair)).IsFaulted);
 
         Directory.CreateDirectory(Path.Combine(folder, "Model"));
         File.WriteAllText(Path.Combine(folder, "Model", "chair.max"), "max");
         File.WriteAllText(Path.Combine(folder, "notes.txt"), "unknown");
-        Assert.Equal(Path.Combine(Chair, "Model", "chair.max"), (await cache.Paths.GetRelativeFilePathAsync(chair)).Value);
+        Assert.Equal(Path.Combine(Chair, "Model", "chair.max"), (await cache.ItemPaths.GetRelativeFilePathAsync(chair)).Value);
         await cache.Items.CheckItemLocalFilesAsync(chair);
         Assert.Equal(ItemState.Cached, chair.State);
         Assert.Equal((int)ItemState.Cached, (await new ItemsRepository(database).GetItemsAsync()).Value.Single(item => item.Id == Chair).State);
@@ -401,7 +380,8 @@ public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalog
     public async Task DownloadedImagesAreKeptOnlyWhenTheyAreImages()
     {
         var token = await _server.LoginAsync("user@example.com");
-        var cache = await StartCacheAsync(await NewDatabaseAsync());
+        await NewDatabaseAsync();
+        var cache = await StartCacheAsync();
         await FillFromServerAsync(cache, token);
         var notImage = Path.Combine(_libraryFolder, "not-image.png");
         Directory.CreateDirectory(_libraryFolder);
