@@ -1,7 +1,6 @@
 using System.IO;
 using Library.Analytics.Impl.Amplitude.Providers;
 using Library.Analytics.Google;
-using Library.Analytics.Logger;
 using Library.Api.BaseUrl;
 using Library.Api.Ping;
 using Library.Common;
