@@ -104,6 +104,7 @@ public sealed class Composition
     public readonly CategoriesProvider Categories;
     public readonly ItemsProvider Items;
     public readonly CollectionsProvider Collections;
+    public readonly UserGroupsProvider UserGroups;
     public readonly UpdateProvidersService Update;
 
     public readonly UserProvider User;
@@ -181,8 +182,9 @@ public sealed class Composition
         Categories = new CategoriesProvider(Logger, ImageApi, Files, Paths, validator, Directories, CacheFolder, new CategoriesRepository(Database));
         Items = new ItemsProvider(Logger, ImageApi, Files, Paths, validator, new ItemsRepository(Database), Vendors, ItemPaths, Directories, Categories, CacheFolder);
         Collections = new CollectionsProvider(Logger, Items, CollectionsService, new CollectionsRepository(Database));
+        UserGroups = new UserGroupsProvider(Api.UserGroupsApi);
         Update = new UpdateProvidersService(Database, ItemsService, Items, VendorsService, Vendors, CategoriesService, Categories,
-            CollectionsService, new UserGroupsProvider(Api.UserGroupsApi), Collections, PersonalItemsService, Settings);
+            CollectionsService, UserGroups, Collections, PersonalItemsService, Settings);
 
         User = new UserProvider(Api.UsersApi, Settings);
         Subscription = new SubscriptionProvider(Api.ItemsApi, Api.TariffsApi, User, Api.PurchasesApi, Api.SubscriptionsApi, Settings);

@@ -108,6 +108,30 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
     }
 
     [Fact]
+    public async Task J19_UserAndAFreeSubscriptionWithItsDrops()
+    {
+        var app = await StartAsync();
+        Assert.Equal(Email, (await app.User.GetUserInfoAsync()).GetValueOrThrow().Email);
+        Assert.NotNull((await app.User.GetFeatureUsesAsync()).GetValueOrThrow());
+        Assert.Empty((await app.UserGroups.GetGroupsAsync(app.Settings.Token)).GetValueOrThrow());
+
+        var subscription = (await app.Subscription.GetActiveSubscriptionAsync()).GetValueOrThrow();
+        Assert.Contains(subscription.Tariff.TariffTerms, term => term.Price == decimal.Zero);
+        Assert.Empty((await app.Subscription.GetActivePurchasesAsync()).GetValueOrThrow());
+        Assert.NotEmpty((await app.Subscription.GetTariffsAsync()).GetValueOrThrow());
+        Assert.True((await app.Subscription.CanGenAsync()).GetValueOrThrow());
+        var drops = (await app.Subscription.GetAvailableDropsAsync()).GetValueOrThrow();
+        var dropped = 0;
+        app.Subscription.OnDropsChanged += (_, _) => dropped++;
+        await app.Subscription.DropFreeItemAsync(new ModelItem { Id = Chair }, false);
+        Assert.Equal(drops - 1, (await app.Subscription.GetAvailableDropsAsync()).GetValueOrThrow());
+        Assert.Equal(1, dropped);
+
+        app.Settings.Token = null;
+        Assert.Equal(false, (await app.User.GetUserInfoAsync()).GetValueOrThrow().IsRegistered);
+    }
+
+    [Fact]
     public async Task J27_SelectFilterAndSortItems()
     {
         var app = await StartAsync();
