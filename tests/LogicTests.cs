@@ -230,6 +230,19 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
         Assert.False(File.Exists(Path.Combine(itemFolder, Chair + ".7z")));
         Assert.Equal(DownloadQueueState.Idle, app.Queue.State);
 
+        // Cached previews are removed on request; a new version of an item clears its images once
+        // a refresh ends.
+        var preview = Path.Combine(itemFolder, "Images", "640.png");
+        Directory.CreateDirectory(Path.GetDirectoryName(preview));
+        File.WriteAllBytes(preview, new byte[1]);
+        await app.CacheFiles.RemoveImagesInCacheAsync();
+        Assert.True(SpinWait.SpinUntil(() => !File.Exists(preview), 10000));
+        File.WriteAllBytes(preview, new byte[1]);
+        chair.PreviousVersion = chair.Version + 1;
+        Assert.False((await app.Update.UpdateOwnedItemsAsync(app.Settings.Token)).IsFaulted);
+        Assert.True(SpinWait.SpinUntil(() => chair.PreviousVersion == chair.Version, 10000));
+        Assert.False(File.Exists(preview));
+
         // A spoilt archive does not match the hash given with the link and is not extracted.
         var spoilt = await StartAsync(new SpoilingDownloader());
         var oak = (await app.Items.GetItemByIdAsync(Oak)).Value;
@@ -272,8 +285,7 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
         Assert.NotNull(states[1].Exception);
         Assert.Equal(new[] { (0, 3), (1, 3), (2, 3), (3, 3) }, progress);
 
-        var mainFile = await new ItemArchiveReader(new PathProvider(new DirectoryProvider()), new SevenZipArchiveExtractor(new FileProvider(new DirectoryProvider()), new PathProvider(new DirectoryProvider()), new DirectoryProvider()))
-            .GetMainItemFileAsync(ItemType.Model, Path.Combine(chairFolder, "Стул венский.7z"));
+        var mainFile = await app.ArchiveReader.GetMainItemFileAsync(ItemType.Model, Path.Combine(chairFolder, "Стул венский.7z"));
         Assert.Equal(Chair + " Стул венский", System.Text.Encoding.UTF8.GetString(mainFile));
 
         app.Settings.Token = null;
