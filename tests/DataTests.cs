@@ -1,14 +1,8 @@
 using System.Data.SQLite;
 using System.IO;
 using Library.Analytics.Logger;
-using Library.Api;
-using Library.Api.Images;
-using Library.Api.Ping;
 using Library.Common;
 using Library.Data.Database;
-using Library.Data.Providers.Collections;
-using Library.Data.Providers.ItemPath;
-using Library.Data.Providers.Items;
 using Library.Data.Providers.Vendors;
 using Library.Data.Repository.Categories;
 using Library.Data.Repository.Collections;
@@ -19,12 +13,6 @@ using Library.Domain.Entities;
 using Library.Domain.Enums;
 using Library.Domain.Models;
 using Library.Infrastructure.IO;
-using Library.Infrastructure.Network;
-using Library.Services.Categories;
-using Library.Services.Collections;
-using Library.Services.Items;
-using Library.Services.Network;
-using Library.Services.Vendors;
 using Library.Example;
 using Xunit;
 
@@ -69,8 +57,6 @@ public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalog
     private readonly PathProvider _pathProvider;
     private readonly FileProvider _fileProvider;
     private readonly CatalogServerFixture _server;
-    private readonly LibraryApiClient _api;
-    private readonly INetworkCheckService _network;
     private readonly string _libraryFolder;
 
     public DataTests(DataFolderFixture folder, CatalogServerFixture server)
@@ -78,8 +64,6 @@ public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalog
         _pathProvider = new PathProvider(_directoryProvider);
         _fileProvider = new FileProvider(_directoryProvider);
         _server = server;
-        _api = server.Client();
-        _network = new NetworkCheckService(new NetworkChecker(new Uri(server.Url + "files/update.png")));
         _libraryFolder = Path.Combine(folder.Root, "Library");
     }
 
@@ -252,7 +236,7 @@ public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalog
         var database = await NewDatabaseAsync();
         var cache = await StartCacheAsync();
         await FillFromServerAsync(cache, token);
-        var collections = new CollectionsService(_api.CollectionsApi, _network);
+        var collections = cache.CollectionsService;
         var room = (await collections.AddCollectionAsync(token, "Гостиная")).Value;
         await collections.AddItemCollectionAsync(token, room.Id, Chair);
         Assert.False((await cache.Collections.UpdateCacheAsync((await collections.GetCollectionsAsync(token)).Value)).IsFaulted);
@@ -288,12 +272,12 @@ public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalog
     {
         var owner = await _server.LoginAsync();
         var token = await _server.LoginAsync();
-        var service = new CollectionsService(_api.CollectionsApi, _network);
+        await NewDatabaseAsync();
+        var cache = await StartCacheAsync();
+        var service = cache.CollectionsService;
         var shared = (await service.AddCollectionAsync(owner, "Общая")).Value;
         await service.AddItemCollectionAsync(owner, shared.Id, Lamp);
         await service.AddShareCollectionAsync(owner, shared.Id);
-        await NewDatabaseAsync();
-        var cache = await StartCacheAsync();
         await FillFromServerAsync(cache, token);
         var collections = cache.Collections;
 
@@ -379,7 +363,7 @@ public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalog
         Directory.CreateDirectory(_libraryFolder);
         File.WriteAllText(notImage, "not an image");
         var shelf = (await cache.Items.GetItemByIdAsync(Catalogue(8))).Value;
-        var uploaded = await _api.PersonalItemsApi.UpdateAdditionalImagesAsync(shelf.Id, true, new[] { new Pri.LongPath.FileInfo(notImage) }, token);
+        var uploaded = await cache.Api.PersonalItemsApi.UpdateAdditionalImagesAsync(shelf.Id, true, new[] { new Pri.LongPath.FileInfo(notImage) }, token);
         var image = new ItemImage { Id = uploaded.Images.Last().Id };
 
         Assert.True((await cache.Items.DownloadItemAdditionalImageAsync(shelf, image, ImageSize.Small, token)).IsFaulted);

@@ -1,18 +1,7 @@
 using System.IO;
 using Library.Analytics.Google;
-using Library.Api.BaseUrl;
-using Library.Api.Images;
 using Library.Api.ItemDownloaderApi;
-using Library.Archives;
 using Library.Data.Database;
-using Library.Data.Providers.Collections;
-using Library.Data.Providers.ItemPath;
-using Library.Data.Providers.Items;
-using Library.Data.Providers.UserGroups;
-using Library.Data.Providers.Vendors;
-using Library.Data.Repository.Categories;
-using Library.Data.Repository.Collections;
-using Library.Data.Repository.Items;
 using Library.Data.Repository.Vendors;
 using Library.Domain.Models;
 using Library.Infrastructure;
@@ -20,21 +9,7 @@ using Library.Infrastructure.IO;
 using Library.Logic.ApplicationMode;
 using Library.Logic.Comparers.Models;
 using Library.Logic.DownloadQueue.Enums;
-using Library.Logic.FormFilter;
-using Library.Logic.HashSumChecker;
-using Library.Logic.ItemArchiveReader;
-using Library.Logic.ItemsCustomDownloader;
-using Library.Logic.ItemsFilterApplyer;
-using Library.Logic.ItemsSelector;
 using Library.Logic.LimitHelpers;
-using Library.Logic.RegistrySettingsProvider;
-using Library.Logic.Subscriptions;
-using Library.Logic.UpdateProviders;
-using Library.Logic.Users;
-using Library.Logic.VendorFilter;
-using Library.OS.Registry;
-using Library.Services.ApplicationInfo;
-using Library.Services.Categories;
 using Library.Services.Collections;
 using Library.Services.CryptHelper;
 using Library.Services.Items;
@@ -272,8 +247,7 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
         Assert.NotNull(states[1].Exception);
         Assert.Equal(new[] { (0, 3), (1, 3), (2, 3), (3, 3) }, progress);
 
-        var mainFile = await new ItemArchiveReader(new PathProvider(new DirectoryProvider()), new SevenZipArchiveExtractor(new FileProvider(new DirectoryProvider()), new PathProvider(new DirectoryProvider()), new DirectoryProvider()))
-            .GetMainItemFileAsync(ItemType.Model, Path.Combine(chairFolder, "Стул венский.7z"));
+        var mainFile = await app.ArchiveReader.GetMainItemFileAsync(ItemType.Model, Path.Combine(chairFolder, "Стул венский.7z"));
         Assert.Equal(Chair + " Стул венский", System.Text.Encoding.UTF8.GetString(mainFile));
 
         app.Settings.Token = null;

@@ -1,15 +1,10 @@
 using System.IO;
 using System.Net;
-using System.Runtime.InteropServices;
-using Library.Api;
 using Library.Domain.DTO;
 using Library.Domain.Enums;
 using Library.Domain.Models;
-using Library.Infrastructure;
-using Library.Infrastructure.IO;
+using Library.Example;
 using Library.Infrastructure.Network;
-using Library.Services.ApplicationInfo;
-using Library.Services.Categories;
 using Library.Services.Collections;
 using Library.Services.CryptHelper;
 using Library.Services.Exceptions;
@@ -17,7 +12,6 @@ using Library.Services.GptFeatures;
 using Library.Services.Items;
 using Library.Services.Network;
 using Library.Services.News;
-using Library.Services.PersonalItems;
 using Library.Services.PersonalItems.Data;
 using Library.Services.Vendors;
 using Xunit;
@@ -29,24 +23,13 @@ public class ServicesTests : IClassFixture<CatalogServerFixture>
     private const string Chair = "00000000-0000-0000-0000-000000000001";
     private const string Lamp = "00000000-0000-0000-0000-000000000004";
     private readonly CatalogServerFixture _server;
-    private readonly LibraryApiClient _api;
-    private readonly INetworkCheckService _network;
-    private readonly FileProvider _files = new(new DirectoryProvider());
+    private readonly Composition _app;
 
     public ServicesTests(CatalogServerFixture server)
     {
         _server = server;
-        _api = server.Client();
-        _network = Network(server.Url + "files/update.png");
+        _app = new Composition(server.Url);
     }
-
-    private static NetworkCheckService Network(string probe) => new(new NetworkChecker(new Uri(probe)));
-
-    private ItemsService Items(INetworkCheckService network = null) =>
-        new(_api.ItemsApi, new CryptHelper(), _files, new PutUploader(), network ?? _network, new ApplicationInfoProvider(new TestAssembly()));
-
-    private PersonalItemsService PersonalItems() =>
-        new(new CryptHelper(), _files, _api.PersonalItemsApi, new PutUploader(), _network, new ApplicationInfoProvider(new TestAssembly()));
 
     private static string TempFile(int size, byte fill)
     {
@@ -58,7 +41,7 @@ public class ServicesTests : IClassFixture<CatalogServerFixture>
     [Fact]
     public async Task CatalogueReadsMapToDtos()
     {
-        var items = Items();
+        var items = _app.ItemsService;
         var info = (await items.GetInfoAsync(categoryId: 2)).Value;
         var page = (await items.GetPartAsync(0, categoryId: 2)).Value;
         Assert.Equal(info.TotalCount, page.Count);
@@ -84,12 +67,11 @@ public class ServicesTests : IClassFixture<CatalogServerFixture>
     [Fact]
     public async Task SearchByTextColoursAndImage()
     {
-        var items = Items();
+        var items = _app.ItemsService;
         Assert.Equal(Lamp, (await items.SearchAsync(searchQuery: "floor lamp")).Value.First().Id);
         Assert.Equal(Chair, (await items.SearchAsync(colorIndexes: new[] { 11 })).Value.First().Id);
         var picture = Path.GetTempFileName();
-        await new Library.Api.Images.ImageApi(new Library.Api.BaseUrl.BaseUrlProvider(new Library.Api.Ping.PingApi(), new[] { _server.Url }), new RequestErrorHandler())
-            .TryDownloadItemImageAsync(Chair, picture, ImageSize.Large);
+        await _app.ImageApi.TryDownloadItemImageAsync(Chair, picture, ImageSize.Large);
         Assert.Equal(Chair, (await items.SearchAsync(imageFile: picture)).Value.First().Id);
     }
 
@@ -107,18 +89,18 @@ public class ServicesTests : IClassFixture<CatalogServerFixture>
             ItemData = new[] { TempFile(10, 4) },
         };
         var steps = new List<string>();
-        var uploaded = await Items().UploadItemAsync(item, token,
+        var uploaded = await _app.ItemsService.UploadItemAsync(item, token,
             p => steps.Add($"{p.IsItemUpload}{p.IsItemSent}{p.IsItemDataSent}"));
 
         Assert.False(uploaded.IsFaulted, uploaded.ToString());
         Assert.Equal(new[] { "TrueFalseFalse", "TrueTrueFalse", "TrueTrueTrue" }, steps);
         Assert.Equal(2, uploaded.Value.AdditionalImages.Length);
         Assert.Equal(ItemMapping.Classic, uploaded.Value.ItemMapping);
-        Assert.Equal(new CryptHelper().CalcHash(File.ReadAllBytes(archive)), (await Items().GetItemLinkAsync(uploaded.Value.Id, token)).Value.Hash);
-        Assert.Contains((await Items().GetOwnedAsync(token)).Value, i => i.Id == uploaded.Value.Id);
-        Assert.False((await Items().DeleteItemAsync(uploaded.Value.Id, token)).IsFaulted);
+        Assert.Equal(new CryptHelper().CalcHash(File.ReadAllBytes(archive)), (await _app.ItemsService.GetItemLinkAsync(uploaded.Value.Id, token)).Value.Hash);
+        Assert.Contains((await _app.ItemsService.GetOwnedAsync(token)).Value, i => i.Id == uploaded.Value.Id);
+        Assert.False((await _app.ItemsService.DeleteItemAsync(uploaded.Value.Id, token)).IsFaulted);
 
-        var personal = PersonalItems();
+        var personal = _app.PersonalItemsService;
         var personalProgress = new List<PersonalUploadItemProgress>();
         var shelf = await personal.UploadItemAsync(new PersonalUploaderModelItem { Name = "Моя полка 2", Type = ItemType.Model, CategoryId = 1, Path = archive, Image = item.Image },
             token, personalProgress.Add);
@@ -126,7 +108,7 @@ public class ServicesTests : IClassFixture<CatalogServerFixture>
         Assert.True(personalProgress.Last().IsItemSent);
         Assert.Equal(new CryptHelper().CalcHash(File.ReadAllBytes(archive)), (await personal.GetItemLinkAsync(shelf.Value.Id, token)).Value.Hash);
 
-        var updated = await _api.PersonalItemsApi.UpdateItemModelAsync(shelf.Value.Id, new Library.Api.PersonalItems.Requests.PersonalItemUploadRequest { Name = "Полка" }, null, token);
+        var updated = await _app.Api.PersonalItemsApi.UpdateItemModelAsync(shelf.Value.Id, new Library.Api.PersonalItems.Requests.PersonalItemUploadRequest { Name = "Полка" }, null, token);
         Assert.Equal("Полка", updated.Name);
         Assert.True((await personal.AddShareAsync(shelf.Value.Id, token)).Value.CanBeShared);
         Assert.False((await personal.DeleteShareAsync(shelf.Value.Id, token)).Value.CanBeShared);
@@ -141,7 +123,7 @@ public class ServicesTests : IClassFixture<CatalogServerFixture>
     public async Task VotesChangeTheStatus()
     {
         var token = await _server.LoginAsync();
-        var items = Items();
+        var items = _app.ItemsService;
         var before = (await items.GetVotingStatusAsync(Chair, token)).Value;
         var after = (await items.VoteAsync(Chair, ItemVoteDirection.Like, token)).Value;
         Assert.Equal(before.Likes + 1, after.Likes);
@@ -152,12 +134,12 @@ public class ServicesTests : IClassFixture<CatalogServerFixture>
     public async Task CategoriesAndVendors()
     {
         var token = await _server.LoginAsync();
-        var categories = new CategoriesService(_api.CategoriesApi, _network);
+        var categories = _app.CategoriesService;
         Assert.False((await categories.CreateAsync("Кресла", 1, token)).IsFaulted);
         Assert.Contains((await categories.GetAsync(token, 1)).Value, c => c.Name == "Кресла");
         Assert.Equal(3, (await categories.GetAsync(searchQuery: "освещ")).Value.Single().Id);
         Assert.True((await categories.CreateAsync("Без входа", 1)).IsFaulted);
-        Assert.Equal(new[] { "Acme", "Nordwood" }, (await new VendorsService(_api.VendorsApi, _network).GetAsync()).Value.Select(v => v.EnglishName));
+        Assert.Equal(new[] { "Acme", "Nordwood" }, (await _app.VendorsService.GetAsync()).Value.Select(v => v.EnglishName));
     }
 
     [Fact]
@@ -165,11 +147,11 @@ public class ServicesTests : IClassFixture<CatalogServerFixture>
     {
         var owner = await _server.LoginAsync();
         var member = await _server.LoginAsync();
-        var collections = new CollectionsService(_api.CollectionsApi, _network);
+        var collections = _app.CollectionsService;
         var created = (await collections.AddCollectionAsync(owner, "Гостиная")).Value;
         Assert.Equal("Зал", (await collections.EditCollectionAsync(owner, created.Id, "Зал")).Value.Name);
         Assert.Equal(Chair, (await collections.AddItemCollectionAsync(owner, created.Id, Chair)).Value.Id);
-        var personalId = (await _api.PersonalItemsApi.GetAsync(await _server.LoginAsync("user@example.com"))).Result.First().Id;
+        var personalId = (await _app.Api.PersonalItemsApi.GetAsync(await _server.LoginAsync("user@example.com"))).Result.First().Id;
         Assert.True((await collections.AddPersonalItemCollectionAsync(owner, created.Id, personalId)).IsFaulted);
         Assert.Equal(created.Id, (await collections.GetCollectionInfoAsync(owner, created.Id)).Value.Id);
         Assert.Contains((await collections.GetCollectionsInfoAsync(owner)).Value, c => c.Id == created.Id);
@@ -195,7 +177,7 @@ public class ServicesTests : IClassFixture<CatalogServerFixture>
     public async Task AiHelpersParseTheirAnswers()
     {
         var token = await _server.LoginAsync();
-        var gpt = new GptFeaturesService(_api.GptFeaturesApi, _network);
+        var gpt = _app.GptFeaturesService;
         Assert.Equal("Oak table.", (await gpt.GetImprovePrompt(token, "oak table")).Value);
         Assert.True((await gpt.GetImprovePrompt(token, " ")).IsFaulted);
         var image = (await gpt.GetAnalyzeImage(token, "oak chair", "", "", null, N8NConstants.AnalyzeImage.MaterialsMode)).Value;
@@ -208,16 +190,17 @@ public class ServicesTests : IClassFixture<CatalogServerFixture>
     [Fact]
     public async Task NewsForADesktopFreeUser()
     {
-        var news = await new NewsService(_api.NewsApi, _network).GetAsync(0, NewsDestinationType.ClientFree, NewsType.All, null, null, null);
+        var service = new NewsService(_app.Api.NewsApi, _app.Network);
+        var news = await service.GetAsync(0, NewsDestinationType.ClientFree, NewsType.All, null, null, null);
         Assert.Contains(news.Value, n => n.Index == 2 && n.Buttons.Any());
         Assert.DoesNotContain(news.Value, n => n.Destination == NewsDestinationType.Site);
-        Assert.Empty((await new NewsService(_api.NewsApi, _network).GetAsync(6, NewsDestinationType.ClientAll, NewsType.All, "partner", null, null)).Value);
+        Assert.Empty((await service.GetAsync(6, NewsDestinationType.ClientAll, NewsType.All, "partner", null, null)).Value);
     }
 
     [Fact]
     public async Task NetworkStateAndHashes()
     {
-        var network = Network(_server.Url + "files/update.png");
+        var network = _app.Network;
         var states = new List<bool>();
         network.OnNetworkStateChanged += (_, e) => states.Add(e.IsConnected);
         Assert.True(await network.GetIsConnectedAsync());
@@ -232,36 +215,12 @@ public class ServicesTests : IClassFixture<CatalogServerFixture>
     [Fact]
     public async Task OfflineCallsFailWithoutRequests()
     {
-        var offline = Network($"http://127.0.0.1:{CatalogServerFixture.FreePort()}/");
+        var offline = new NetworkCheckService(new NetworkChecker(new Uri($"http://127.0.0.1:{CatalogServerFixture.FreePort()}/")));
         Assert.False(await offline.GetIsConnectedAsync());
-        var result = await Items(offline).GetItemAsync(Chair);
+        var result = await new ItemsService(_app.Api.ItemsApi, new CryptHelper(), _app.Files, null, offline, _app.ApplicationInfo).GetItemAsync(Chair);
         Assert.Equal("Network connection error.", result.Exception.Message);
-        Assert.True((await new VendorsService(_api.VendorsApi, offline).GetAsync()).IsFaulted);
-        Assert.True((await new CollectionsService(_api.CollectionsApi, offline).GetCollectionsAsync("token")).IsFaulted);
-        Assert.True((await new NewsService(_api.NewsApi, offline).GetAsync(0, NewsDestinationType.All, NewsType.All, null, null, null)).IsFaulted);
-    }
-
-    /// <summary>
-    /// Puts the file to the link as the program's uploader does.
-    /// </summary>
-    private sealed class PutUploader : ISimpleFileUploader
-    {
-        public Task<TryResult<IDictionary<string, string>>> TryUploadFileAsync(string address, string fileName, IProgress<int> progress = null,
-            IReadOnlyDictionary<string, string> headers = null, CancellationToken cancellationToken = default) =>
-            TryUploadFileAsync(address, File.ReadAllBytes(fileName), progress, headers, cancellationToken);
-
-        public async Task<TryResult<IDictionary<string, string>>> TryUploadFileAsync(string address, byte[] fileContent, IProgress<int> progress = null,
-            IReadOnlyDictionary<string, string> headers = null, CancellationToken cancellationToken = default)
-        {
-            using var web = new WebClient();
-            await web.UploadDataTaskAsync(address, "PUT", fileContent);
-            progress?.Report(100);
-            return new Dictionary<string, string>();
-        }
-    }
-
-    private sealed class TestAssembly : IEntryAssemblyProvider
-    {
-        public _Assembly Get() => typeof(ServicesTests).Assembly;
+        Assert.True((await new VendorsService(_app.Api.VendorsApi, offline).GetAsync()).IsFaulted);
+        Assert.True((await new CollectionsService(_app.Api.CollectionsApi, offline).GetCollectionsAsync("token")).IsFaulted);
+        Assert.True((await new NewsService(_app.Api.NewsApi, offline).GetAsync(0, NewsDestinationType.All, NewsType.All, null, null, null)).IsFaulted);
     }
 }
