@@ -58,9 +58,9 @@ public class ComplaintsParsersTests : IDisposable, IClassFixture<DataFolderFixtu
         var shelf = (await _app.Items.GetItemsAsync()).Value.Single(item => item.Id == Shelf);
         shelf.ActiveStatus = ItemActiveStatus.Disable;
         await _app.Subscription.UpdateSubscriptionAsync();
-        for (var i = 0; i < 50 && shelf.ActiveStatus != ItemActiveStatus.Active; i++)
+        for (var i = 0; i < 50 && shelf.ActiveStatus != ItemActiveStatus.CanDrop; i++)
             await Task.Delay(100);
-        Assert.Equal(ItemActiveStatus.Active, shelf.ActiveStatus);
+        Assert.Equal(ItemActiveStatus.CanDrop, shelf.ActiveStatus);
     }
 
     [Fact]

@@ -37,5 +37,9 @@ namespace Library.Domain.Models
         /// Предложено удаление объекта.
         /// </summary>
         SuggestedRemove = 7,
+        /// <summary>
+        /// A personal item within the tariff's allowance: usable, though not published.
+        /// </summary>
+        CanDrop = 8,
     }
 }

@@ -99,8 +99,8 @@ namespace Library.Logic.PersonalItemActiveHandler
 
 			var personalItems = items.Value.Where(i => i.IsPersonal).ToArray();
 			// Personal items are split in list order: the first AvailablePersonalItems get
-			// Active, all later ones Disable.
-			personalItems.Take(activeSubscription.Value.Tariff.AvailablePersonalItems).ForEach(item => item.ActiveStatus = ItemActiveStatus.Active);
+			// CanDrop, all later ones Disable.
+			personalItems.Take(activeSubscription.Value.Tariff.AvailablePersonalItems).ForEach(item => item.ActiveStatus = ItemActiveStatus.CanDrop);
 			personalItems.Skip(activeSubscription.Value.Tariff.AvailablePersonalItems).ForEach(item => item.ActiveStatus = ItemActiveStatus.Disable);
 		}
 
