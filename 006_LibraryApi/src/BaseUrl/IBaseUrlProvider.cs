@@ -6,11 +6,4 @@ namespace Library.Api.BaseUrl
 	public interface IBaseUrlProvider : IBaseUrlProviderBase
 	{
 	}
-
-	/// <summary>
-	/// The address list of the news API.
-	/// </summary>
-	public interface IBaseNewsUrlProvider : IBaseUrlProviderBase
-	{
-	}
 }

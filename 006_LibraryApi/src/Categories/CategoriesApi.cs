@@ -11,12 +11,6 @@ using RestSharp;
 
 namespace Library.Api.Categories
 {
-	public interface ICategoriesApi
-	{
-		Task<Response<IReadOnlyCollection<CategoryResponse>>> GetAsync(string token = null, int? categoryId = null, string searchQuery = null, CancellationToken cancellationToken = default);
-		Task<Response<CategoryResponse>> CreateAsync(string name, int categoryId, string token = null, CancellationToken cancellationToken = default);
-	}
-
 	public class CategoriesApi : ApiBase, ICategoriesApi
 	{
 		public CategoriesApi(IBaseUrlProvider baseUrlProvider, IRequestErrorHandler requestErrorHandler)

@@ -14,15 +14,6 @@ using RestSharp.Authenticators;
 
 namespace Library.Api.Images
 {
-	public interface IImageApi
-	{
-		Task<TryResult<IDictionary<string, string>>> TryDownloadItemImageAsync(string itemId, string fileName, ImageSize size, string token = null, CancellationToken cancellationToken = default);
-		Task<TryResult<IDictionary<string, string>>> TryDownloadItemImageByIdAsync(int imageId, string fileName, ImageSize size, string token = null, CancellationToken cancellationToken = default);
-		Task<TryResult<IDictionary<string, string>>> TryDownloadPersonalItemImageAsync(string itemId, string fileName, ImageSize size, string token = null, CancellationToken cancellationToken = default);
-		Task<TryResult<IDictionary<string, string>>> TryDownloadPersonalItemImageByIdAsync(int imageId, string fileName, ImageSize size, string token = null, CancellationToken cancellationToken = default);
-		Task<TryResult<IDictionary<string, string>>> TryDownloadCategoryImageAsync(int categoryId, string fileName, string token = null, CancellationToken cancellationToken = default);
-	}
-
 	/// <summary>
 	/// Writes an image into fileName and returns the response headers; the caller takes the file
 	/// extension from Content-Type.

@@ -9,15 +9,6 @@ using RestSharp;
 
 namespace Library.Api.Users
 {
-    public interface IUsersApi
-    {
-        Task<Response<UserResponse>> LoginAsync(LoginRequest loginRequest, CancellationToken cancellationToken = default);
-        Task<Response<UserResponse>> GetUserAsync(string token, CancellationToken cancellationToken = default);
-        Task<Response<FeatureUsesResponse>> GetFeatureUsesAsync(string token, CancellationToken cancellationToken = default);
-        Task<Response<FeatureUsesResponse>> SetFeatureUsesAsync(string token, SetFeatureUsesRequest featureUsesRequest, CancellationToken cancellationToken = default);
-        Task<Response<UserPublicPropertiesResponse>> GetPublicPropertiesAsync(string userId, string token = null, CancellationToken cancellationToken = default);
-    }
-
     public class UsersApi : ApiBase, IUsersApi
     {
         public UsersApi(IBaseUrlProvider baseUrlProvider, IRequestErrorHandler requestErrorHandler) : base(baseUrlProvider, requestErrorHandler)

@@ -9,11 +9,6 @@ using RestSharp;
 
 namespace Library.Api.Vendors
 {
-    public interface IVendorsApi
-    {
-        Task<Response<IReadOnlyCollection<VendorResponse>>> GetAsync(string token = null, CancellationToken cancellationToken = default);
-    }
-
     public class VendorsApi : ApiBase, IVendorsApi
     {
         public VendorsApi(IBaseUrlProvider baseUrlProvider, IRequestErrorHandler requestErrorHandler) : base(baseUrlProvider, requestErrorHandler)

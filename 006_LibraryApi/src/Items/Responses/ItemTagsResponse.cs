@@ -7,9 +7,4 @@ namespace Library.Api.Items.Responses
         public TagResponse[] CategoryTagsB { get; set; }
         public TagResponse[] CategoryTagsC { get; set; }
     }
-
-    public class TagResponse
-    {
-        public string Name { get; set; }
-    }
 }

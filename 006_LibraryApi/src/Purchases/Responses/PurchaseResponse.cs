@@ -7,13 +7,4 @@ namespace Library.Api.Purchases.Responses
 		public string ItemId { get; set; }
 		public DateTime CreatedAt { get; set; }
 	}
-
-	/// <summary>
-	/// Paid is false when the user still has to pay at ReturnUrl.
-	/// </summary>
-	public class BuyResponse
-	{
-		public bool Paid { get; set; }
-		public string ReturnUrl { get; set; }
-	}
 }

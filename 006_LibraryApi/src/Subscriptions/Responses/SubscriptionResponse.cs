@@ -27,29 +27,4 @@ namespace Library.Api.Subscriptions.Responses
 		public DateTime? RenewalStartDate { get; set; }
 		public DateTime? RenewalSendMailDate { get; set; }
 	}
-
-	public class SubscribeDiscountResponse
-	{
-		public decimal? Discount { get; set; }
-		public string DiscountDescription { get; set; }
-		public string DiscountDescriptionEn { get; set; }
-	}
-
-	/// <summary>
-	/// The payment page for an upgrade.
-	/// </summary>
-	public class UpgradeResponse
-	{
-		public string ReturnUrl { get; set; }
-	}
-
-	/// <summary>
-	/// Paid is false when the user still has to pay at ReturnUrl.
-	/// </summary>
-	public class SubscribeResponse
-	{
-		public bool Paid { get; set; }
-		public bool IsFirst { get; set; }
-		public string ReturnUrl { get; set; }
-	}
 }

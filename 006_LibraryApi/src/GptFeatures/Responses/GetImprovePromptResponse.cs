@@ -7,16 +7,4 @@ namespace Library.Api.GptFeatures.Responses
     {
         public string Text { get; set; }
     }
-
-    public class GetAnalyzeImageResponse : GetImprovePromptResponse
-    {
-    }
-
-    public class GetAnalyzeVendorResponse : GetImprovePromptResponse
-    {
-    }
-
-    public class GetAnalyzeCategoryResponse : GetImprovePromptResponse
-    {
-    }
 }

@@ -1,0 +1,6 @@
+namespace Library.Api.GptFeatures.Requests
+{
+    public class GetAnalyzeCategoryRequest : GetAnalyzeVendorRequest
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Library.Api.GptFeatures.Responses
+{
+    public class GetAnalyzeCategoryResponse : GetImprovePromptResponse
+    {
+    }
+}

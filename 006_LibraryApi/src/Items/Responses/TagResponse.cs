@@ -1,0 +1,7 @@
+namespace Library.Api.Items.Responses
+{
+    public class TagResponse
+    {
+        public string Name { get; set; }
+    }
+}
