@@ -1,4 +1,7 @@
 using System.IO;
+using System.Web;
+using Library._3dsMax.Logic;
+using Library.Common;
 using Library.Domain.Models;
 using Library.Infrastructure.Extensions;
 
@@ -7,8 +10,9 @@ namespace Library.Example;
 /// <summary>
 /// Runs the jobs once from the program's joining: finds the server, signs in, refreshes the caches,
 /// lists categories and items, searches, downloads one item into the cache and extracts it.
-/// Given "update" it runs the update job to its end instead.
-/// Usage: Library.Example.exe &lt;server address&gt; [update]
+/// Given "update" it runs the update job to its end instead; given the program's link
+/// "Hamster://DownloadItem?id=&lt;id&gt;" it answers the link, as the program registered for the scheme does.
+/// Usage: Library.Example.exe &lt;server address&gt; [update | link]
 /// </summary>
 public static class Program
 {
@@ -21,6 +25,8 @@ public static class Program
 
         if (args.Length > 1 && args[1] == "update")
             return await UpdateAsync(app);
+        if (args.Length > 1 && args[1].StartsWith(ConfigurationTokens.CommandPrefix, StringComparison.OrdinalIgnoreCase))
+            return await DownloadLinkAsync(app, new Uri(args[1]));
 
         var login = await app.Api.UsersApi.LoginAsync(new Api.Users.Requests.LoginRequest { Email = Email, Password = Email, HardwareId = await new Infrastructure.Identity.IdentityProvider(new Infrastructure.Identity.HardwareParametersProvider()).GetHardwareIdAsync() });
         app.Settings.Email = Email;
@@ -52,6 +58,39 @@ public static class Program
         Console.WriteLine($"Update {update.Version}: {update.Path}");
         await app.Updater.DownloadAndExecuteAsync(update.Version, update.Path, new Progress<int>(), CancellationToken.None);
         return 1;
+    }
+
+    /// <summary>
+    /// Answers "Hamster://DownloadItem?id=&lt;id&gt;" for the waiting DownloadItemService: the item is
+    /// downloaded into the cache for the signed-in user kept in the settings, and its state recorded.
+    /// </summary>
+    private static async Task<int> DownloadLinkAsync(Composition app, Uri link)
+    {
+        if (!link.Host.Equals(DownloadItemService.DownloadItemCommand, StringComparison.OrdinalIgnoreCase))
+            return 1;
+        var id = HttpUtility.ParseQueryString(link.Query)["id"];
+        app.Settings.SetItemDownloadState(id, ItemDownloadState.Started);
+        var state = ItemDownloadState.Failed;
+        try
+        {
+            if (!(await app.StartAsync()).IsFaulted)
+            {
+                var item = await app.Items.GetItemByIdAsync(id);
+                if (!item.IsFaulted)
+                {
+                    await app.Queue.AddTaskAsync(item.Value, true);
+                    state = item.Value.State == ItemState.Cached ? ItemDownloadState.Success : state;
+                }
+            }
+        }
+        finally
+        {
+            // A download that throws (a reached limit) still ends the wait, as failed.
+            app.Settings.SetItemDownloadState(id, state);
+        }
+
+        Console.WriteLine($"Link {id}: {state}");
+        return state == ItemDownloadState.Success ? 0 : 1;
     }
 
     private static void Check(string step, Infrastructure.TryResult result)

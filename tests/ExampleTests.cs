@@ -18,21 +18,32 @@ public class ExampleTests : IClassFixture<CatalogServerFixture>, IClassFixture<D
         _folder = folder;
     }
 
-    private (int ExitCode, string Output) Run(string arguments)
+    /// <summary>
+    /// The example's command line on the given server, with its local data under the given folder.
+    /// </summary>
+    public static ProcessStartInfo StartInfo(string serverUrl, string dataFolder, string arguments)
     {
         var example = Path.Combine(Path.GetDirectoryName(typeof(ExampleTests).Assembly.Location), "Library.Example.exe");
         var onMono = Type.GetType("Mono.Runtime") != null;
-        var start = new ProcessStartInfo(onMono ? "mono" : example, $"{(onMono ? $"\"{example}\" " : "")}{_server.Url} {arguments}")
+        var start = new ProcessStartInfo(onMono ? "mono" : example, $"{(onMono ? $"\"{example}\" " : "")}{serverUrl} {arguments}")
         {
             UseShellExecute = false,
             RedirectStandardOutput = true,
         };
-        start.EnvironmentVariables["XDG_DATA_HOME"] = _folder.Root;
+        start.EnvironmentVariables["XDG_DATA_HOME"] = dataFolder;
+        return start;
+    }
+
+    public static (int ExitCode, string Output) Run(string serverUrl, string dataFolder, string arguments)
+    {
+        var start = StartInfo(serverUrl, dataFolder, arguments);
         using var process = Process.Start(start);
         var output = process.StandardOutput.ReadToEnd();
         process.WaitForExit();
         return (process.ExitCode, output);
     }
+
+    private (int ExitCode, string Output) Run(string arguments) => Run(_server.Url, _folder.Root, arguments);
 
     [Fact]
     public void ExampleRefreshesListsSearchesAndDownloads()

@@ -198,7 +198,8 @@ namespace SevenZip
             {
                 if (line.StartsWith("Path = "))
                     entries.Add(new ArchiveFileInfo { FileName = line.Substring(7) });
-                else if (line == "Folder = +" && entries.Count > 0)
+                // Zip listings say "Folder = +"; 7z ones give a folder only by its attributes ("D...").
+                else if ((line == "Folder = +" || line.StartsWith("Attributes = D")) && entries.Count > 0)
                     entries[entries.Count - 1] = new ArchiveFileInfo { FileName = entries[entries.Count - 1].FileName, IsDirectory = true };
             }
             return _archiveFileData = entries.AsReadOnly();

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using Library.Common;
 using Library.Infrastructure;
 using Library.Infrastructure.Extensions;
@@ -10,12 +12,15 @@ namespace Library.OS.Registry
     /// <summary>
     /// Calls are serialised: Mono's registry fails when two threads open and close one key at once.
     /// Each call opens and closes its key: Mono keeps the values of a key left open in memory, and
-    /// would not see what other processes write (download states).
+    /// would not see what other processes write (download states). Under Mono the processes also take
+    /// turns through a lock on a file: a key's values are one file that each write reads and rewrites
+    /// whole, so two processes writing at once (several download links answered together) lose values.
     /// </summary>
     public class RegistryProvider : IRegistryProvider, IRegistryAppSettingsProvider
     {
         private static readonly string CurrentUserPrefix = $"{RegistryRootTokens.HKEY_CURRENT_USER}\\";
         private static readonly object RegistryLock = new object();
+        private static readonly string LockFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".mono", "registry.lock");
 
         public TryGetResult<object> TryGetValue(string key, string name)
         {
@@ -24,6 +29,7 @@ namespace Library.OS.Registry
                 // A missing key or value gives null.
                 object value;
                 lock (RegistryLock)
+                using (LockAcrossProcesses())
                 using (var registryKey = OpenCurrentUserSubKey(key, false))
                 {
                     value = registryKey?.GetValue(name);
@@ -54,6 +60,7 @@ namespace Library.OS.Registry
             try
             {
                 lock (RegistryLock)
+                using (LockAcrossProcesses())
                 using (var registryKey = OpenCurrentUserSubKey(key, false))
                 {
                     return (registryKey?.GetValueNames()
@@ -74,6 +81,7 @@ namespace Library.OS.Registry
             {
                 // The key is created if it is missing.
                 lock (RegistryLock)
+                using (LockAcrossProcesses())
                 using (var registryKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(ToCurrentUserSubKey(key)))
                 {
                     registryKey.SetValue(name, value, valueKind);
@@ -92,6 +100,7 @@ namespace Library.OS.Registry
             try
             {
                 lock (RegistryLock)
+                using (LockAcrossProcesses())
                 using (var registryKey = OpenCurrentUserSubKey(key, true))
                 {
                     registryKey?.DeleteValue(name, false);
@@ -102,6 +111,30 @@ namespace Library.OS.Registry
             catch (Exception ex)
             {
                 return ex.ToFailedTryResult();
+            }
+        }
+
+        /// <returns>The locked file, unlocked when disposed; null outside Mono.</returns>
+        private static FileStream LockAcrossProcesses()
+        {
+            if (Type.GetType("Mono.Runtime") == null)
+            {
+                return null;
+            }
+
+            Directory.CreateDirectory(Path.GetDirectoryName(LockFilePath));
+            var file = new FileStream(LockFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+            while (true)
+            {
+                try
+                {
+                    file.Lock(0, 1);
+                    return file;
+                }
+                catch (IOException)
+                {
+                    Thread.Sleep(10);
+                }
             }
         }
 
