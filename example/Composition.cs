@@ -198,9 +198,10 @@ public sealed class Composition
 
         Archives = new SevenZipArchiveExtractor(Files, Paths, Directories);
         TotalLimit = new DownloadTotalLimitHelper(User, Subscription, Settings);
+        var itemDownloader = new ItemDownloaderApi(new SimpleFileDownloader(Files, Paths, Directories));
         Queue = new DownloadTaskQueue(Files, Paths, ItemsService, User, Items, Tracker, new HashSumChecker(Files),
-            ItemPaths, Archives, Directories, itemDownloaderApi ?? new ItemDownloaderApi(), TimeLimit, TotalLimit);
-        Downloader = new ItemsCustomDownloader(ImageApi, Files, ItemsService, User, Paths, Vendors, Directories, new ItemDownloaderApi(), Queue);
+            ItemPaths, Archives, Directories, itemDownloaderApi ?? itemDownloader, TimeLimit, TotalLimit);
+        Downloader = new ItemsCustomDownloader(ImageApi, Files, ItemsService, User, Paths, Vendors, Directories, itemDownloader, Queue);
         ArchiveReader = new Logic.ItemArchiveReader.ItemArchiveReader(Paths, Archives);
         CacheFiles = new Logic.CacheFileProvider.CacheFileProvider(Files, Paths, Directories, CacheFolder);
         VersionHandler = new Logic.ItemVersionHandler.ItemVersionHandler(Messenger.Default, Items, Queue, Update);

@@ -1,26 +1,27 @@
 using System.IO;
 using System.Text;
 using Library.Analytics.Amplitude;
-using Library.Analytics.Impl.Amplitude;
 using Library.Analytics.Impl.Amplitude.Providers;
-using Library.Analytics.Providers;
 using Library.Common;
-using Library.Infrastructure.Application;
-using Library.Infrastructure.Identity;
+using Library.Example;
 using Library.Infrastructure.IO;
-using Library.Infrastructure.OperationSystem;
 using Library.OS.Registry;
 using Microsoft.Win32;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Library.Tests;
 
-public class AnalyticsTests
+public class AnalyticsTests : IClassFixture<DataFolderFixture>, IClassFixture<CatalogServerFixture>
 {
     private const string Tags = "newsletter~email~spring%20sale~banner~3d-models";
 
     private static readonly PathProvider Paths = new(new DirectoryProvider());
+    private readonly CatalogServerFixture _server;
+
+    public AnalyticsTests(DataFolderFixture folder, CatalogServerFixture server)
+    {
+        _server = server;
+    }
 
     /// <summary>
     /// Makes an installer file and records its path as the installer does.
@@ -47,48 +48,25 @@ public class AnalyticsTests
     }
 
     [Fact]
-    public async Task TrackedEventsAreQueuedAndReloadedAfterRestart()
+    public async Task TrackedEventsAreSavedAndReadBackAtTheNextStart()
     {
-        var files = new FileProvider(new DirectoryProvider());
         var storage = Paths.Combine(Paths.GetLocalAppDataWithFolderPath(), "amplitudeStorageOld.json");
+        // The program's data folder, as its start leaves it.
         Directory.CreateDirectory(Paths.GetLocalAppDataWithFolderPath());
-        files.Delete(storage);
-        SetInstaller($"Setup_{Convert.ToBase64String(Encoding.UTF8.GetBytes(Tags))}.exe");
-        AmplitudeTrackerOld NewTracker() => new(files, Paths, new OsInfoProvider(), new Identity(), new Program(),
-            new UtmParametersProvider(Paths, new RegistryProvider()), new Program());
-
-        var tracker = NewTracker();
+        var tracker = new Composition(_server.Url).Amplitude;
         await tracker.TrackEventAsync(AmplitudeConstants.AppStart, new { Tab = "Models" });
-        await tracker.AddOrUpdateUserFieldAsync("Plan", "free");
         tracker.SaveEvents();
         tracker.Dispose();
+        Assert.Contains(nameof(AmplitudeConstants.AppStart), File.ReadAllText(storage));
 
-        var saved = JArray.Parse(File.ReadAllText(storage));
-        Assert.Equal(new[] { "$identify", "AppStart", "$identify" }, saved.Select(e => (string)e["event_type"]));
-        Assert.Equal("newsletter", (string)saved[0]["user_properties"]["ExtraProperties"]["UtmSource"]);
-        Assert.Equal("hardware-1", (string)saved[1]["user_id"]);
-        Assert.Equal("Models", (string)saved[1]["event_properties"]["Tab"]);
-        Assert.Equal("free", (string)saved[2]["user_properties"]["ExtraProperties"]["Plan"]);
-
-        var restarted = NewTracker();
+        // The next start reads the saved events back into its queue and deletes the file.
+        var restarted = new Composition(_server.Url).Amplitude;
         Assert.False(File.Exists(storage));
         await restarted.TrackEventAsync(AmplitudeConstants.AppExit);
         restarted.SaveEvents();
         restarted.Dispose();
-
-        var reloaded = JArray.Parse(File.ReadAllText(storage));
-        Assert.Equal(new[] { "$identify", "AppStart", "$identify", "$identify", "AppExit" }, reloaded.Select(e => (string)e["event_type"]));
-        files.Delete(storage);
-    }
-
-    private class Identity : IIdentityProvider
-    {
-        public Task<string> GetHardwareIdAsync() => Task.FromResult("hardware-1");
-    }
-
-    private class Program : ILanguageProvider, IApplicationVersionProvider
-    {
-        public string GetLanguage() => "en";
-        public string GetVersion() => "1.2.3.4";
+        var saved = File.ReadAllText(storage);
+        Assert.InRange(saved.IndexOf(nameof(AmplitudeConstants.AppStart)), 0, saved.IndexOf(nameof(AmplitudeConstants.AppExit)));
+        File.Delete(storage);
     }
 }

@@ -41,6 +41,8 @@ public class ComplaintsParsersTests : IDisposable, IClassFixture<DataFolderFixtu
 
         _app.Settings.Token = "unknown-token";
         Assert.IsType<ComplaintProviderException>((await complaints.AddAsync(Oak, (ComplaintType)2, "Anonymous")).Exception);
+        _app.Settings.Token = null;
+        Assert.Equal("You need to login for send complaint", (await complaints.AddAsync(Oak, (ComplaintType)2, "Signed out")).Exception.Message);
     }
 
     [Fact]

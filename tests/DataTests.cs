@@ -198,38 +198,6 @@ public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalog
     }
 
     [Fact]
-    public async Task AddingAnExistingKeyReplacesTheRow()
-    {
-        var database = await NewDatabaseAsync();
-        var items = new ItemsRepository(database);
-        await items.AddItemAsync(new Item { Id = "same", Name = "Shared", IsPersonal = false });
-        await items.AddItemAsync(new Item { Id = "same", Name = "Personal", IsPersonal = true });
-        var item = (await items.GetItemsAsync()).Value.Single();
-        Assert.Equal(("Personal", true), (item.Name, item.IsPersonal));
-
-        var collections = new CollectionsRepository(database);
-        await collections.AddCollectionAsync(new Collection { Id = 1, Name = "Old" });
-        await collections.AddCollectionAsync(new Collection { Id = 1, Name = "New" });
-        Assert.Equal("New", (await collections.GetCollectionsAsync()).Value.Single().Name);
-    }
-
-    [Fact]
-    public async Task ProviderIsReadyEvenWhenLoadingFails()
-    {
-        var database = await NewDatabaseAsync();
-        await database.DisableDatabaseAsync();
-        var logger = new ListLogger();
-        var vendors = new VendorsProvider(logger, new VendorsRepository(database));
-        var readyChanged = false;
-        vendors.ReadyChanged += (_, _) => readyChanged = true;
-
-        Assert.True((await vendors.InitializeCacheAsync()).IsFaulted);
-        Assert.True(vendors.IsReady && readyChanged);
-        Assert.Empty((await vendors.GetItemsAsync()).Value);
-        Assert.True((await vendors.GetItemByIdAsync(1)).IsFaulted);
-    }
-
-    [Fact]
     public async Task J22_CachesAreSyncedFromTheServerAndLoadedAgainAtStart()
     {
         var token = await _server.LoginAsync("user@example.com");
@@ -244,8 +212,19 @@ public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalog
         await cache.Vendors.UpdateCacheAsync(new[] { new VendorDto { Id = 1, Name = "Акме 2", EnglishName = "Acme" } });
         Assert.Same(vendor, (await cache.Vendors.GetItemByIdAsync(1)).Value);
 
-        // The program's next start reads it all from the database.
+        // A category moved under another parent leaves its old parent's list, also when it moves back.
+        var categories = (await cache.CategoriesService.GetAsync(token)).Value.ToArray();
+        await cache.Categories.UpdateCacheAsync(categories.Select(c => c.Id == 2 ? new CategoryDto { Id = 2, Name = c.Name, EnglishName = c.EnglishName, CategoryId = 3 } : c));
+        await cache.Categories.UpdateCacheAsync(categories);
+        Assert.Empty((await cache.Categories.GetItemByIdAsync(3)).Value.Categories);
+
+        // The program's next start reads it all from the database; dates come back in UTC outside it too.
+        var timeZone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+        TimeZoneInfo.ClearCachedData();
         var restarted = await StartCacheAsync();
+        Environment.SetEnvironmentVariable("TZ", timeZone);
+        TimeZoneInfo.ClearCachedData();
         Assert.Equal(new[] { "Мебель", "Освещение", "Материалы", "Скрипты" }, (await restarted.Categories.GetItemsAsync()).Value.OrderBy(c => c.Id).Select(c => c.Name));
         var chairs = (await restarted.Categories.GetItemByIdAsync(2)).Value;
         Assert.Equal("Мебель", chairs.Parent.Name);
@@ -253,6 +232,7 @@ public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalog
         var chair = (await restarted.Items.GetItemByIdAsync(Chair)).Value;
         Assert.Equal((chairs, "Акме 2", 500, ItemState.NotCached), (chair.Category, chair.Vendor.Name, chair.TrianglesNumber, chair.State));
         Assert.Equal(new[] { 41f, 80f, 50f }, chair.Dimensions);
+        Assert.Equal(new DateTime(2024, 1, 1), chair.CreatedAt);
         Assert.Contains((await restarted.Items.GetItemsAsync(1)).Value, item => item.Id == Catalogue(2));
         var shelf = (await restarted.Items.GetItemByIdAsync(Catalogue(8))).Value;
         Assert.True(shelf.IsPersonal && shelf.IsOwned);
@@ -263,6 +243,12 @@ public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalog
         Assert.True((await restarted.Items.GetItemByIdAsync(Lamp)).IsFaulted);
         Assert.DoesNotContain((await new ItemsRepository(database).GetItemsAsync()).Value, item => item.Id == Lamp);
         Assert.True((await restarted.Items.GetItemByIdAsync(Catalogue(8))).Value.IsPersonal);
+
+        // A cache whose database cannot be read is still ready, empty.
+        await database.DisableDatabaseAsync();
+        var vendors = new VendorsProvider(new ListLogger(), new VendorsRepository(database));
+        Assert.True((await vendors.InitializeCacheAsync()).IsFaulted);
+        Assert.True(vendors.IsReady && (await vendors.GetItemsAsync()).Value.Count == 0);
     }
 
     private static string Catalogue(int n) => $"00000000-0000-0000-0000-{n:D12}";

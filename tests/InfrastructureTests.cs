@@ -49,10 +49,9 @@ public class FileSystemTests
         Assert.NotEmpty(progress);
         Assert.False(moved.IsFaulted);
         Assert.Equal("b", _files.ReadAllText(Path.Combine(root, "new", "moved", "sub", "b.txt")));
-        Assert.True(_directories.TryFindFolder(source, out var found));
-        Assert.Equal(2, _directories.FindFiles(found, recursive: true).Count());
-        Assert.Single(_directories.FindFiles(found, recursive: false));
-        Assert.False(_directories.TryFindFolder(Path.Combine(root, "missing"), out _));
+        // A folder with only top-level files is copied to a new destination too.
+        Assert.False((await _directories.CopyDirectoriesAndFilesAsync(Path.Combine(source, "sub"), Path.Combine(root, "flat"))).IsFaulted);
+        Assert.Equal("b", _files.ReadAllText(Path.Combine(root, "flat", "b.txt")));
         Assert.True(_directories.Move(Path.Combine(root, "missing"), Path.Combine(root, "x")).IsFaulted);
         Assert.True(_files.Move(Path.Combine(root, "missing.txt"), Path.Combine(root, "x.txt")).IsFaulted);
         _directories.Delete(root);

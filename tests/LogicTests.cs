@@ -10,6 +10,7 @@ using Library.Logic.ApplicationMode;
 using Library.Logic.Comparers.Models;
 using Library.Logic.DownloadQueue.Enums;
 using Library.Logic.LimitHelpers;
+using Library.Logic.Network;
 using Library.Services.Collections;
 using Library.Services.CryptHelper;
 using Library.Services.Items;
@@ -72,8 +73,12 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
         Assert.Equal(Email, app.Settings.LastUserEmail);
         await app.Update.WaitLoadingAsync();
 
+        // Each update's progress stays within its maximum.
+        var steps = new List<(int? Step, int? Max)>();
+        app.Update.IsLoadingStepChanged += (_, e) => steps.Add((e.LoadingStep, e.LoadingMaxStep));
         foreach (var update in new Func<string, CancellationToken, Task<TryResult>>[] { app.Update.UpdateOwnedItemsAsync, app.Update.UpdatePersonalItemsAsync, app.Update.UpdateCollectionsAsync })
             Assert.False((await update(app.Settings.Token, default)).IsFaulted);
+        Assert.All(steps, step => Assert.True(step.Step <= step.Max, $"{step.Step} of {step.Max}"));
         Assert.True((await app.Update.UpdateAllAsync(Email, "not a token")).IsFaulted);
 
         var shelf = items.Single(item => item.Id == Shelf);
@@ -102,8 +107,20 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
         Assert.Equal(drops - 1, (await app.Subscription.GetAvailableDropsAsync()).GetValueOrThrow());
         Assert.Equal(1, dropped);
 
+        Assert.Equal(new[] { TariffTermLength.On30Days, TariffTermLength.On360Days }, (await app.Subscription.GetVisibleTariffTermLengthsAsync()).GetValueOrThrow());
+
+        // A Pro user, put on the tariff by the test's own call to the stand-in server, has unlimited drops.
+        app.Settings.Token = await _server.LoginAsync("pro@example.com");
+        using (var web = new System.Net.WebClient())
+        {
+            web.Headers["Authorization"] = "Bearer " + app.Settings.Token;
+            web.UploadString(_server.Url + "test/tariff-terms/4", "PUT", "");
+        }
+        await app.Subscription.UpdateSubscriptionAsync();
+        Assert.True((await app.Subscription.CanDropAsync()).GetValueOrThrow());
+
         app.Settings.Token = null;
-        Assert.Equal(false, (await app.User.GetUserInfoAsync()).GetValueOrThrow().IsRegistered);
+        Assert.True((await app.User.GetUserInfoAsync()).IsFaulted);
     }
 
     [Fact]
@@ -183,7 +200,9 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
     {
         public async Task<TryResult> TryDownloadItemAsync(string link, string path, IProgress<int> progress = null, CancellationToken cancellationToken = default)
         {
-            var result = await new ItemDownloaderApi().TryDownloadItemAsync(link, path, progress, cancellationToken);
+            var directories = new DirectoryProvider();
+            var result = await new ItemDownloaderApi(new SimpleFileDownloader(new FileProvider(directories), new PathProvider(directories), directories))
+                .TryDownloadItemAsync(link, path, progress, cancellationToken);
             File.AppendAllText(path, "!");
             return result;
         }
@@ -217,6 +236,18 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
         Assert.False((await app.Update.UpdateOwnedItemsAsync(app.Settings.Token)).IsFaulted);
         Assert.True(SpinWait.SpinUntil(() => chair.PreviousVersion == chair.Version, 10000));
         Assert.False(File.Exists(preview));
+
+        // Refused downloads (a paid item, an unknown one) give their uses back.
+        var uses = await app.TotalLimit.GetCurrentCountAsync();
+        await app.Queue.AddTaskAsync((await app.Items.GetItemByIdAsync(Lamp)).Value, true);
+        await app.Queue.AddTaskAsync(new ModelItem { Id = "missing", Name = "missing", Type = ItemType.Model }, true);
+        Assert.Equal(uses, await app.TotalLimit.GetCurrentCountAsync());
+
+        // An asset's archive holds its image, which the local check finds.
+        var script = (await app.Items.GetItemByIdAsync(Script)).Value;
+        await app.Queue.AddTaskAsync(script, true);
+        await app.Items.CheckItemLocalFilesAsync(script);
+        Assert.Equal(ItemState.Cached, script.State);
 
         // A spoilt archive does not match the hash given with the link and is not extracted.
         var spoilt = await StartAsync(new SpoilingDownloader());
@@ -258,6 +289,7 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
         Assert.True(File.Exists(Path.Combine(chairFolder, "Model", "Vienna chair.max")));
         Assert.Null(states[0].Exception);
         Assert.NotNull(states[1].Exception);
+        Assert.False(Directory.Exists(Path.Combine(folder, "Нордвуд", "Торшер")));
         Assert.Equal(new[] { (0, 3), (1, 3), (2, 3), (3, 3) }, progress);
 
         var mainFile = await app.ArchiveReader.GetMainItemFileAsync(ItemType.Model, Path.Combine(chairFolder, "Стул венский.7z"));

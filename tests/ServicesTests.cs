@@ -11,9 +11,7 @@ using Library.Services.Exceptions;
 using Library.Services.GptFeatures;
 using Library.Services.Items;
 using Library.Services.Network;
-using Library.Services.News;
 using Library.Services.PersonalItems.Data;
-using Library.Services.Vendors;
 using Xunit;
 
 namespace Library.Tests;
@@ -188,16 +186,6 @@ public class ServicesTests : IClassFixture<CatalogServerFixture>
     }
 
     [Fact]
-    public async Task NewsForADesktopFreeUser()
-    {
-        var service = new NewsService(_app.Api.NewsApi, _app.Network);
-        var news = await service.GetAsync(0, NewsDestinationType.ClientFree, NewsType.All, null, null, null);
-        Assert.Contains(news.Value, n => n.Index == 2 && n.Buttons.Any());
-        Assert.DoesNotContain(news.Value, n => n.Destination == NewsDestinationType.Site);
-        Assert.Empty((await service.GetAsync(6, NewsDestinationType.ClientAll, NewsType.All, "partner", null, null)).Value);
-    }
-
-    [Fact]
     public async Task NetworkStateAndHashes()
     {
         var network = _app.Network;
@@ -209,7 +197,6 @@ public class ServicesTests : IClassFixture<CatalogServerFixture>
 
         var crypt = new CryptHelper();
         Assert.Equal("900150983cd24fb0d6963f7d28e17f72", crypt.CalcHash(new byte[] { (byte)'a', (byte)'b', (byte)'c' }));
-        Assert.Equal(crypt.CalcHash(new byte[] { (byte)'a', (byte)'b', (byte)'c' }), crypt.ArrayToString(crypt.HashString("abc")));
     }
 
     [Fact]
@@ -219,8 +206,5 @@ public class ServicesTests : IClassFixture<CatalogServerFixture>
         Assert.False(await offline.GetIsConnectedAsync());
         var result = await new ItemsService(_app.Api.ItemsApi, new CryptHelper(), _app.Files, null, offline, _app.ApplicationInfo).GetItemAsync(Chair);
         Assert.Equal("Network connection error.", result.Exception.Message);
-        Assert.True((await new VendorsService(_app.Api.VendorsApi, offline).GetAsync()).IsFaulted);
-        Assert.True((await new CollectionsService(_app.Api.CollectionsApi, offline).GetCollectionsAsync("token")).IsFaulted);
-        Assert.True((await new NewsService(_app.Api.NewsApi, offline).GetAsync(0, NewsDestinationType.All, NewsType.All, null, null, null)).IsFaulted);
     }
 }

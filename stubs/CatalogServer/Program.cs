@@ -517,6 +517,12 @@ namespace CatalogServer
 					throw new HttpError(400, "Only paid catalogue items can be bought");
 				return Ok(new { Paid = false, ReturnUrl = r.BaseUrl + "pay/items?ids=" + string.Join(",", ids) });
 			});
+			// For tests only, the program never calls it: puts the signed-in user on another tariff term.
+			Map("PUT", "test/tariff-terms/{id}", true, r =>
+			{
+				r.User.TariffTermId = (int)Found(d.Tariffs.SelectMany(t => t["TariffTerms"]).FirstOrDefault(t => (int)t["Id"] == r.Int("id")), "Tariff term")["Id"];
+				return Ok(d.Subscription(r.User));
+			});
 			Map("GET", "api/v1/usergroups", true, r => Ok(r.Bool("GetAllGroups") ? d.UserGroups : new JObject[0]));
 
 			// Payment pages are not served: nothing is ever paid here.

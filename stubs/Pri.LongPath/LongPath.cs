@@ -58,7 +58,6 @@ namespace Pri.LongPath
         public FileInfo(string fileName) => _info = new System.IO.FileInfo(fileName);
 
         public string FullName => _info.FullName;
-        public string Name => _info.Name;
         public long Length => _info.Length;
         public void Delete() => _info.Delete();
     }
@@ -69,7 +68,6 @@ namespace Pri.LongPath
 
         public DirectoryInfo(string path) => _info = new System.IO.DirectoryInfo(path);
 
-        public string FullName => _info.FullName;
         public FileInfo[] GetFiles() => GetFiles("*", SearchOption.TopDirectoryOnly);
         public FileInfo[] GetFiles(string pattern, SearchOption option) => _info.GetFiles(pattern, option).Select(file => new FileInfo(file.FullName)).ToArray();
         public DirectoryInfo[] GetDirectories() => _info.GetDirectories().Select(directory => new DirectoryInfo(directory.FullName)).ToArray();

@@ -178,6 +178,7 @@ namespace Library.Infrastructure.IO
             , int startProgressIndex) {
 
             var allDirectories = Directory.GetDirectories(sourceDirectoryPath, "*", SearchOption.AllDirectories);
+            Directory.CreateDirectory(destinationDirectoryPath);
 
             foreach (var directory in allDirectories) {
                 try

@@ -54,9 +54,10 @@ CREATE TABLE CollectionToItem (CollectionId INTEGER, ItemId TEXT, CreatedAt TEXT
     private string FilePath => _pathProvider.Combine(_pathProvider.GetLocalAppDataWithFolderPath(), FileName);
 
     /// <summary>
-    /// Concurrent writers wait up to the command timeout for the file lock.
+    /// Concurrent writers wait up to the command timeout for the file lock. Dates are kept in UTC
+    /// and read back as UTC.
     /// </summary>
-    private string ConnectionString => $"Data Source={FilePath};Default Timeout=30";
+    private string ConnectionString => $"Data Source={FilePath};Default Timeout=30;DateTimeKind=Utc";
 
     /// <summary>
     /// Initializes the database on first use.

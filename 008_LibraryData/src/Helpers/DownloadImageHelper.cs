@@ -64,14 +64,14 @@ namespace Library.Data.Helpers
                 }
 
                 // The header lookup is case-sensitive only if the dictionary that comes back is
-                // case-sensitive. Parameters such as "; charset" are dropped from the media type.
+                // case-sensitive.
                 if (downloadResult.Value.TryGetValue("Content-Type", out string contentType) == false)
                 {
                     exception = new InvalidOperationException("Missing Content-Type header in download image result");
                     break;
                 }
 
-                if (ImageHelper.TryGetExtension(contentType?.Split(';')[0].Trim(), out string extension) == false)
+                if (ImageHelper.TryGetExtension(contentType, out string extension) == false)
                 {
                     exception = new InvalidOperationException($"Unknown Content-Type={contentType} header in download image result");
                     break;

@@ -38,7 +38,7 @@ namespace Library.Domain.Models
         /// </summary>
         SuggestedRemove = 7,
         /// <summary>
-        /// A personal item within the tariff's allowance: usable, though not published.
+        /// Персональный объект в пределах лимита тарифа: доступен, но не опубликован.
         /// </summary>
         CanDrop = 8,
     }

@@ -1,4 +1,5 @@
 using Library.Analytics.Google;
+using Library.Api.Abstract;
 using Library.Api.ItemDownloaderApi;
 using Library.Archives;
 using Library.Data.Providers.ItemPath;
@@ -125,7 +126,8 @@ public class DownloadTaskQueue : IDownloadTaskQueue
         if (linkResult.IsFaulted || itemPathResult.IsFaulted)
         {
             item.State = cancellationToken.IsCancellationRequested ? ItemState.NotCached : ItemState.DownloadingError;
-            return itemPathResult.IsFaulted;
+            // A link the server answered with a refusal (paid item, unknown id) failed off the network.
+            return itemPathResult.IsFaulted || linkResult.Exception?.InnerException is SendRequestException { StatusCode: not 0 };
         }
 
         _directoryProvider.CreateDirectoryIfMissing(itemPathResult.Value);

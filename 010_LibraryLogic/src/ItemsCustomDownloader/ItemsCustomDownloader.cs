@@ -315,7 +315,6 @@ namespace Library.Logic.ItemsCustomDownloader
                 return itemFolder;
             }
 
-            _directoryProvider.CreateDirectoryIfMissing(itemFolder);
             var itemName = _pathProvider.RemoveInvalidFileNameChars(item.Name);
             var archivePath = _pathProvider.Combine(itemFolder, $"{itemName}.7z");
             var imagePathWithoutExtension = _pathProvider.Combine(itemFolder, itemName);
@@ -435,7 +434,7 @@ namespace Library.Logic.ItemsCustomDownloader
                 rootPath,
                 // Название категории или пустая строка, если категория не указана
                 (categoryItem?.Name).EmptyIfNull(),
-                _pathProvider.RemoveInvalidFileNameChars(vendor.Name),
+                vendor.Name,
                 // Guid или название
                 guidAsFolderName
                     ? item.Id
@@ -481,9 +480,7 @@ namespace Library.Logic.ItemsCustomDownloader
             if (tryResult.IsFaulted || tryResult.Value == null)
                 {
                 _fileProvider.Delete(tempFileName);
-                return tryResult.IsFaulted
-                    ? tryResult.ChangePayload()
-                    : new InvalidOperationException("Missing headers in download image result").ToFailedTryResult();
+                return tryResult.ChangePayload();
             }
 
             // The headers from the download are needed even when no extension is added; a missing
@@ -512,11 +509,7 @@ namespace Library.Logic.ItemsCustomDownloader
 
             try
             {
-                var moveResult = _fileProvider.Move(tempFileName, fileName);
-                if (moveResult.IsFaulted)
-                {
-                    return moveResult;
-                }
+                _fileProvider.Move(tempFileName, fileName);
             }
             catch (Exception ex)
             {

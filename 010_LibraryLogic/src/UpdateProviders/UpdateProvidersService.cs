@@ -528,8 +528,8 @@ namespace Library.Logic.UpdateProviders
                     SetLoading(true);
 
                     // Matches the two IncrementStep calls in UpdateAsync for a single collections
-                    // update, since those calls add their own step size.
-                    SetMaxStep(2);
+                    // update, each adding its step size.
+                    SetMaxStep(IncrementStepOnUpdate * 2);
 
                     var getCollectionsResult = await _collectionsService
                         .GetCollectionsAsync(token, cancellationToken)

@@ -1,20 +1,20 @@
-using System.Threading.Tasks;
 using Library.Api.Users.Responses;
 using Library.Infrastructure;
 using Library.Logic.Users.Models;
 
-namespace Library.Logic.Users
-{
-    /// <summary>
-    /// The signed-in user, read from the server with the stored token.
-    /// </summary>
-    public interface IUserProvider
-    {
-        /// <summary>
-        /// Without a stored token the user is an unregistered one with no token.
-        /// </summary>
-        Task<TryResult<UserInfo>> GetUserInfoAsync();
+namespace Library.Logic.Users;
 
-        Task<TryResult<FeatureUsesResponse>> GetFeatureUsesAsync();
-    }
+/// <summary>
+/// Это интерфейс, предоставляющий вошедшего пользователя, прочитанного с сервера по сохранённому токену.
+/// </summary>
+public interface IUserProvider {
+	/// <summary>
+	/// Возвращает информацию о пользователе; без сохранённого токена (никто не вошёл) возвращает ошибку.
+	/// </summary>
+	Task<TryResult<UserInfo>> GetUserInfoAsync();
+
+	/// <summary>
+	/// Возвращает использования функций пользователем.
+	/// </summary>
+	Task<TryResult<FeatureUsesResponse>> GetFeatureUsesAsync();
 }

@@ -86,12 +86,14 @@ namespace Library.Data.Providers.Categories
         }
 
         /// <summary>
-        /// Groups categories by CategoryId and attaches each group to its parent. Top-level
-        /// categories (null CategoryId) and orphans whose parent id is not in the cache are
-        /// skipped, so they keep whatever Parent they had.
+        /// Groups categories by CategoryId and attaches each group to its parent; a parent left
+        /// without children gets an empty list. Top-level categories (null CategoryId) and orphans
+        /// whose parent id is not in the cache are skipped, so they keep whatever Parent they had.
         /// </summary>
         private static void FillCategories(IDictionary<int, CategoryItem> categories)
         {
+            categories.Values.Where(category => category.Categories?.Any() == true)
+                .ForEach(category => category.Categories = new System.Collections.ObjectModel.ObservableCollection<CategoryItem>());
             foreach (IGrouping<int?, CategoryItem> parentToCategories in categories.Values.GroupBy(category => category.CategoryId))
             {
                 CategoryItem parentCategory;
