@@ -20,7 +20,9 @@ namespace Library.OS.Registry
     {
         private static readonly string CurrentUserPrefix = $"{RegistryRootTokens.HKEY_CURRENT_USER}\\";
         private static readonly object RegistryLock = new object();
-        private static readonly string LockFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".mono", "registry.lock");
+        private static readonly string LockFilePath = Type.GetType("Mono.Runtime") == null
+            ? null
+            : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".mono", "registry.lock");
 
         public TryGetResult<object> TryGetValue(string key, string name)
         {
@@ -117,7 +119,7 @@ namespace Library.OS.Registry
         /// <returns>The locked file, unlocked when disposed; null outside Mono.</returns>
         private static FileStream LockAcrossProcesses()
         {
-            if (Type.GetType("Mono.Runtime") == null)
+            if (LockFilePath == null)
             {
                 return null;
             }
