@@ -53,11 +53,15 @@ public class AnalyticsTests : IClassFixture<DataFolderFixture>, IClassFixture<Ca
         var storage = Paths.Combine(Paths.GetLocalAppDataWithFolderPath(), "amplitudeStorageOld.json");
         // The program's data folder, as its start leaves it.
         Directory.CreateDirectory(Paths.GetLocalAppDataWithFolderPath());
-        var tracker = new Composition(_server.Url).Amplitude;
+        var app = new Composition(_server.Url);
+        var tracker = app.Amplitude;
+        // The first identification, here from a language change, carries the language.
+        await tracker.UpdateLanguageAsync();
         await tracker.TrackEventAsync(AmplitudeConstants.AppStart, new { Tab = "Models" });
         tracker.SaveEvents();
         tracker.Dispose();
         Assert.Contains(nameof(AmplitudeConstants.AppStart), File.ReadAllText(storage));
+        Assert.Contains($"\"Language\":\"{app.Settings.Locale.TwoLetterISOLanguageName}\"", File.ReadAllText(storage));
 
         // The next start reads the saved events back into its queue and deletes the file.
         var restarted = new Composition(_server.Url).Amplitude;

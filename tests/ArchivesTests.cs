@@ -71,6 +71,11 @@ public class ArchivesTests : IDisposable
         Assert.Equal("OK", compressor.Unpack(target, renamed, true));
         Assert.Equal("texture", File.ReadAllText(Path.Combine(target, "model", "maps", "wood.jpg")));
         Assert.True(File.Exists(renamed));
+        // A file where the archive has a folder fails the unpack; the archive keeps its name.
+        var blocked = Directory.CreateDirectory(Path.Combine(_folder, "blocked")).FullName;
+        File.WriteAllText(Path.Combine(blocked, "model"), "");
+        Assert.NotEqual("OK", compressor.Unpack(blocked, renamed, true));
+        Assert.True(File.Exists(renamed));
 
         var corrupt = Corrupt(renamed);
         Assert.False(compressor.CheckArchive(corrupt));
@@ -98,6 +103,10 @@ public class ArchivesTests : IDisposable
 
         var duplicate = await Extractor().CompressAsync(null, new[] { new FileByContent { SourceFileContent = new byte[1], DestinationFileName = "a" }, new FileByContent { SourceFileContent = new byte[1], DestinationFileName = "a" } });
         Assert.True(duplicate.IsFaulted);
+
+        var cancelled = Extractor().CompressAsync(null, null, new CancellationToken(true));
+        await Task.WhenAny(cancelled, Task.Delay(5000));
+        Assert.True(cancelled.IsCanceled);
     }
 
     private static SevenZip.InArchiveFormat InArchiveFormatOf(string archive)
@@ -126,6 +135,10 @@ public class ArchivesTests : IDisposable
         Assert.True((await extractor.ExtractAsync(archive, target, progress)).GetValueOrThrow());
         Assert.Equal(new[] { 0, 50 }, progress.Values);
         Assert.Equal("scene", File.ReadAllText(Path.Combine(target, "model", "model.max")));
+        // No destination means the current directory.
+        Assert.True((await extractor.ExtractAsync(archive, null)).GetValueOrThrow());
+        Assert.Equal("scene", File.ReadAllText(Path.Combine("model", "model.max")));
+        Directory.Delete("model", true);
         Assert.True((await extractor.CheckAsync(archive)).GetValueOrThrow());
         Assert.Contains("model/maps", (await extractor.GetFileNamesAsync(archive)).GetValueOrThrow());
         Assert.Equal("texture", Encoding.UTF8.GetString((await extractor.GetFileContentAsync(archive, "model/maps/wood.jpg")).GetValueOrThrow()));

@@ -94,6 +94,13 @@ public class ExecutionTests
 
         Assert.Equal(new[] { 42, 42 }, await Task.WhenAll(first, second));
         Assert.Equal(1, runs);
+
+        // A run that ends without a result, with a result callback, still releases its waiters.
+        var failing = new TaskCompletionSource<int>();
+        SingleExecuteHelper.ExecuteOrSkip(key, () => failing.Task, (int _) => Task.CompletedTask);
+        var waiter = SingleExecuteHelper.WaitUnlockingAsync(key);
+        failing.SetException(new InvalidOperationException());
+        Assert.Same(waiter, await Task.WhenAny(waiter, Task.Delay(3000)));
     }
 
     [Fact]

@@ -242,6 +242,7 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
         await app.Queue.AddTaskAsync((await app.Items.GetItemByIdAsync(Lamp)).Value, true);
         await app.Queue.AddTaskAsync(new ModelItem { Id = "missing", Name = "missing", Type = ItemType.Model }, true);
         Assert.Equal(uses, await app.TotalLimit.GetCurrentCountAsync());
+        Assert.Equal(uses, app.Settings.CurrentDownloading >> 9);
 
         // An asset's archive holds its image, which the local check finds.
         var script = (await app.Items.GetItemByIdAsync(Script)).Value;

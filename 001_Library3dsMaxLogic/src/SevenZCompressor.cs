@@ -71,10 +71,12 @@ namespace Library._3dsMax.Logic
                 return "Target directory or source file does not exist";
             }
 
+            SevenZipExtractor extractor = null;
+            var fileWithChangedExtension = string.Empty;
             try
             {
                 // The format is detected from the file content, not from its extension.
-                var extractor = new SevenZipExtractor(sourceFile);
+                extractor = new SevenZipExtractor(sourceFile);
                 var archiveFormat = extractor.Format;
                 var expectedExtension = (archiveFormat == InArchiveFormat.SevenZip) ? ".7z" : 
                     (archiveFormat == InArchiveFormat.Zip) ? ".zip" : 
@@ -82,7 +84,6 @@ namespace Library._3dsMax.Logic
                     null;
 
                 var needsRename = expectedExtension != null && !expectedExtension.Equals(Path.GetExtension(sourceFile), StringComparison.OrdinalIgnoreCase);
-                var fileWithChangedExtension = string.Empty;
 
                 if (needsRename)
                 {
@@ -106,8 +107,6 @@ namespace Library._3dsMax.Logic
                     result = "OK";
                 }
 
-                // Disposal and the rename back happen only on the non-exception path. If
-                // extraction throws, the file keeps the changed name.
                 extractor.Dispose();
                 
                 // Restores the caller's original file name.
@@ -120,7 +119,14 @@ namespace Library._3dsMax.Logic
             }
             catch (Exception e)
             {
-                // Any exception is returned as its full text rather than rethrown.
+                // Any exception is returned as its full text rather than rethrown; a renamed
+                // archive gets its name back first.
+                extractor?.Dispose();
+                if (File.Exists(fileWithChangedExtension) && !File.Exists(sourceFile))
+                {
+                    File.Move(fileWithChangedExtension, sourceFile);
+                }
+
                 return e.ToString();
             }
         }

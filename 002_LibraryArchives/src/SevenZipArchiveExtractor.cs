@@ -80,12 +80,12 @@ namespace Library.Archives
         {
             var taskCompletionSource = new TaskCompletionSource<TryResult<string>>();
 
-            // If the token is already cancelled the work never starts and the returned task never
-            // completes, because only the worker sets its result.
+            // If the token is already cancelled the work never starts and the returned task ends
+            // as cancelled.
             Task.Run(() =>
             {
                 CompressArchive(filesByPath, filesByContent, taskCompletionSource);
-            }, cancellationToken);
+            }, cancellationToken).ContinueWith(_ => taskCompletionSource.TrySetCanceled(), TaskContinuationOptions.OnlyOnCanceled);
 
             return taskCompletionSource.Task;
         }
@@ -158,7 +158,7 @@ namespace Library.Archives
             Task.Run(() =>
             {
                 ExtractArchive(archivePath, destinationDirectory, progress, taskCompletionSource);
-            }, cancellationToken);
+            }, cancellationToken).ContinueWith(_ => taskCompletionSource.TrySetCanceled(), TaskContinuationOptions.OnlyOnCanceled);
 
             return taskCompletionSource.Task;
         }
@@ -189,7 +189,7 @@ namespace Library.Archives
                     {
                         // Example: with 4 files, reports are 0, 25, 50 and 75.
                         progress?.Report(currentFilesCount * 100 / totalFilesCount);
-                        var filePath = _pathProvider.Combine(destinationDirectory, archiveFileInfo.FileName);
+                        var filePath = _pathProvider.Combine(destinationFullPath, archiveFileInfo.FileName);
                         // Rejects entries whose names climb out of the destination, such as
                         // "..\\x", before any file is created.
                         if (!Path.GetFullPath(filePath).StartsWith(destinationFullPath, StringComparison.OrdinalIgnoreCase))
@@ -225,7 +225,7 @@ namespace Library.Archives
             Task.Run(() =>
             {
                 CheckAsync(archivePath, taskCompletionSource);
-            }, cancellationToken);
+            }, cancellationToken).ContinueWith(_ => taskCompletionSource.TrySetCanceled(), TaskContinuationOptions.OnlyOnCanceled);
 
             return taskCompletionSource.Task;
         }
@@ -264,7 +264,7 @@ namespace Library.Archives
             Task.Run(() =>
             {
                 GetFileNames(archivePath, taskCompletionSource);
-            }, cancellationToken)
+            }, cancellationToken).ContinueWith(_ => taskCompletionSource.TrySetCanceled(), TaskContinuationOptions.OnlyOnCanceled)
             .FireAndForgetSafeAsync();
 
             return taskCompletionSource.Task;
@@ -301,7 +301,7 @@ namespace Library.Archives
             Task.Run(() =>
             {
                 GetContentAsync<byte[]>(archivePath, archiveFileName, taskCompletionSource, b => b);
-            }, cancellationToken)
+            }, cancellationToken).ContinueWith(_ => taskCompletionSource.TrySetCanceled(), TaskContinuationOptions.OnlyOnCanceled)
             .FireAndForgetSafeAsync();
 
             return taskCompletionSource.Task;
@@ -315,7 +315,7 @@ namespace Library.Archives
             {
                 // A null encoding falls back to UTF-8.
                 GetContentAsync(archivePath, archiveFileName, taskCompletionSource, b => (encoding ?? Encoding.UTF8).GetString(b));
-            }, cancellationToken)
+            }, cancellationToken).ContinueWith(_ => taskCompletionSource.TrySetCanceled(), TaskContinuationOptions.OnlyOnCanceled)
             .FireAndForgetSafeAsync();
 
             return taskCompletionSource.Task;

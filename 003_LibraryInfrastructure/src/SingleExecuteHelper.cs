@@ -696,18 +696,14 @@ namespace Library.Infrastructure
                     
                     if (lockData.AsyncActionsOnUnlockWithResult?.Any() == true)
                     {
-                        // Result callbacks require SetResult before Dispose. Otherwise this throws
-                        // and the waiters below are not completed.
+                        // Result callbacks run only when SetResult came before Dispose; without a
+                        // result they are skipped and the waiters below are still completed.
                         if (isResultSetted)
                         {
                             foreach (var action in lockData.AsyncActionsOnUnlockWithResult)
                             {
                                 await ActionHelper.SafeCallAsync(() => action(result)).ConfigureAwait(false);
                             }
-                        }
-                        else
-                        {
-                            throw new InvalidOperationException("Result not setted!");
                         }
                     }
 

@@ -105,7 +105,8 @@ namespace Library.Analytics.Impl.Amplitude
 				_device = new DeviceProperties
 				{
 					OSName = _osInfoProvider.GetName(),
-					Platform = _osInfoProvider.GetProcessorName()
+					Platform = _osInfoProvider.GetProcessorName(),
+					Language = _languageProvider.GetLanguage()
 				};
 
 				var utmParametersTryResult = _utmParametersProvider
@@ -237,8 +238,7 @@ namespace Library.Analytics.Impl.Amplitude
 			using (await _asyncActionLock.LockAsync()
 				.ConfigureAwait(false))
 			{
-				// When not yet identified, identification already picks up the current user and
-				// device, so the language is not set on this call.
+				// When not yet identified, identification already takes the current language.
 				if (IsNotIdentified())
 				{
 					await IdentifyUserAsync()

@@ -74,6 +74,7 @@ namespace Library.Logic.LimitHelpers
 				if (_currentCount > 0)
 				{
 					_currentCount--;
+					_registrySettingsProvider.CurrentDownloading = (_currentCount << 9) + (_limitTo?.DayOfYear ?? 1) - 1;
 				}
 			}
 		}
