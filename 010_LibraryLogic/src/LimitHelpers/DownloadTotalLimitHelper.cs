@@ -60,9 +60,7 @@ namespace Library.Logic.LimitHelpers
 				}
 
 				_currentCount++;
-				// Packs the count above 9 bits and the limit day's DayOfYear minus one below them;
-				// e.g. count 3 on day 45 stores 3*512 + 44 = 1580.
-				_registrySettingsProvider.CurrentDownloading = (_currentCount << 9) + (_limitTo?.DayOfYear ?? 1) - 1;
+				StoreCurrentCount();
 			}
 		}
 
@@ -74,7 +72,7 @@ namespace Library.Logic.LimitHelpers
 				if (_currentCount > 0)
 				{
 					_currentCount--;
-					_registrySettingsProvider.CurrentDownloading = (_currentCount << 9) + (_limitTo?.DayOfYear ?? 1) - 1;
+					StoreCurrentCount();
 				}
 			}
 		}
@@ -150,7 +148,7 @@ namespace Library.Logic.LimitHelpers
 				var todayDateTime = DateTime.Now.Date;
 				var nextDateTime = todayDateTime.AddDays(1);
 				RefreshLimit(nextDateTime, newCountInLimit, 0);
-				_registrySettingsProvider.CurrentDownloading = (_currentCount << 9) + (_limitTo?.DayOfYear ?? 1) - 1;
+				StoreCurrentCount();
 			}
 
 			return _currentCount >= CountInLimit ? LimitState.LimitReached : LimitState.Available;
@@ -164,6 +162,15 @@ namespace Library.Logic.LimitHelpers
 				? ConfigurationTokens.DailyDownloadingLimitOnInitialSubscription
 				: (activeSubscription.DailyDrops ?? activeSubscription.TotalDrops ?? 0) * 2;
 			return Math.Max(dailyLimit, ConfigurationTokens.MinDailyDownloadingLimit);
+		}
+
+		/// <summary>
+		/// Packs the count above 9 bits and the limit day's DayOfYear minus one below them; e.g.
+		/// count 3 on day 45 stores 3*512 + 44 = 1580.
+		/// </summary>
+		private void StoreCurrentCount()
+		{
+			_registrySettingsProvider.CurrentDownloading = (_currentCount << 9) + (_limitTo?.DayOfYear ?? 1) - 1;
 		}
 
 		private void RefreshLimit(DateTime limitTo, int countInLimit, int currentCount)
