@@ -314,11 +314,14 @@ public class DataTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalog
         await cache.Items.CheckItemLocalFilesAsync(chair);
         Assert.Equal(ItemState.Cached, chair.State);
         Assert.Equal((int)ItemState.Cached, (await new ItemsRepository(database).GetItemsAsync()).Value.Single(item => item.Id == Chair).State);
+        Assert.True((await cache.ItemPaths.GetRelativeFilePathAsync(new ModelItem { Id = Lamp, Type = ItemType.Multitexture, CustomProps = new() })).IsFaulted);
 
         Assert.False((await cache.Items.DownloadItemImageAsync(chair, ImageSize.Large, token)).IsFaulted);
         Assert.False((await cache.Items.DownloadItemAdditionalImageAsync(chair, chair.AdditionalImages.First(), ImageSize.Small, token)).IsFaulted);
         Assert.Equal(Path.Combine(folder, "Images", "640.png"), chair.MainImage.Image);
         Assert.True(File.Exists(chair.AdditionalImages.First().SmallImage));
+        Directory.CreateDirectory(Path.Combine(_libraryFolder, "Cache", "2", "Images"));
+        File.Copy(chair.AdditionalImages.First().SmallImage, Path.Combine(_libraryFolder, "Cache", "2", "Images", "1702_170.png"));
         var category = (await cache.Categories.GetItemByIdAsync(2)).Value;
         Assert.False((await cache.Categories.DownloadCategoryImageAsync(category)).IsFaulted);
         Assert.Equal(Path.Combine(_libraryFolder, "Cache", "2", "Images", "170.png"), category.MainImage.SmallImage);

@@ -54,6 +54,11 @@ public class SettingsTests
         Assert.Equal(3, reread.GetOnModeration(email));
         Assert.Equal(ItemDownloadState.Success, reread.GetItemDownloadState(id));
         Assert.False(reread.IsFirstStart);
+        settings.Locale = CultureInfo.GetCultureInfo("fil-PH");
+        settings.Locale = CultureInfo.GetCultureInfo("fi-FI");
+        Assert.Equal("fi", NewSettings().Locale.Name);
+        settings.Locale = null;
+        Assert.Equal(CultureInfo.InvariantCulture, NewSettings().Locale);
 
         var names = reread.GetAllPublicRecords().Value.Select(record => record.Key).ToArray();
         Assert.Contains("MainWindowWidth", names);

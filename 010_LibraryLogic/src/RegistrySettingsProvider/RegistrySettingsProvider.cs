@@ -912,9 +912,9 @@ namespace Library.Logic.RegistrySettingsProvider
             set
             {
                 // Only the two-letter language is stored, so "en-GB" is saved as "en". The write
-                // is skipped when the cached value already matches ignoring case, which avoids a
+                // is skipped when the cached value already equals it ignoring case, which avoids a
                 // registry write on every assignment. A null value removes the setting.
-                if (!_localeSetting.IsInitialized || !_localeSetting.Value.IsMatchingIgnoreCase(value?.TwoLetterISOLanguageName))
+                if (!_localeSetting.IsInitialized || !_localeSetting.Value.IsEqualsIgnoreCase(value?.TwoLetterISOLanguageName))
                 {
                     _localeSetting.SetValueOrRemove(_registryProvider, value?.TwoLetterISOLanguageName, value == null);
                 }

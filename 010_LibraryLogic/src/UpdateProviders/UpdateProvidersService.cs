@@ -44,6 +44,7 @@ namespace Library.Logic.UpdateProviders
         private readonly IRegistrySettingsProvider _registrySettingsProvider;
         private readonly AsyncLock _loadingLock = new AsyncLock();
         private readonly AsyncManualResetEvent _loading = new AsyncManualResetEvent();
+        private readonly object _stepLock = new object();
         private CancellationTokenSource _loadingSetTokenSource;
 
         public bool IsLoading => !_loading.IsSet;
@@ -464,9 +465,12 @@ namespace Library.Logic.UpdateProviders
         private void IncrementStep(int value)
         {
             // When no max step has been set, LoadingStep is null and stays null after the
-            // addition.
-            LoadingStep += value;
-            IsLoadingStepChanged?.Invoke(this, new IsLoadingStepEventArgs(LoadingStep, LoadingMaxStep));
+            // addition. Parallel fetches and updates increment one at a time.
+            lock (_stepLock)
+            {
+                LoadingStep += value;
+                IsLoadingStepChanged?.Invoke(this, new IsLoadingStepEventArgs(LoadingStep, LoadingMaxStep));
+            }
         }
 
         private async Task<TryResult<bool>> IsNeedUpdateItemsAsync(string email, InfoDto info, string joinedGroups)

@@ -38,8 +38,8 @@ namespace Library.Services.Helpers
         ];
 
         /// <summary>
-        /// Returns the first image file in the directory whose name starts with the given name, or
-        /// null when none matches.
+        /// Returns the first image file in the directory whose name without its extension is the
+        /// given name, or null when none matches.
         /// </summary>
         public static string? GetImageFilePath(
             IDirectoryProvider directoryProvider,
@@ -52,12 +52,12 @@ namespace Library.Services.Helpers
             var directory = pathProvider.GetDirectoryName(filePathWithoutExtension) ??
                             throw new ArgumentException(
                                 $"Invalid directory from {filePathWithoutExtension}");
-            // The match is a case-insensitive prefix, so "chair" also finds "chair_2.png", and
-            // which file comes first depends on the order the directory provider returns.
+            // The match ignores case, and which of "chair.png" and "chair.jpg" comes first
+            // depends on the order the directory provider returns.
             return directoryProvider
                 .GetFiles(directory, "*.*")
-                .FirstOrDefault(filePath => pathProvider.GetFileName(filePath)
-                                                .StartsWith(fileName, StringComparison.OrdinalIgnoreCase) &&
+                .FirstOrDefault(filePath => pathProvider.GetFileNameWithoutExtension(filePath)
+                                                .IsEqualsIgnoreCase(fileName) &&
                                             ImageFileExtensions.Any(info =>
                                                 info.Extension.IsEqualsIgnoreCase(
                                                     pathProvider.GetExtension(filePath))));

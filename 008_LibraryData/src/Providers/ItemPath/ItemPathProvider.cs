@@ -247,9 +247,15 @@ namespace Library.Data.Providers.ItemPath
 					return _pathProvider.Combine(item.Id, "Asset", _pathProvider.GetFileName(getPathResult.Value));
 				}
 				case ItemType.Multitexture:
-					// No file lookup here. The relative path names the folder, because the image
-					// depends on an index this method does not take.
+				{
+					// The first image must be there; the relative path names the folder, because
+					// the image depends on an index this method does not take.
+					var getPathResult = await GetMultitextureFilePathAsync(item, 1).ConfigureAwait(false);
+					if (getPathResult.IsFaulted)
+						return getPathResult.ChangePayload<string>();
+
 					return _pathProvider.Combine(item.Id, "Multitexture");
+				}
 				default:
 					// Unlike the other lookups this throws, so an unknown type reaches the caller
 					// as an exception rather than a failed result.
