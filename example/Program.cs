@@ -78,7 +78,9 @@ public static class Program
                 var item = await app.Items.GetItemByIdAsync(id);
                 if (!item.IsFaulted)
                 {
-                    using (LockLinks(app))
+                    // The link answers of the one program take turns across processes, on a lock file of
+                    // their own: each reads the stored daily count once and stores its own.
+                    using (OS.Registry.RegistryProvider.LockFile(app.Paths.Combine(app.Paths.GetLocalAppDataWithFolderPath(), "links.lock")))
                         await app.Queue.AddTaskAsync(item.Value, true);
                     state = item.Value.State == ItemState.Cached ? ItemDownloadState.Success : state;
                 }
@@ -92,28 +94,6 @@ public static class Program
 
         Console.WriteLine($"Link {id}: {state}");
         return state == ItemDownloadState.Success ? 0 : 1;
-    }
-
-    /// <summary>
-    /// The link answers of the one program take turns across processes, as the registry's writes do,
-    /// on a lock file of their own: each reads the stored daily count once and stores its own.
-    /// </summary>
-    /// <returns>The locked file, unlocked when disposed.</returns>
-    private static FileStream LockLinks(Composition app)
-    {
-        var file = new FileStream(app.Paths.Combine(app.Paths.GetLocalAppDataWithFolderPath(), "links.lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
-        while (true)
-        {
-            try
-            {
-                file.Lock(0, 1);
-                return file;
-            }
-            catch (IOException)
-            {
-                Thread.Sleep(10);
-            }
-        }
     }
 
     private static void Check(string step, Infrastructure.TryResult result)

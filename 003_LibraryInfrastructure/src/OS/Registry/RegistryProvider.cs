@@ -119,13 +119,17 @@ namespace Library.OS.Registry
         /// <returns>The locked file, unlocked when disposed; null outside Mono.</returns>
         private static FileStream LockAcrossProcesses()
         {
-            if (LockFilePath == null)
-            {
-                return null;
-            }
+            return LockFilePath == null ? null : LockFile(LockFilePath);
+        }
 
-            Directory.CreateDirectory(Path.GetDirectoryName(LockFilePath));
-            var file = new FileStream(LockFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+        /// <summary>
+        /// Waits while another process holds the lock on the file, created with its folder when missing.
+        /// </summary>
+        /// <returns>The locked file, unlocked when disposed.</returns>
+        public static FileStream LockFile(string lockFilePath)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(lockFilePath));
+            var file = new FileStream(lockFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
             while (true)
             {
                 try
