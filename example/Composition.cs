@@ -199,7 +199,7 @@ public sealed class Composition
         Archives = new SevenZipArchiveExtractor(Files, Paths, Directories);
         TotalLimit = new DownloadTotalLimitHelper(User, Subscription, Settings);
         var itemDownloader = new ItemDownloaderApi(new SimpleFileDownloader(Files, Paths, Directories));
-        Queue = new DownloadTaskQueue(Files, Paths, ItemsService, User, Items, Tracker, new HashSumChecker(Files),
+        Queue = new DownloadTaskQueue(Files, Paths, ItemsService, PersonalItemsService, User, Items, Tracker, new HashSumChecker(Files),
             ItemPaths, Archives, Directories, itemDownloaderApi ?? itemDownloader, TimeLimit, TotalLimit);
         Downloader = new ItemsCustomDownloader(ImageApi, Files, ItemsService, User, Paths, Vendors, Directories, itemDownloader, Queue);
         ArchiveReader = new Logic.ItemArchiveReader.ItemArchiveReader(Paths, Archives);

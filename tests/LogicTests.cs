@@ -46,12 +46,13 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
     /// The program's joining, on a new cache database, the stand-in server and the settings of a
     /// signed-in user.
     /// </summary>
-    private async Task<Composition> StartAsync(IItemDownloaderApi itemDownloaderApi = null)
+    private async Task<Composition> StartAsync(IItemDownloaderApi itemDownloaderApi = null, CatalogServerFixture server = null)
     {
+        server ??= _server;
         var directories = new DirectoryProvider();
         await new SqliteDatabase(new PathProvider(directories), new FileProvider(directories), directories).RemoveFileDbAsync();
-        var app = new Composition(_server.Url, itemDownloaderApi);
-        app.Settings.Token = await _server.LoginAsync(Email);
+        var app = new Composition(server.Url, itemDownloaderApi);
+        app.Settings.Token = await server.LoginAsync(Email);
         app.Settings.SortItemType = SortItemType.OldFirst;
         app.Settings.LibraryPath = Path.Combine(_folder.Root, "Library");
         Assert.False((await app.StartAsync()).IsFaulted);
@@ -269,6 +270,14 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
         await Assert.ThrowsAsync<InvalidOperationException>(() => fresh.Queue.AddTaskAsync(chair, true));
         Assert.Contains(fresh.Tracker.Events, e => e.Action == nameof(GoogleConstants.Downloads.TotalLimitReached));
         app.Settings.CurrentDownloading = 0;
+
+        // A personal item's link is the personal one; a server of its own keeps the shelf that J26 deletes.
+        using var server = new CatalogServerFixture();
+        var own = await StartAsync(server: server);
+        Assert.False((await own.Update.UpdateAllAsync(Email, own.Settings.Token)).IsFaulted);
+        var shelf = (await own.Items.GetItemByIdAsync(Shelf)).Value;
+        await own.Queue.AddTaskAsync(shelf, true);
+        Assert.Equal(ItemState.Cached, shelf.State);
     }
 
     [Fact]

@@ -13,6 +13,7 @@ using Library.Logic.HashSumChecker;
 using Library.Logic.LimitHelpers;
 using Library.Logic.Users;
 using Library.Services.Items;
+using Library.Services.PersonalItems;
 using Nito.AsyncEx;
 
 namespace Library.Logic.DownloadQueue;
@@ -23,6 +24,7 @@ public class DownloadTaskQueue : IDownloadTaskQueue
     private readonly IFileProvider _fileProvider;
     private readonly IPathProvider _pathProvider;
     private readonly IItemsService _itemsService;
+    private readonly IPersonalItemsService _personalItemsService;
     private readonly IUserProvider _userProvider;
     private readonly IItemsProvider _itemsProvider;
     private readonly IGoogleTracker _googleTracker;
@@ -43,6 +45,7 @@ public class DownloadTaskQueue : IDownloadTaskQueue
         IFileProvider fileProvider,
         IPathProvider pathProvider,
         IItemsService itemsService,
+        IPersonalItemsService personalItemsService,
         IUserProvider userProvider,
         IItemsProvider itemsProvider,
         IGoogleTracker googleTracker,
@@ -57,6 +60,7 @@ public class DownloadTaskQueue : IDownloadTaskQueue
         _fileProvider = fileProvider;
         _pathProvider = pathProvider;
         _itemsService = itemsService;
+        _personalItemsService = personalItemsService;
         _userProvider = userProvider;
         _itemsProvider = itemsProvider;
         _googleTracker = googleTracker;
@@ -121,7 +125,12 @@ public class DownloadTaskQueue : IDownloadTaskQueue
         var userInfo = await _userProvider.GetUserInfoAsync().ConfigureAwait(false);
         var token = userInfo.IsFaulted ? null : userInfo.Value.Token;
 
-        var linkResult = await _itemsService.GetItemLinkAsync(item.Id, token, cancellationToken).ConfigureAwait(false);
+        // A personal item is not in the catalogue: its link comes from the personal items service.
+        var linkResult = item.IsPersonal
+            ? (await _personalItemsService.GetItemLinkAsync(item.Id, token, cancellationToken).ConfigureAwait(false))
+                .ChangePayload(dto => (dto.Link, dto.Hash))
+            : (await _itemsService.GetItemLinkAsync(item.Id, token, cancellationToken).ConfigureAwait(false))
+                .ChangePayload(dto => (dto.Link, dto.Hash));
         var itemPathResult = await _itemPathProvider.GetPathAsync(item).ConfigureAwait(false);
         if (linkResult.IsFaulted || itemPathResult.IsFaulted)
         {

@@ -527,6 +527,10 @@ namespace Library.Logic.UpdateProviders
 
             using (await _loadingLock.LockAsync(cancellationToken).ConfigureAwait(false))
             {
+                // Cancels the pending delayed SetLoading(false) from an earlier update so it does
+                // not clear the loading state mid-run.
+                _loadingSetTokenSource?.Cancel();
+
                 try
                 {
                     SetLoading(true);
@@ -550,9 +554,7 @@ namespace Library.Logic.UpdateProviders
                 }
                 finally
                 {
-                    // Unlike the other update methods, loading is cleared immediately and the
-                    // delayed-close token is not cancelled, so a delayed close from an earlier
-                    // update can still fire.
+                    // Unlike the other update methods, loading is cleared immediately.
                     SetLoading(false);
                 }
             }
