@@ -2,6 +2,7 @@ using System.IO;
 using Library.Analytics.Google;
 using Library.Api.ItemDownloaderApi;
 using Library.Data.Database;
+using Library.Data.Repository.Items;
 using Library.Data.Repository.Vendors;
 using Library.Domain.Models;
 using Library.Infrastructure;
@@ -278,6 +279,8 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
         var shelf = (await own.Items.GetItemByIdAsync(Shelf)).Value;
         await own.Queue.AddTaskAsync(shelf, true);
         Assert.Equal(ItemState.Cached, shelf.State);
+        Assert.False((await own.Update.UpdateAllAsync(Email, own.Settings.Token)).IsFaulted);
+        Assert.Equal((int)ItemState.Cached, (await new ItemsRepository(own.Database).GetItemsAsync()).Value.Single(item => item.Id == Shelf).State);
     }
 
     [Fact]

@@ -265,9 +265,14 @@ namespace Library.Data.Providers.Items
 						}));
 				}
 
-				// The stored entity is built from the received DTO, not from the updated model.
+				// The stored entity is built from the received DTO, not from the updated model, and
+				// keeps the cached item's state.
 				if (isItemUpdated)
-					itemsForUpdate.Add(item.ToEntity(isPersonalItems));
+				{
+					var entity = item.ToEntity(isPersonalItems);
+					entity.State = (int)oldItem.State;
+					itemsForUpdate.Add(entity);
+				}
 			}
 
 			if (itemsForUpdate.Any())
