@@ -281,6 +281,9 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
         Assert.Equal(ItemState.Cached, shelf.State);
         Assert.False((await own.Update.UpdateAllAsync(Email, own.Settings.Token)).IsFaulted);
         Assert.Equal((int)ItemState.Cached, (await new ItemsRepository(own.Database).GetItemsAsync()).Value.Single(item => item.Id == Shelf).State);
+        shelf.State = ItemState.Downloading;
+        Assert.False((await own.Update.UpdateAllAsync(Email, own.Settings.Token)).IsFaulted);
+        Assert.Equal((int)ItemState.NotCached, (await new ItemsRepository(own.Database).GetItemsAsync()).Value.Single(item => item.Id == Shelf).State);
     }
 
     [Fact]

@@ -266,11 +266,11 @@ namespace Library.Data.Providers.Items
 				}
 
 				// The stored entity is built from the received DTO, not from the updated model, and
-				// keeps the cached item's state.
+				// keeps a cached item's state.
 				if (isItemUpdated)
 				{
 					var entity = item.ToEntity(isPersonalItems);
-					entity.State = (int)oldItem.State;
+					if (oldItem.State == ItemState.Cached) entity.State = (int)ItemState.Cached;
 					itemsForUpdate.Add(entity);
 				}
 			}
