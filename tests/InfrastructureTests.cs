@@ -101,6 +101,16 @@ public class ExecutionTests
         var waiter = SingleExecuteHelper.WaitUnlockingAsync(key);
         failing.SetException(new InvalidOperationException());
         Assert.Same(waiter, await Task.WhenAny(waiter, Task.Delay(3000)));
+
+        // Of two callers that come together to a free key, one holds it.
+        for (var round = 0; round < 20000; round++)
+        {
+            var free = Guid.NewGuid().ToString();
+            var holders = 0;
+            using var barrier = new Barrier(2);
+            Parallel.For(0, 2, caller => { barrier.SignalAndWait(); if (SingleExecuteHelper.TryGetLock(free, out _)) Interlocked.Increment(ref holders); });
+            Assert.Equal(1, holders);
+        }
     }
 
     [Fact]
@@ -123,5 +133,19 @@ public class ExecutionTests
         Assert.Equal(Enumerable.Range(0, 10).Select(i => i * 2), results);
         Assert.Equal(2, most);
         Assert.Equal("900150983cd24fb0d6963f7d28e17f72", CryptoHelper.GetMD5Hash("abc").ToLowerInvariant());
+        Assert.True(CryptoHelper.IsShaHashValid(CryptoHelper.GetShaHash("abc")));
+        Assert.False(CryptoHelper.IsShaHashValid(CryptoHelper.GetShaHash("abc") + "0"));
+
+        // A failed part fails the wait of the overload without results.
+        await Assert.ThrowsAsync<InvalidOperationException>(() => Enumerable.Range(0, 3).WaitAllByPartsAsync(i => i == 1 ? Task.FromException(new InvalidOperationException()) : Task.CompletedTask, ThreadLoading.VeryHigh));
+    }
+
+    private enum Aliased { First = 1, Same = 1, Second = 2 }
+
+    [Fact]
+    public void EnumMembersSharingAValueHaveOneDescription()
+    {
+        Assert.Equal(2, CachedEnumDescription<Aliased>.GetAll().Count);
+        Assert.Equal("Second", Aliased.Second.GetCachedDescription());
     }
 }

@@ -144,6 +144,10 @@ public class LogicTests : IClassFixture<DataFolderFixture>, IClassFixture<Catalo
             (await app.Collections.AddCollectionItemAsync(app.Settings.Token, collection.Id, id)).GetValueOrThrow();
         app.Mode.ApplicationMode = ApplicationModeType.Moderation;
         Assert.Equal(new[] { Oak, Lamp }, await IdsAsync(app.Selector.GetItemsByCollectionAsync(collection.Id, false)));
+        // An item in the collection and in one of its subcollections is selected once.
+        var picked = (await app.Collections.GetCollectionAsync(collection.Id)).GetValueOrThrow();
+        picked.Collections.Add(new CollectionItem { Items = new(picked.Items.Where(item => item.Item.Id == Oak)) });
+        Assert.Equal(new[] { Oak, Lamp }, await IdsAsync(app.Selector.GetItemsByCollectionAsync(collection.Id, true)));
 
         // Application modes.
         Assert.Empty(await IdsAsync(app.Selector.GetItemsWithoutSortingAsync()));

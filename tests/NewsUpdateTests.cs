@@ -80,4 +80,39 @@ public class NewsUpdateTests : IClassFixture<CatalogServerFixture>
         await _app.Updater.DownloadAndExecuteAsync(update.Version, _server.Url + "files/missing-setup.exe");
         Assert.Contains(_app.Tracker.Events, e => e.Category == "exception" && e.Action == "unexpected");
     }
+
+    [Fact]
+    public async Task DownloadsResumeOrComeWholeAsTheServerAnswers()
+    {
+        var file = Path.GetTempFileName();
+        var whole = File.ReadAllBytes(Path.Combine(Path.GetDirectoryName(typeof(CatalogServerFixture).Assembly.Location), "CatalogServer.exe"));
+        File.WriteAllBytes(file, whole.Take(100).ToArray());
+        var headers = (await new SimpleFileDownloader(_app.Files, _app.Paths, _app.Directories).TryDownloadFileAsync(_server.Url + "files/setup.exe", file, false)).GetValueOrThrow();
+        Assert.StartsWith("bytes 100-", headers["Content-Range"]);
+        Assert.Equal(whole, File.ReadAllBytes(file));
+
+        // A server that gives no length and ignores the range sends the whole file each time.
+        var url = $"http://127.0.0.1:{CatalogServerFixture.FreePort()}/";
+        using var listener = new System.Net.HttpListener();
+        listener.Prefixes.Add(url);
+        listener.Start();
+        _ = Task.Run(async () =>
+        {
+            while (listener.IsListening)
+            {
+                var context = await listener.GetContextAsync();
+                context.Response.SendChunked = true;
+                if (context.Request.HttpMethod != "HEAD")
+                    context.Response.OutputStream.Write(new byte[] { 1, 2, 3 }, 0, 3);
+                context.Response.Close();
+            }
+        });
+        File.Delete(file);
+        Assert.False((await new FileDownloader(_app.Files).TryDownloadFileAsync(url, file)).IsFaulted);
+        Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(file));
+        File.WriteAllBytes(file, new byte[] { 1, 2 });
+        Assert.False((await new FileDownloader(_app.Files).TryDownloadFileAsync(url, file, false)).IsFaulted);
+        Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(file));
+        File.Delete(file);
+    }
 }

@@ -97,6 +97,8 @@ public class ServicesTests : IClassFixture<CatalogServerFixture>
         Assert.Equal(new CryptHelper().CalcHash(File.ReadAllBytes(archive)), (await _app.ItemsService.GetItemLinkAsync(uploaded.Value.Id, token)).Value.Hash);
         Assert.Contains((await _app.ItemsService.GetOwnedAsync(token)).Value, i => i.Id == uploaded.Value.Id);
         Assert.False((await _app.ItemsService.DeleteItemAsync(uploaded.Value.Id, token)).IsFaulted);
+        // An upload the server refuses fails.
+        Assert.True((await new Library.Logic.Network.SimpleFileUploader(_app.Files).TryUploadFileAsync(_server.Url + "files/temp/unknown", new byte[1])).IsFaulted);
 
         var personal = _app.PersonalItemsService;
         var personalProgress = new List<PersonalUploadItemProgress>();

@@ -66,9 +66,9 @@ namespace Library._3dsMax.Logic
 			{
 				return DownloadItemResult.Success;
 			}
-			// Only Failed entries are retried, and each is retried once. Because unfinished items
-			// are reported as Failed after the timeout, they are relaunched too.
-			var failedItemIds = Enumerable.Range(0, states.Length).Where((int index) => DownloadItemService.IsFailed(states[index])).Select((int index) => ids[index])
+			// Every entry that did not succeed is retried once, an unfinished one included, so the
+			// final result covers it.
+			var failedItemIds = Enumerable.Range(0, states.Length).Where((int index) => !DownloadItemService.IsSuccess(states[index])).Select((int index) => ids[index])
 				.ToArray();
 			this.RunDownloading(failedItemIds);
 			// The second wait covers only the retried ids, so the final result ignores the items

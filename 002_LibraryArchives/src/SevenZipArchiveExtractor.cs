@@ -114,21 +114,26 @@ namespace Library.Archives
                 // Entry names are dictionary keys, so a duplicate DestinationFileName, across both
                 // lists, throws and fails the whole call.
                 var streamDictionary = new Dictionary<string, Stream>();
-                filesByPath?.ForEach(file =>
+                try
                 {
-                    streamDictionary.Add(file.DestinationFileName, _fileProvider.OpenRead(file.SourceFilePath));
-                });
-                filesByContent?.ForEach(file =>
+                    filesByPath?.ForEach(file =>
+                    {
+                        streamDictionary.Add(file.DestinationFileName, _fileProvider.OpenRead(file.SourceFilePath));
+                    });
+                    filesByContent?.ForEach(file =>
+                    {
+                        streamDictionary.Add(file.DestinationFileName, new MemoryStream(file.SourceFileContent));
+                    });
+
+                    // The archive file is closed before the source streams are disposed, which
+                    // happens when compression throws too.
+                    using (var sourceFile = _fileProvider.Create(tempArchivePath))
+                        compressor.CompressStreamDictionary(streamDictionary, sourceFile);
+                }
+                finally
                 {
-                    streamDictionary.Add(file.DestinationFileName, new MemoryStream(file.SourceFileContent));
-                });
-
-                // The archive file is closed before the source streams are disposed; if
-                // compression throws, the opened source streams are not disposed.
-                using (var sourceFile = _fileProvider.Create(tempArchivePath))
-                    compressor.CompressStreamDictionary(streamDictionary, sourceFile);
-
-                streamDictionary.Values.ForEach(stream => stream.Dispose());
+                    streamDictionary.Values.ForEach(stream => stream.Dispose());
+                }
 
                 taskCompletionSource.SetResult(tempArchivePath);
             }

@@ -28,8 +28,10 @@ namespace Library.Infrastructure
                 throw new ArgumentException("T must be an enumerated type");
             }
             
+            // Members that share one value are one key.
             CachedDescriptions = Enum.GetValues(typeof(T))
                 .Cast<T>()
+                .Distinct()
                 .ToDictionary(smiType => smiType, GetDescription);
         }
 

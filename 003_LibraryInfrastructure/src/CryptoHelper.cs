@@ -17,7 +17,7 @@ namespace Library.Infrastructure
         /// <summary>
         /// Шаблон для валидации SHA-512.
         /// </summary>
-        private const string ShaHexValidationRegex = "^[a-f-A-F0-9]{128}";
+        private const string ShaHexValidationRegex = "^[a-fA-F0-9]{128}$";
 
         /// <summary>
         /// Посчитать SHA-512 hex сроки.

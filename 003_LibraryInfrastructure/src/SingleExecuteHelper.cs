@@ -308,13 +308,15 @@ namespace Library.Infrastructure
         {
             // The first arrival creates fresh data with IsLocked false. Every later arrival goes
             // through the update, which sets IsLocked on the shared instance. A context is
-            // returned only while IsLocked is still false, so arrivals after the first get none.
+            // returned only to the arrival whose data was added, so arrivals after the first get
+            // none, however close together they come.
+            var isAdded = false;
             var lockData = LockOnKeys.AddOrUpdate(
                 keyForLock,
-                key => createLockData(),
-                (key, data) => updateLockData(data));
+                key => { isAdded = true; return createLockData(); },
+                (key, data) => { isAdded = false; return updateLockData(data); });
 
-            context = lockData.IsLocked ? null : new SingleExecuteContext(keyForLock, lockData);
+            context = isAdded ? new SingleExecuteContext(keyForLock, lockData) : null;
 
             return context != null;
         }

@@ -95,8 +95,8 @@ namespace Library.Analytics.Impl.Amplitude
 				var userId = await _identityProvider.GetHardwareIdAsync()
 					.ConfigureAwait(false);
 
-				// _user and _device are set before _isIdentified, so IsNotIdentified turns false
-				// as soon as both exist, even while Identify below is still pending.
+				// _user and _device are set before _isIdentified, which IsNotIdentified also
+				// reads, so it turns false only once Identify below has been called.
 				_user = new UserProperties
 				{
 					UserId = userId,
@@ -277,7 +277,8 @@ namespace Library.Analytics.Impl.Amplitude
 
 		private bool IsNotIdentified()
 		{
-			return _user == null
+			return !_isIdentified
+				|| _user == null
 				|| _device == null;
 		}
 

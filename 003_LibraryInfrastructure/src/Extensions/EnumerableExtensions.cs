@@ -145,11 +145,13 @@ namespace Library.Infrastructure.Extensions
             ThreadLoading threadLoading,
             CancellationToken token = default)
         {
-            // Maps each task to a bool so the typed overload can do the throttling.
-            return collection.WaitAllByPartsAsync(value =>
+            // Maps each task to a bool so the typed overload can do the throttling; a failed task
+            // fails the whole wait.
+            return collection.WaitAllByPartsAsync(async value =>
             {
-                return doAsync(value)
-                    .ContinueWith(_ => false, token);
+                await doAsync(value)
+                    .ConfigureAwait(false);
+                return false;
             }, threadLoading, token);
         }
 

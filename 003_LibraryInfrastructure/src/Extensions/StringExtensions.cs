@@ -72,16 +72,15 @@ namespace Library.Infrastructure.Extensions
 
         /// <summary>
         /// Unparsable text gives DateTime.MinValue rather than throwing. Invariant culture is the
-        /// default.
+        /// default. Text without a zone is taken as UTC; text with one is converted to UTC.
         /// </summary>
         public static DateTime ParseAsUtcDateTime(this string str, CultureInfo? cultureInfo = null)
         {
-            if (!DateTime.TryParse(str, cultureInfo ?? CultureInfo.InvariantCulture, DateTimeStyles.None, out var result))
+            if (!DateTime.TryParse(str, cultureInfo ?? CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out var result))
             {
                 return DateTime.MinValue;
             }
 
-            // Only the kind is relabelled. The clock value TryParse produced is kept unchanged.
             return DateTime.SpecifyKind(result, DateTimeKind.Utc);
         }
 

@@ -183,9 +183,8 @@ namespace Library.Infrastructure.IO
             foreach (var directory in allDirectories) {
                 try
                 {
-                    // Replace swaps every occurrence of the source prefix, not only the leading
-                    // one, and it is case-sensitive.
-                    Directory.CreateDirectory(directory.Replace(sourceDirectoryPath, destinationDirectoryPath));
+                    // Only the leading source path is swapped for the destination.
+                    Directory.CreateDirectory(destinationDirectoryPath + directory.Substring(sourceDirectoryPath.Length));
                 }
                 catch (Exception ex)
                 {
@@ -217,7 +216,7 @@ namespace Library.Infrastructure.IO
                 {
                     // Existing target files are overwritten. This relies on CopyDirectories having
                     // already created the target folders.
-                    File.Copy(file, file.Replace(sourceDirectoryPath, destinationDirectoryPath), overwrite: true);
+                    File.Copy(file, destinationDirectoryPath + file.Substring(sourceDirectoryPath.Length), overwrite: true);
                 }
                 catch (Exception ex)
                 {

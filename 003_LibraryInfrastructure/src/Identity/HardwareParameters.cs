@@ -20,7 +20,7 @@ namespace Library.Infrastructure.Identity
         }
 
         public void Dispose() {
-            // Only the ManagementClass is released; the instance collection is not disposed here.
+            _instances.Dispose();
             _managementProperties.Dispose();
             _managementProperties = null;
         }

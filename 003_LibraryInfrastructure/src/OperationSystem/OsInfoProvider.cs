@@ -42,9 +42,10 @@ namespace Library.Infrastructure.OperationSystem
             {
                 // Errors from the WMI query are swallowed, so callers get "<unknown>" rather than
                 // an exception.
-                var managementObjectSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_Processor");
+                using var managementObjectSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_Processor");
+                using var managementObjects = managementObjectSearcher.Get();
 
-                foreach (ManagementBaseObject managementObject in managementObjectSearcher.Get())
+                foreach (ManagementBaseObject managementObject in managementObjects)
                 {
                     // Only the first processor instance is read; on multi-socket machines the
                     // others are ignored.

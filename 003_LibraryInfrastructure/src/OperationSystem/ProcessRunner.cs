@@ -9,8 +9,8 @@ namespace Library.Infrastructure.OperationSystem
         public void Start(ProcessStartInfo startInfo)
         {
             // The returned Process is not kept, so the caller cannot wait on it or read its exit
-            // code.
-            Process.Start(startInfo);
+            // code; its handle is released at once.
+            Process.Start(startInfo)?.Dispose();
         }
     }
 }

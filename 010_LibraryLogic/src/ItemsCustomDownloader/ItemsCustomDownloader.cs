@@ -307,6 +307,12 @@ namespace Library.Logic.ItemsCustomDownloader
                 throw new InvalidOperationException($"Vendor {item.VendorId} of item {item.Id} is not found");
             }
 
+            // A name such as ".." would lead out of the chosen folder; the item fails instead.
+            if (!Path.GetFullPath(itemFolder).StartsWith(Path.GetFullPath(rootPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+            {
+                throw new InvalidOperationException($"Folder of item {item.Id} is outside {rootPath}");
+            }
+
             // Without overwrite, a folder holding at least one file in any subfolder counts as
             // already downloaded and is returned untouched.
             if (!overwrite && _directoryProvider.Exists(itemFolder)
@@ -513,7 +519,8 @@ namespace Library.Logic.ItemsCustomDownloader
             }
             catch (Exception ex)
             {
-                // If the move fails, the temp file is left in place.
+                // If the move fails, the temp file is removed too.
+                _fileProvider.Delete(tempFileName);
                 return ex.ToFailedTryResult();
             }
 

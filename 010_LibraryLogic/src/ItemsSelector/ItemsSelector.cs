@@ -125,10 +125,10 @@ public class ItemsSelector : IItemsSelector
             return tryGetCollectionResult.ChangePayload();
         }
 
-        // ToDictionary throws ArgumentException when the same item Id appears twice, for example
-        // an item held by both a collection and one of its subcollections.
+        // An item held by both a collection and one of its subcollections is kept once, as the
+        // first collection in the walk holds it.
         return isGetSubCollectionsItems
-            ? tryGetCollectionResult.Value.Flatten(c => c.Collections).SelectMany(c => c.Items).ToDictionary(item => item.Item.Id)
+            ? tryGetCollectionResult.Value.Flatten(c => c.Collections).SelectMany(c => c.Items).GroupBy(item => item.Item.Id).ToDictionary(group => group.Key, group => group.First())
             : tryGetCollectionResult.Value.Items.ToDictionary(item => item.Item.Id);
     }
 

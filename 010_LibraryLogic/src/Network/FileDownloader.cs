@@ -70,9 +70,9 @@ namespace Library.Logic.Network
 				try
 				{
 					fileSize = await GetFileSizeAsync(address).ConfigureAwait(false); // get file size
-					// If the HEAD request gives no Content-Length the size is -1, so any existing
-					// file counts as complete.
-					if (downloadedSize >= fileSize) // if the already downloaded equals target file, then return
+					// If the HEAD request gives no Content-Length the size is -1, and the file is
+					// downloaded, since it cannot be known complete.
+					if (fileSize >= 0 && downloadedSize >= fileSize) // if the already downloaded equals target file, then return
 					{
 						return TryResult.Success;
 					}
@@ -88,6 +88,14 @@ namespace Library.Logic.Network
 				webRequest.AddRange(downloadedSize); // add the range header
 				var httpWebResponse = (HttpWebResponse)await webRequest.GetResponseAsync().ConfigureAwait(false); // get the repsonse stream
 				_responseStream = httpWebResponse.GetResponseStream();
+				// A server that ignores the range sends the whole file, which then replaces the
+				// partial one.
+				if (downloadedSize > 0 && httpWebResponse.StatusCode != HttpStatusCode.PartialContent)
+				{
+					_saveFileStream.Close();
+					_saveFileStream = _fileProvider.Open(fileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
+					downloadedSize = 0;
+				}
 				var downloadLength = httpWebResponse.ContentLength;
 				var downBuffer = new byte[BufferSize];
 				int downloaded;
@@ -115,12 +123,19 @@ namespace Library.Logic.Network
 			{
 				// Flushes whatever was written before closing, so a failed or cancelled download
 				// leaves a partial file that a later call can resume.
-				if (_saveFileStream != null)
+				// The streams are closed even when the flush fails.
+				try
 				{
-					await _saveFileStream.FlushAsync().ConfigureAwait(false);
+					if (_saveFileStream != null)
+					{
+						await _saveFileStream.FlushAsync().ConfigureAwait(false);
+					}
 				}
-				_saveFileStream?.Close();
-				_responseStream?.Close();
+				finally
+				{
+					_saveFileStream?.Close();
+					_responseStream?.Close();
+				}
 			}
 		}
 

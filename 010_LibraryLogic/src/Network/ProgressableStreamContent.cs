@@ -123,10 +123,12 @@ namespace Library.Logic.Network
 			{
 				cancellationToken.ThrowIfCancellationRequested();
 
-				var content = new ProgressableStreamContent(stream, progress, 81920, cancellationToken);
+				using var content = new ProgressableStreamContent(stream, progress, 81920, cancellationToken);
 				headers?.ForEach(header => content.Headers.Add(header.Key, header.Value));
 
-				var response = await _httpClient.PutAsync(address, content, cancellationToken).ConfigureAwait(false);
+				using var response = await _httpClient.PutAsync(address, content, cancellationToken).ConfigureAwait(false);
+				// An error status fails the upload.
+				response.EnsureSuccessStatusCode();
 				// Multiple values of one response header are joined with ", " into one entry.
 				return response.Headers.ToDictionary(h => h.Key, h => string.Join(", ", h.Value));
 			}

@@ -3,7 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Threading;
 using System.Threading.Tasks;
 using Library.Infrastructure;
@@ -62,12 +64,13 @@ namespace Library.Logic.Network
             {
                 cancellationToken.ThrowIfCancellationRequested();
 
-                // With replaceFile false an existing file is not deleted here, but Create below
-                // still opens the same path.
+                // With replaceFile false an existing file is kept, and only the bytes after its
+                // length are asked for, to continue a broken download.
                 if (replaceFile && _fileProvider.Exists(fileName))
                 {
                     _fileProvider.Delete(fileName);
                 }
+                var downloadedSize = _fileProvider.Exists(fileName) ? _fileProvider.GetFileInfo(fileName).Length : 0;
 
                 var directory = _pathProvider.GetDirectoryName(fileName);
                 _directoryProvider.CreateDirectoryIfMissing(directory);
@@ -75,6 +78,8 @@ namespace Library.Logic.Network
                 using (var request = new HttpRequestMessage(HttpMethod.Get, address))
                 {
                     headers.EmptyIfNull().ForEach(header => request.Headers.Add(header.Key, header.Value));
+                    if (downloadedSize > 0)
+                        request.Headers.Range = new RangeHeaderValue(downloadedSize, null);
 
                     // ResponseHeadersRead returns as soon as headers arrive, so the body is
                     // streamed to disk rather than buffered in memory.
@@ -82,6 +87,10 @@ namespace Library.Logic.Network
                         .SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cancellationToken)
                         .ConfigureAwait(false))
                     {
+                        // A file that is already whole is answered 416 and kept as it is.
+                        if (downloadedSize > 0 && response.StatusCode == HttpStatusCode.RequestedRangeNotSatisfiable)
+                            return ((IDictionary<string, string>)response.Headers.ToDictionary(h => h.Key, h => string.Join(", ", h.Value))).ToTryResult();
+
                         response.EnsureSuccessStatusCode();
 
                         var contentLength = response.Content.Headers.ContentLength;
@@ -90,7 +99,11 @@ namespace Library.Logic.Network
                         var totalFileSize = contentLength ?? -1;
 
                         using (var contentStream = await response.Content.ReadAsStreamAsync().ConfigureAwait(false))
-                        using (var fileStream = _fileProvider.Create(fileName, 81920, FileOptions.Asynchronous))
+                        // A server that ignores the range sends the whole file, which then
+                        // replaces the partial one.
+                        using (var fileStream = response.StatusCode == HttpStatusCode.PartialContent
+                            ? _fileProvider.Open(fileName, FileMode.Append, FileAccess.Write)
+                            : _fileProvider.Create(fileName, 81920, FileOptions.Asynchronous))
                         {
                             var buffer = new byte[81920];
                             long totalBytesRead = 0;

@@ -204,9 +204,10 @@ namespace Library.Data.Providers.Collections
             // Добавленные в коллекцию родственниками
             var oldItemIds = oldCollection.Items.Select(item => item.Item.Id).ToHashSet();
             // oldItemIds is captured before any removal, so items re-added for a date change are
-            // not counted again here; duplicates in the response are not grouped on this pass.
+            // not counted again here; an id the response repeats is added once.
             var itemsForAdd = receivedCollection.Items.EmptyIfNull().Concat(receivedCollection.PersonalItems.EmptyIfNull())
                                                 .Where(item => !oldItemIds.Contains(item.Id))
+                                                .GroupBy(item => item.Id).Select(group => group.First())
                                                 .ToArray();
             foreach (var receivedItem in itemsForAdd)
             {

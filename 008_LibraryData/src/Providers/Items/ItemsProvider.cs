@@ -721,9 +721,7 @@ namespace Library.Data.Providers.Items
 
 				item.State = ItemState.NotCached;
 
-				await UpdateItemAsync(item).ConfigureAwait(false);
-				
-				return TryResult.Success;
+				return await UpdateItemAsync(item).ConfigureAwait(false);
 			});
 		}
 

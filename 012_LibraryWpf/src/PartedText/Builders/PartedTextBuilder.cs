@@ -48,7 +48,7 @@ public class PartedTextBuilder : IPartedTextBuilder
         {
             // The link target is everything up to the first '>'; a tag starting with "<link" that
             // does not match becomes plain text.
-            Match match = Regex.Match(part, @"<link\s*to\s*=\s*(?<Link>.*?)>(?<Text>.*?)</link>");
+            Match match = Regex.Match(part, @"<link\s*to\s*=\s*(?<Link>.*?)>(?<Text>.*?)</link>", RegexOptions.IgnoreCase);
             if (match.Success)
             {
                 return new TextParts.LinkPart(match.Groups["Link"].Value, match.Groups["Text"].Value);
